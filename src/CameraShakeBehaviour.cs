@@ -1,0 +1,55 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using MazeRunner;
+
+public class CameraShakeBehaviour : ObstacleBehaviour {
+
+	protected float playerTimeDistance;
+	
+	/// <summary>
+	/// The start time in relation to the player's position.
+	/// </summary>
+	[SerializeField]
+	protected float startTime = 3f;
+	
+	protected override void RegisterDataDependencies() {
+		RegisterDependency<ITimedCameraShakeData>(startTime);
+		RegisterDependency<ITimedBehaviourData>();
+	}
+
+	protected virtual IEnumerator Start() {
+		while (isInitialized == false) {
+			yield return null;
+		}
+
+		// The serialized startTime is only the registered default. The data value replaces it once
+		// initialized.
+		startTime = GetDependencyData<ITimedCameraShakeData>().cameraShakeStartTime;
+	}
+	void Update () {
+		if (isInitialized == false) {
+			return;
+		}
+
+		if (GetDependencyData<ITimedBehaviourData>().timeDistanceAvailable) {
+			playerTimeDistance = GetDependencyData<ITimedBehaviourData>().playerTimeDistance;
+			// Fires once: OnPlayerInRange disables the component, which stops Update.
+			if (playerTimeDistance < startTime) {
+				OnPlayerInRange();
+			}
+		}
+	}
+
+	protected override void OnReset() {
+	}
+	
+	private void OnPlayerInRange() {
+		
+		enabled = false;
+
+		// Short strong shake, unlike the long weak shake in CameraShakeLongBehaviour.
+		GlobalEvents.Invoke(new CameraShakeEvent(.5f, .20f));
+	}
+}

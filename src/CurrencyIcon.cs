@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// This has no behaviour yet.
+/// </summary>
+public class CurrencyIcon : MonoBehaviour {
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+/// <summary>
+/// Misc settings screen; it adds nothing to SettingsScreen.
+/// </summary>
+public class IS_SettingsMisc : SettingsScreen
+{
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+/// <summary>
+/// Notification settings with a single toggle.
+/// </summary>
+public class IS_SettingsNotification : SettingsScreen
+{
+	[SerializeField]
+	private UIToggle toggle_NotifyAvailable;
+	/// <summary>
+	/// The toggle shows the gift-available option, but changing it sets both the available and
+	/// expired notifications.
+	/// </summary>
+	public override void Initialize()
+	{
+		this.toggle_NotifyAvailable.value = Options.Manager.Get<Options.NotifyGiftAvailable>().Value;
+		this.toggle_NotifyAvailable.onCheckedChanged += delegate(bool b)
+		{
+			this.OnOptionToggled<Options.NotifyGiftAvailable>(b);
+			this.OnOptionToggled<Options.NotifyGiftExpired>(b);
+		};
+	}
+	/// <summary>
+	/// Writes the value to the shared option instance held by the manager.
+	/// </summary>
+	private void OnOptionToggled<T>(bool b) where T : Options.Notification, new()
+	{
+		T t = Options.Manager.Get<T>();
+		t.Value = b;
+	}
+}

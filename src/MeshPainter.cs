@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no members; it carries no behaviour of its own.
+/// </summary>
+public class MeshPainter : MonoBehaviour
+{
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+using MazeMovement;
+
+public class RunnerPickupCoinMagnet : RunnerPickupMagnet<PickupCoin>
+{
+    protected override float duration
+    {
+        get { return configuration.coinMagnetDuration; }
+    }
+}

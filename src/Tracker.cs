@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Holds a value and raises TrackerChanged only when a new value differs from the old.
+/// </summary>
+public abstract class Tracker<T>
+{
+    private T val;
+    public T Value {
+        get {
+            return val;
+        }
+        protected set {
+            if(!EqualityComparer<T>.Default.Equals( val, value )) {
+                val = value;
+                TrackerChanged();
+            }
+        }
+    }
+    /// <summary>
+    /// Starts with an empty handler so raising it never needs a null check.
+    /// </summary>
+    public event System.Action TrackerChanged = () => { };
+}
