@@ -14,9 +14,9 @@ public static class GlobalEvents {
 		public bool persistent;
 	}
 
-	/// Drops the handlers that are not persistent when a scene loads.
+	/// Lives in the current scene and drops the handlers that are not persistent when the scene goes.
 	private class SceneWatcher : MonoBehaviour {
-		protected void OnLevelWasLoaded(int level) {
+		protected void OnDestroy() {
 			foreach (var list in handlers.Values) {
 				list.RemoveAll(h => !h.persistent);
 			}
@@ -29,7 +29,6 @@ public static class GlobalEvents {
 	public static void Subscribe<T>(Action<T> callback, bool persistent = false) {
 		if (watcher == null) {
 			watcher = new GameObject("GlobalEvents").AddComponent<SceneWatcher>();
-			UnityEngine.Object.DontDestroyOnLoad(watcher.gameObject);
 		}
 		List<Handler> list;
 		if (!handlers.TryGetValue(typeof(T), out list)) {
