@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Player
+{
+	public static partial class Scenes
+	{
+		static void Splash()
+		{
+			new GameObject("Fader").AddComponent<NGUIFader>();
+			new GameObject("SplashScreen").AddComponent<SplashScreen>();
+		}
+	}
+}
