@@ -12,6 +12,15 @@ namespace Player
 
 		public static int Main(string[] args)
 		{
+			// The game's server stand-in, on this machine, unless the GAME_API_URL setting names a server.
+			GameServer server = null;
+			if (Environment.GetEnvironmentVariable("GAME_API_URL") == null)
+			{
+				server = new GameServer(System.IO.Path.Combine(Engine.resourcesFolder, "game_config.json"));
+				server.Start();
+				Environment.SetEnvironmentVariable("GAME_API_URL", server.Url);
+				Console.WriteLine("Game server stand-in listening at {0}", server.Url);
+			}
 			Scenes.Install();
 			Engine.Start();
 			float fader = NGUIFader.alpha;
@@ -32,6 +41,11 @@ namespace Player
 				}
 			}
 			Engine.Shutdown();
+			if (server != null)
+			{
+				server.Stop();
+				Console.WriteLine("Game server stand-in stopped.");
+			}
 			return 0;
 		}
 	}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Ext.Utils {
+	public static class DateTimeExtensions {
+
+		private static readonly DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+		/// Seconds since 1970-01-01 UTC.
+		public static double DateTimeToUnixTimeStamp(DateTime dateTime) {
+			return (dateTime.ToUniversalTime() - epoch).TotalSeconds;
+		}
+	}
+}
