@@ -1,6 +1,12 @@
 // The start: does the engine's part and no more. It keeps the scene build order, builds each scene's
 // objects as the engine would load them, runs frames with a fixed simulated delta and prints what happens.
+// Frames keep to real time, so that a person can type a tap ("tap", or "tap NAME" for a named button) while
+// a scene plays.
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
 
 namespace Player
@@ -10,11 +16,17 @@ namespace Player
 		/// Simulated seconds a scene may run before the program gives up on it.
 		const float SceneTimeLimit = 600;
 
+		static readonly ConcurrentQueue<string> typed = new ConcurrentQueue<string>();
+
 		public static int Main(string[] args)
 		{
+			new Thread(ReadInput) { IsBackground = true }.Start();
+			GlobalEvents.Subscribe<NUFEvent>(e => Console.WriteLine("  [{0:0.00}s] new user flow: {1}", Time.time, e.state), true);
 			Scenes.Install();
 			Engine.Start();
 			float fader = NGUIFader.alpha;
+			var shown = new Dictionary<UILabel, string>();
+			var clock = Stopwatch.StartNew();
 			while (!Engine.quit)
 			{
 				int scene = Application.loadedLevel;
@@ -24,6 +36,12 @@ namespace Player
 					if (now != fader && (now == 0 || now == 1)) Console.WriteLine("  [{0:0.00}s] screen faded to alpha {1}", Time.time, now);
 					else if (now != fader && (fader == 0 || fader == 1)) Console.WriteLine("  [{0:0.00}s] screen fading from alpha {1}", Time.time, fader);
 					fader = now;
+					PrintLabels(shown);
+					Input.Release(KeyCode.Mouse0);
+					string line;
+					while (typed.TryDequeue(out line)) Tap(line.Trim());
+					int wait = (int)(Time.unscaledTime * 1000 - clock.ElapsedMilliseconds);
+					if (wait > 0) Thread.Sleep(wait);
 					return Application.loadedLevel != scene;
 				}, SceneTimeLimit) && !Engine.quit)
 				{
@@ -33,6 +51,36 @@ namespace Player
 			}
 			Engine.Shutdown();
 			return 0;
+		}
+
+		static void ReadInput()
+		{
+			string line;
+			while ((line = Console.ReadLine()) != null) typed.Enqueue(line);
+		}
+
+		/// Prints the text of each label as it comes into view.
+		static void PrintLabels(Dictionary<UILabel, string> shown)
+		{
+			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
+			{
+				string text = label.text, before;
+				if (label.alpha <= 0 || string.IsNullOrEmpty(text) || (shown.TryGetValue(label, out before) && before == text)) continue;
+				shown[label] = text;
+				Console.WriteLine("  [{0:0.00}s] {1} shows \"{2}\"", Time.time, label.name, text);
+			}
+		}
+
+		/// A tap on the screen; it lands on the named button, or on the one button there is.
+		static void Tap(string line)
+		{
+			if (line != "tap" && !line.StartsWith("tap ")) return;
+			string name = line.Substring(3).Trim();
+			Input.Press(KeyCode.Mouse0);
+			var buttons = UnityEngine.Object.FindObjectsOfType(typeof(UIButton));
+			var target = name != "" ? GameObject.Find(name) : buttons.Length == 1 ? ((UIButton)buttons[0]).gameObject : null;
+			Console.WriteLine("  [{0:0.00}s] tap{1}", Time.time, target == null ? "" : " on " + target.name);
+			if (target != null) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

@@ -223,7 +223,11 @@ namespace UnityEngine
 		/// Clears every object, the time and the input, for a fresh start in the same process.
 		public static void Reset()
 		{
-			foreach (var go in objects.ToList()) go.destroyed = true;
+			foreach (var go in objects.ToList())
+			{
+				go.destroyed = true;
+				foreach (var c in go.components) c.destroyed = true;
+			}
 			objects.Clear();
 			pendingAwake.Clear();
 			awake.Clear();

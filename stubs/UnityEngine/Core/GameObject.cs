@@ -35,7 +35,7 @@ namespace UnityEngine
 
 		public bool activeInHierarchy
 		{
-			get { return active && !destroyed && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); }
+			get { return active && !destroyed && (trans == null || trans.parent == null || trans.parent.gameObject.activeInHierarchy); }
 		}
 
 		public void SetActive(bool value)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, Mouse0, Q, X }
+	public enum KeyCode { None, Mouse0, Q, X, Space }
 
 	public static class Input
 	{
@@ -28,6 +28,7 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return Down(key); }
+		public static bool GetKeyDown(string name) { return Down((KeyCode)System.Enum.Parse(typeof(KeyCode), name, true)); }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && Down(KeyCode.Mouse0); }
 
 		internal static void EndFrame() { if (downFrame <= Time.frameCount) down.Clear(); }

@@ -186,6 +186,7 @@ namespace UnityEngine
 	public static class AudioListener
 	{
 		public static float volume = 1;
+		public static bool pause;
 	}
 
 	public enum TouchScreenKeyboardType { ASCIICapable = 1 }

@@ -1,0 +1,63 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Plays one sound at a time at a volume that can fade. Sound output is silent: what plays and how
+/// loud is the player's state.
+/// </summary>
+public class AudioPlayer : MonoBehaviour {
+
+	private static AudioPlayer blaster;
+
+	private Coroutine fade;
+
+	/// The sound playing, or null.
+	public AudioAsset asset { get; private set; }
+
+	public float volume { get; private set; }
+
+	/// Plays a one-shot sound on the shared effects player.
+	public static void Blast(AudioAsset sfx) {
+		if (blaster == null) {
+			blaster = new GameObject("AudioPlayer.Blast").AddComponent<AudioPlayer>();
+		}
+		blaster.SetVolume(1f);
+		blaster.PlayAsset(sfx);
+	}
+
+	/// Plays a one-shot sound at a place in the world.
+	public static void Blast(AudioAsset sfx, Vector3 position) {
+		Blast(sfx);
+		blaster.transform.position = position;
+	}
+
+	public void PlayAsset(AudioAsset sound) {
+		asset = sound;
+	}
+
+	public void Stop() {
+		asset = null;
+	}
+
+	public void SetVolume(float value) {
+		if (fade != null) {
+			StopCoroutine(fade);
+		}
+		volume = value;
+	}
+
+	public void FadeVolume(float target, float duration) {
+		SetVolume(volume);
+		fade = StartCoroutine(Fade(target, duration));
+	}
+
+	private IEnumerator Fade(float target, float duration) {
+		float start = volume;
+		Timer t = new Timer(duration, true);
+		while (t) {
+			volume = Mathf.Lerp(start, target, t.progress);
+			yield return null;
+		}
+		volume = target;
+	}
+}

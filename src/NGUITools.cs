@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Helpers for the objects of the interface.
+/// </summary>
+public static class NGUITools {
+
+	/// Shows or hides an object of the interface with everything below it.
+	public static void SetActive(GameObject go, bool state) {
+		go.SetActive(state);
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A button: a tap on it (the OnClick message) raises onClick, unless some requester has disabled
+/// it. It stays disabled until every requester has released it.
+/// </summary>
+public class UIButton : MonoBehaviour {
+
+	public event Action onClick = () => { };
+
+	/// Raised with the new state when the first requester disables the button or the last one
+	/// releases it.
+	public event Action<bool> onEnabledChanged = (enabled) => { };
+
+	private readonly HashSet<object> disablers = new HashSet<object>();
+
+	public void RequestDisable(object requester) {
+		if (disablers.Add(requester) && disablers.Count == 1) {
+			onEnabledChanged(false);
+		}
+	}
+
+	public void ReleaseDisable(object requester) {
+		if (disablers.Remove(requester) && disablers.Count == 0) {
+			onEnabledChanged(true);
+		}
+	}
+
+	/// Sent by the engine when the button is tapped.
+	private void OnClick() {
+		if (disablers.Count == 0) {
+			onClick();
+		}
+	}
+}

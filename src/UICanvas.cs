@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// The root of the interface: one unit a pixel, with its origin at the centre of the screen.
+/// </summary>
+public class UICanvas : MonoBehaviour {
+
+	/// The world position of a screen point, on the canvas.
+	public Vector3 CalculatePosition(Vector2 screenPosition) {
+		return transform.TransformPoint(new Vector3(screenPosition.x - Screen.width * 0.5f, screenPosition.y - Screen.height * 0.5f, 0f));
+	}
+}

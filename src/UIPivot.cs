@@ -1,0 +1,3 @@
+public enum UIPivot {
+	TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight,
+}
