@@ -39,7 +39,7 @@ public class DataTracker : MonoBehaviour
 	/// Only cleared runs count as wins and save.
 	/// </summary>
 	void OnEnd(RunnerEndEvent evt) {
-		if(evt.result == Level.Result.Cleared) {
+		if(evt.result == RunnerEndEvent.RESULT.WIN) {
 			++LevelSelection.currentLevelData.numberOfWins;
 			SaveState.SaveLevelData( SaveState.GetCurrentUserID(), LevelSelection.currentLevelData );
 		}

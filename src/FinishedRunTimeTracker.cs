@@ -24,7 +24,7 @@ public class FinishedRunTimeTracker : Tracker<float>, IDisposable
 	}
 	
 	void OnRunnerEnd(RunnerEndEvent evt) {
-		if(evt.result == Level.Result.Cleared) {
+		if(evt.result == RunnerEndEvent.RESULT.WIN) {
 			Value = gameTime.time;
 		}
 	}

@@ -91,7 +91,7 @@ public abstract class LevelObjective {
 	/// </summary>
 	/// <param name="evt">Evt.</param>
 	private void OnRunnerEnd(RunnerEndEvent evt) {
-		if (evt.result == RunnerEndEvent.ResultType.COMPLETED) {
+		if (evt.result == RunnerEndEvent.RESULT.WIN) {
 			OnLevelEnd();
 			Clear();
 		}

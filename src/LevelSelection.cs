@@ -4,7 +4,7 @@ using UnityEngine;
 // Stores the current level
 public class LevelSelection : Initializer
 {
-	public static ConvertibleScriptableObject<MazeRuntime.RuntimeSegmentData> currentLevel {get; private set;}
+	public static MazeRunner.Level currentLevel {get; private set;}
 	public static LevelData currentLevelData {get; private set;}
 
     /// <summary>

@@ -1,4 +1,3 @@
-using MazeMovement;
 using UnityEngine;
 
 public class PickupBoost : Pickup

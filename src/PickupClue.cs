@@ -1,5 +1,4 @@
 using System;
-using MazeMovement;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Goods;
-using Abilities;
 using MazeRunner;
 
 /// <summary>

@@ -153,6 +153,7 @@ public class RandomLevelCreator : MonoBehaviour
     {
         // A sequence is picked again on every call, so one set by OnEnable alone does not last.
         themeSequence = themeSequences.Random();
+		hazardPool.CreateHazardCounter();
 
 		List<HazardHandle> hazards = GetTimeBasedHazards();
 

@@ -38,7 +38,7 @@ public class SpeedLineParticles : MonoBehaviour
 
     private void OnGameFinished(RunnerEndEvent evt) {
         // Only a victory stops the lines; other end results leave them under speed control.
-        if (evt.result == RunnerEndEvent.Result.Victory) {
+        if (evt.result == RunnerEndEvent.RESULT.WIN) {
             finished = true;
         }
     }

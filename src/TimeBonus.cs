@@ -23,7 +23,7 @@ public class TimeBonus : MonoBehaviour {
   }
 
   void OnRunnerEndHandle(RunnerEndEvent evt) {
-    if (evt.result == RunnerEndEvent.Result.Victory) {
+    if (evt.result == RunnerEndEvent.RESULT.WIN) {
       TimeRemaining = Hierarchy.GetComponentWithTag<TimedRunTracker>("TimedRunTracker").remaining;
       CalculateTimeBonus();
     }

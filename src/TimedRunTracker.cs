@@ -111,7 +111,7 @@ public class TimedRunTracker : MonoBehaviour
 
 	void OnRunnerEnd(RunnerEndEvent evt)
 	{
-		if (evt.result == RunnerEndEvent.Result.DIED)
+		if (evt.result == RunnerEndEvent.RESULT.LOSE)
 		{
 			// Only a by-name stop matches StartCoroutine("TimeRun"); other end results leave it
 			// running.

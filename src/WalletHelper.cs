@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using MazeRunner;
 using Goods;
-using GambleGame;
+using static GambleGame;
 
 public static class WalletHelper
 {

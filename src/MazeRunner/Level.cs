@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MazeRuntime;
-using SLinq;
+using System.Linq;
 using UnityEngine;
 
 namespace MazeRunner
@@ -15,7 +15,8 @@ namespace MazeRunner
 		public enum Type
 		{
 			NORMAL,
-			TIMED
+			TIMED,
+			BlockHazards
 		}
 
 

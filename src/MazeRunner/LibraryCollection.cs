@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SpaghettiMachine.Async;
-using SLinq;
+using System.Linq;
 using MazeRunner;
 
 namespace MazeRunner

@@ -1,5 +1,7 @@
 // Starts the game afresh for a test: an empty engine, its own preferences file and the player's scenes.
+using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +14,22 @@ namespace Game.Tests
 		public static void Fresh()
 		{
 			PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "game-tests-" + Path.GetRandomFileName(), "PlayerPrefs.json");
+			Restart();
+		}
+
+		/// The game's static caches of what it loaded, empty when the program starts.
+		static readonly (Type type, string field)[] caches =
+		{
+			(typeof(SaveImplementation), "hash"), (typeof(MazeRunner.AreaLibrary), "_instance"), (typeof(CoinLibrary), "_instance"),
+		};
+
+		/// Starts the program again on the same preferences file.
+		public static void Restart()
+		{
 			Engine.Reset();
+			SaveState.ResetAllData();
+			WalletHelper.ResetAllData();
+			foreach (var (type, field) in caches) type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Player.Scenes.Install();
 		}
 

@@ -59,7 +59,7 @@ namespace UnityEngine
 			}
 		}
 
-		static bool Serialized(FieldInfo f)
+		internal static bool Serialized(FieldInfo f)
 		{
 			if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
 			if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;

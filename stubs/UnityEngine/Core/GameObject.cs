@@ -61,6 +61,7 @@ namespace UnityEngine
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.Attach(this);
+			if (trans == null) trans = (Transform)c;
 			components.Add(c);
 			Engine.Added(c);
 			return c;

@@ -1,0 +1,17 @@
+/// <summary>
+/// One purchase of a store product and how it ended.
+/// </summary>
+public class IAPTransaction {
+
+	public enum State {
+		FAIL,
+		SUCCESS,
+	}
+
+	public readonly string productIdentifier;
+	public State state;
+
+	public IAPTransaction(string productIdentifier) {
+		this.productIdentifier = productIdentifier;
+	}
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Anything a shop can show: products, goodies, upgrades and upgrade sets.
+/// </summary>
+public interface IShopItem {
+}

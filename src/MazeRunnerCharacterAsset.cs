@@ -1,0 +1,5 @@
+/// <summary>
+/// A runner of the maze.
+/// </summary>
+public class MazeRunnerCharacterAsset : CharacterAsset {
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Which way a slippery slope runs.
+/// </summary>
+public enum SlipperySlopeType {
+	UP,
+	DOWN,
+}

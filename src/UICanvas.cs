@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The root of a user interface.
+/// </summary>
+public class UICanvas : MonoBehaviour {
+}

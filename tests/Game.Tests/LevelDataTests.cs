@@ -1,0 +1,75 @@
+using System.Linq;
+using MazeRunner;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class LevelDataTests
+	{
+		[Fact]
+		public void ALevelConvertsToItsSegmentTreeWithPickupsTrimmedToItsTargets()
+		{
+			Game.Fresh();
+			var area = AreaLibrary.GetAreas()[0];
+			LevelSelection.SelectLevel(area.FirstLevel);
+			Assert.True(LevelSelection.IsTutorial);
+
+			// Three hazards; the middle one splits into two branches that both lead to the last.
+			var level = area.Levels[1];
+			var segments = level.GetAllSegments();
+			Assert.Equal(5, segments.Count);
+			var end = segments.Single(s => s.hazardName == "narrows_to_glade");
+			Assert.Equal(2, segments.Count(s => s.Any(exit => exit.Value == end)));
+			// 4 clues and 2 gems down to the level's 3 and 1; the spare clue turns into a coin.
+			Assert.Equal(new[] { 0, 1, 2 }, level.GetAllObstacles(typeof(PickupClue)).Select(o => o.obstacleSpecificIdentifier).OrderBy(i => i));
+			Assert.Equal(1, level.GetRuntimeCount(typeof(PickupGem)));
+			Assert.Equal(9, level.GetRuntimeCount(typeof(PickupCoin)));
+		}
+
+		[Fact]
+		public void ClueCostsAndAreaUnlocksFollowTheCostTable()
+		{
+			Game.Fresh();
+			var library = AreaLibrary.Instance;
+			var areas = library.areas;
+			// 4 of the 7 clues of each level in the areas before: 2 levels, then 3.
+			Assert.Equal(8, library.CluesToArea(areas[1]));
+			Assert.Equal(12, library.CluesToArea(areas[2]));
+			Assert.True(areas[0].unlocked);
+			Assert.False(library.CanUnlockArea(areas[1]));
+			Assert.Equal(8 * 25, library.GemsToUnlock(areas[1]));
+
+			var clues = new Goods.Product("test");
+			clues.Benefit.Achievements["clue"] = 8f;
+			WalletHelper.Wallet.Gift(clues);
+			Assert.Equal(new[] { areas[1] }, library.AreasToUnlock());
+			areas[1].unlocked = true;
+			Assert.Equal(areas[1], library.HighestUnlockedArea());
+		}
+
+		[Fact]
+		public void TheRandomLevelCreatorBuildsTheSameLevelFromTheSameSeed()
+		{
+			Game.Fresh();
+			RandomLevelCreator creator = null;
+			Engine.Build(() => creator = new GameObject("Creator").AddComponent<RandomLevelCreator>());
+			creator.SetTheme(new[]
+			{
+				new RandomLevelCreator.ThemeItem(MazeTheme.GLADE, 0),
+				new RandomLevelCreator.ThemeItem(MazeTheme.THE_NARROWS, 100),
+				new RandomLevelCreator.ThemeItem(MazeTheme.GLADE, 0),
+			}, Resources.Load<HazardPool>("HazardPool"));
+			creator.Difficulty = 1;
+			creator.SetDuration(20);
+			creator.SetSeed(7);
+
+			var level = creator.CreateLevel();
+			var hazards = level.hazardNodes.Select(n => n.hazardHandle.name).ToList();
+			Assert.Equal("glade_to_narrows", hazards.First());
+			Assert.Equal("narrows_to_glade", hazards.Last());
+			Assert.Equal(hazards, creator.CreateLevel().hazardNodes.Select(n => n.hazardHandle.name));
+			Assert.NotEmpty(level.GetAllSegments());
+		}
+	}
+}
