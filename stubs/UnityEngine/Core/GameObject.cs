@@ -24,7 +24,7 @@ namespace UnityEngine
 			this.name = name;
 			isAsset = asset;
 			if (!asset) Engine.Register(this);
-			trans = AddComponent<Transform>();
+			AddComponent<Transform>();
 		}
 
 		public Transform transform { get { return trans; } }
@@ -35,7 +35,7 @@ namespace UnityEngine
 
 		public bool activeInHierarchy
 		{
-			get { return active && !destroyed && (trans == null || trans.parent == null || trans.parent.gameObject.activeInHierarchy); }
+			get { return active && !destroyed && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); }
 		}
 
 		public void SetActive(bool value)
@@ -61,6 +61,7 @@ namespace UnityEngine
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.Attach(this);
+			if (trans == null) trans = (Transform)c;
 			components.Add(c);
 			Engine.Added(c);
 			return c;
