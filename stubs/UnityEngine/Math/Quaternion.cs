@@ -35,6 +35,23 @@ namespace UnityEngine
 		}
 
 		// Degrees; turns about z first, then x, then y.
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+			if (dot < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); dot = -dot; }
+			float wa = 1 - t, wb = t;
+			if (dot < 0.9995f)
+			{
+				float angle = (float)System.Math.Acos(dot), sin = (float)System.Math.Sin(angle);
+				wa = (float)System.Math.Sin(wa * angle) / sin;
+				wb = (float)System.Math.Sin(wb * angle) / sin;
+			}
+			var q = new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
+			float n = (float)System.Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
+		}
+
 		public static Quaternion Euler(float x, float y, float z)
 		{
 			return Axis(0, 1, 0, y) * Axis(1, 0, 0, x) * Axis(0, 0, 1, z);
