@@ -30,6 +30,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return Down(key); }
 		public static bool GetKeyDown(string name) { return Down((KeyCode)System.Enum.Parse(typeof(KeyCode), name, true)); }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && Down(KeyCode.Mouse0); }
+		public static bool GetMouseButton(int button) { return button == 0 && held.Contains(KeyCode.Mouse0); }
 
 		internal static void EndFrame() { if (downFrame <= Time.frameCount) down.Clear(); }
 
