@@ -1,7 +1,12 @@
+using System.Collections;
+
 /// <summary>
 /// The spinner game's shared definitions.
 /// </summary>
 public static class GambleGame {
+
+	/// The spinner game's awards table from the downloaded settings.
+	public static Hashtable configTable;
 
 	/// <summary>
 	/// How a perk won for a run combines with the upgrade level it boosts.

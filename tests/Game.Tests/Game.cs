@@ -27,7 +27,9 @@ namespace Game.Tests
 		public static void Restart()
 		{
 			Engine.Reset();
+			LevelSelection.ResetAllData();
 			SaveState.ResetAllData();
+			MazeRunner.GameCore.Set(new MazeRunner.GameCore.SerializedCore());
 			WalletHelper.ResetAllData();
 			foreach (var (type, field) in caches) type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Player.Scenes.Install();

@@ -12,8 +12,8 @@ namespace UnityEngine
 		public static float frameDelta = 1f / 30f;
 		/// The scenes in build order.
 		public static string[] scenes = new string[0];
-		/// Builds a scene's root objects by name; false when the scene is not known.
-		public static Func<string, bool> sceneBuilder = name => false;
+		/// Gives what builds a scene's root objects, by name; null when the scene is not known.
+		public static Func<string, Action> sceneBuilder = name => null;
 		/// Set by Application.Quit or when a scene that isn't built is asked for.
 		public static bool quit;
 		/// Whether the game runs inside the engine's editor; only a test sets it.
@@ -138,12 +138,13 @@ namespace UnityEngine
 		static void LoadScene(string name)
 		{
 			pendingScene = null;
-			foreach (var go in objects.Where(o => o.transform.parent == null && !o.keepOnLoad).ToList()) DestroyNow(go);
+			Action build = sceneBuilder(name);
+			// A scene that is not known ends the game in the scene that asked for it.
+			if (build != null) foreach (var go in objects.Where(o => o.transform.parent == null && !o.keepOnLoad).ToList()) DestroyNow(go);
 			Application.loadedLevel = Array.IndexOf(scenes, name);
 			Application.loadedLevelName = name;
-			bool built = false;
-			Build(() => built = sceneBuilder(name));
-			if (!built) { quit = true; return; }
+			if (build == null) { quit = true; return; }
+			Build(build);
 			foreach (var c in Behaviours()) Messages.Call(c, "OnLevelWasLoaded", Application.loadedLevel);
 		}
 
@@ -213,10 +214,11 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// Ends the game: the quit messages, then the saved preferences.
+		/// Ends the game: the quit messages, the objects' end, then the saved preferences.
 		public static void Shutdown()
 		{
 			foreach (var b in Behaviours()) Messages.Call(b, "OnApplicationQuit");
+			foreach (var go in objects.Where(o => o.transform.parent == null).ToList()) DestroyNow(go);
 			PlayerPrefs.Save();
 		}
 

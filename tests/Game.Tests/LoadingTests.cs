@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using MazeRunner;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class LoadingTests
+	{
+		static readonly string config = File.ReadAllText(Path.Combine(Engine.resourcesFolder, "game_config.json"));
+
+		/// Runs the action with the server stand-in serving the config text.
+		static void WithServer(string configText, Action run)
+		{
+			string path = Path.GetTempFileName();
+			File.WriteAllText(path, configText);
+			var server = new GameServer(path);
+			server.Start();
+			Environment.SetEnvironmentVariable("GAME_API_URL", server.Url);
+			try { run(); }
+			finally { server.Stop(); File.Delete(path); }
+		}
+
+		/// Ends the program and starts it again on the same save at the loading scene, until it opens the next one.
+		static string Restart()
+		{
+			Engine.Shutdown();
+			Game.Restart();
+			Engine.Start("GladeLoading");
+			Engine.RunUntil(() => Application.loadedLevel != 2, 20);
+			return Application.loadedLevelName;
+		}
+
+		[Fact]
+		public void StartUpAppliesTheServersSettingsAndOpensTheTutorialRunUntilTheTutorialIsWon()
+		{
+			WithServer(config, () =>
+			{
+				Assert.Equal("Runner", Game.RunScene("GladeLoading", 20));
+				Assert.Equal(300f, (float)GameCore.AD_COOLDOWN);
+				Level tutorial = AreaLibrary.GetAreas()[0].FirstLevel;
+
+				SaveState.LoadLevelData(SaveState.GetCurrentUserID(), tutorial).numberOfWins = 1;
+				SaveState.SaveLevelData(SaveState.GetCurrentUserID(), tutorial);
+				SaveImplementation.Save();
+				Assert.Equal("Glade", Restart());
+			});
+		}
+
+		[Fact]
+		public void OfflineTheStartRunsOnTheGamesDefaultsAndAFailedDownloadTakesTheCachedSettings()
+		{
+			Game.Fresh();
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			Environment.SetEnvironmentVariable("GAME_API_URL", "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/");
+			probe.Stop();
+			Assert.Equal("Runner", Restart());
+			Assert.Equal(600f, (float)GameCore.AD_COOLDOWN);
+
+			WithServer(config, () => Restart());
+			WithServer("not a config", () => Assert.Equal("Runner", Restart()));
+			Assert.Equal(300f, (float)GameCore.AD_COOLDOWN);
+		}
+
+		[Fact]
+		public void ANewerVersionOnTheServerShowsTheStoreRedirectWhoseButtonOpensTheStoreAndQuits()
+		{
+			WithServer(config.Replace("\"adCooldown\": 300", "\"adCooldown\": 300, \"android_version\": 2"), () =>
+			{
+				Game.Fresh();
+				Engine.Start("GladeLoading");
+				Assert.True(Engine.RunUntil(() => GameObject.Find("StoreRedirect") != null, 5));
+				GameObject.Find("UpdateButton").SendMessage("OnClick");
+				Assert.True(Engine.quit);
+			});
+		}
+	}
+}
