@@ -1,10 +1,12 @@
-// The prefabs the game loads by name (maze segments and pickups), built in code as the engine would load
-// them from the project, and the bundled catalogues a scene hands to Goods.Catalogues.
+// The prefabs the game loads by name (maze segments, pickups, the runner and its character's model), built in
+// code as the engine would load them from the project, and the bundled catalogues a scene hands to
+// Goods.Catalogues.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using MazeMovement;
 using UnityEngine;
 
 namespace Player
@@ -44,6 +46,9 @@ namespace Player
 				Pickup<PickupGem>("Gem", global::Pickup.Type.Gem),
 				Segment("StraightSegment", false),
 				Segment("SplitSegment", true),
+				GladeEntrySegment(),
+				Runner(),
+				RunnerModel(),
 			};
 		}
 
@@ -69,6 +74,68 @@ namespace Player
 			var floor = Engine.Prefab("Floor", go.transform).AddComponent<BoxCollider>();
 			floor.center = new Vector3(0, -0.5f, 15);
 			floor.size = new Vector3(6, 1, 30);
+			return go;
+		}
+
+		/// The way back into the Glade: a straight that leads nowhere further, whose last five metres end
+		/// the run.
+		static GameObject GladeEntrySegment()
+		{
+			var go = Segment("GladeEntrySegment", false);
+			var paths = go.GetComponent<SegmentPathContainer>();
+			paths.mainPath = new SegmentPath(go.transform, paths.mainPath.curve, true, "main");
+			var end = Engine.Prefab("LevelEnd", go.transform).AddComponent<BoxCollider>();
+			end.isTrigger = true;
+			end.center = new Vector3(0, 1, 27.5f);
+			end.size = new Vector3(6, 2, 5);
+			end.gameObject.AddComponent<LevelEndTrigger>();
+			return go;
+		}
+
+		/// The runner: its place in the maze, the swipes and taps that steer it, its physics and animator,
+		/// and the events of the triggers it runs through. The character's model is put in when it spawns.
+		static GameObject Runner()
+		{
+			var go = Engine.Prefab("Runner");
+			go.tag = "Runner";
+			go.layer = LayerMask.NameToLayer("Player");
+			var config = go.AddComponent<RunnerConfiguration>();
+			var horizontal = go.AddComponent<HorizontalInput>();
+			var vertical = go.AddComponent<VerticalInput>();
+			var analog = go.AddComponent<HorizontalAnalogInput>();
+			var sprint = go.AddComponent<SprintInput>();
+			var view = go.AddComponent<MazeView>();
+			go.AddComponent<MazeTraveller>().Set("view", view).Set("configuration", config);
+			var physics = go.AddComponent<CharacterControllerMazePhysics>().Set("targetPosition", view).Set("verticalInput", vertical).Set("horInput", horizontal)
+				.Set("horAnalogInput", analog).Set("sprintInput", sprint).Set("configuration", config).Set("view", view);
+			view.Set("horizontalInput", horizontal).Set("stateProvider", physics);
+			go.AddComponent<RunnerAnimator>().Set("targetState", physics).Set("analogInput", analog).Set("mazeView", view).Set("config", config);
+			go.AddComponent<LocalEventSystem>();
+			return go;
+		}
+
+		/// The character's model: its animation with blank clips, the bones the shadow and the footsteps
+		/// follow, the shadow and the footstep sounds.
+		static GameObject RunnerModel()
+		{
+			var go = Engine.Prefab("RunnerModel");
+			go.AddComponent<Animation>();
+			go.AddComponent<AnimationProperties>();
+			var bones = go.AddComponent<BoneLookup>().Set("root", go.transform);
+			var pelvis = Engine.Prefab("Bip001 Pelvis", go.transform);
+			pelvis.transform.localPosition = new Vector3(0, 1, 0);
+			foreach (var side in new[] { "L", "R" })
+			{
+				var foot = Engine.Prefab("Bip001 " + side + " Foot", pelvis.transform);
+				foot.transform.position = new Vector3(side == "L" ? -0.15f : 0.15f, 0.05f, 0);
+				Engine.Prefab("Bip001 " + side + " Toe0", foot.transform).transform.localPosition = new Vector3(0, 0, 0.15f);
+			}
+			Engine.Prefab("Shadow", go.transform).AddComponent<ShadowFollowBip>().Set("boneLookup", bones);
+			var steps = Engine.Prefab("FootSteps", go.transform);
+			var footStep = ScriptableObject.CreateInstance<AudioAsset>();
+			footStep.name = "footstep";
+			var system = steps.AddComponent<FootStepRayCastSystem>().Set("bones", bones).Set("footStep", footStep);
+			steps.AddComponent<FootStepSoundManager>().Set("footStepSystem", system);
 			return go;
 		}
 

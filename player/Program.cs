@@ -1,7 +1,9 @@
 // The start: does the engine's part and no more. It keeps the scene build order, builds each scene's
 // objects as the engine would load them, runs frames with a fixed simulated delta and prints what happens.
 // While standard input is open, frames keep to real time, so that a person can type a tap ("tap", or
-// "tap NAME" for a named button) while a scene plays; with no input left the frames run as fast as they can.
+// "tap NAME" for a named button) or swipe ("left", "right", "up", "down"; "sprint" is a tap that hits no button)
+// while a scene plays; with no input left the frames run as fast as they can. A scene named as the first
+// argument starts the game there.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -33,7 +35,7 @@ namespace Player
 			new Thread(ReadInput) { IsBackground = true }.Start();
 			GlobalEvents.Subscribe<NUFEvent>(e => Console.WriteLine("  [{0:0.00}s] new user flow: {1}", Time.time, e.state), true);
 			Scenes.Install();
-			Engine.Start();
+			Engine.Start(args.Length > 0 ? args[0] : null);
 			float fader = NGUIFader.alpha;
 			var shown = new Dictionary<UILabel, string>();
 			var clock = Stopwatch.StartNew();
@@ -47,9 +49,11 @@ namespace Player
 					else if (now != fader && (fader == 0 || fader == 1)) Console.WriteLine("  [{0:0.00}s] screen fading from alpha {1}", Time.time, fader);
 					fader = now;
 					PrintLabels(shown);
+					if (swipeEnd != null) Input.mousePosition = swipeEnd.Value;
+					swipeEnd = null;
 					Input.Release(KeyCode.Mouse0);
 					string line;
-					while (typed.TryDequeue(out line)) Tap(line.Trim());
+					while (typed.TryDequeue(out line)) { Tap(line.Trim()); Swipe(line.Trim()); }
 					int wait = (int)(Time.unscaledTime * 1000 - clock.ElapsedMilliseconds);
 					if (inputOpen && wait > 0) Thread.Sleep(wait);
 					return Application.loadedLevel != scene;
@@ -66,6 +70,22 @@ namespace Player
 				Console.WriteLine("Game server stand-in stopped.");
 			}
 			return 0;
+		}
+
+		static readonly string[] swipes = { "left", "right", "up", "down", "sprint" };
+		static Vector3? swipeEnd;
+
+		/// A finger going down mid-screen and, for a swipe, moving a fifth of the screen's height that way
+		/// by the next frame, where it lifts.
+		static void Swipe(string line)
+		{
+			int i = Array.IndexOf(swipes, line);
+			if (i < 0) return;
+			float d = Screen.height * 0.2f;
+			Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+			Input.Press(KeyCode.Mouse0);
+			swipeEnd = Input.mousePosition + new Vector3(i == 0 ? -d : i == 1 ? d : 0, i == 2 ? d : i == 3 ? -d : 0, 0);
+			Console.WriteLine("  [{0:0.00}s] {1}", Time.time, line);
 		}
 
 		static void ReadInput()

@@ -92,7 +92,7 @@ public class AnimationPlayer : MonoBehaviour
         }
     }
 
-    protected void Blend(string animationName, float targetWeight, float fadeLenght)
+    protected void Blend(string animationName, float targetWeight, float fadeLenght = 0.3f)
     {
         if (animation != null)
         {

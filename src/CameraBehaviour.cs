@@ -11,4 +11,14 @@ public class CameraBehaviour : MonoBehaviour {
 		currentPositioning.rotation = transform.rotation;
 		return currentPositioning;
 	}
+
+	private Vector3 lastDebugPosition;
+
+	/// <summary>
+	/// Traces where the camera goes, in the editor's scene view.
+	/// </summary>
+	protected void AddDebug(Vector3 position) {
+		Debug.DrawLine(lastDebugPosition, position, Color.green, 1f);
+		lastDebugPosition = position;
+	}
 }

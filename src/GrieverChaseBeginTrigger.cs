@@ -32,7 +32,7 @@ public class GrieverChaseBeginTrigger : ObstacleBehaviour {
 	protected override void RegisterDataDependencies() {
 		// Inspector defaults are used when the obstacle supplies no chase data of its own, for
 		// example a 5 second attack interval and 3 strikes per attack.
-		this.RegisterDependency<IGrieverChaseData>(defaultAttackInterval, defaultStrikesPerAttack, defaultStrikeInterval, defaultAttackIndicatorTime);
+		this.RegisterDependency<IGrieverChaseData>(new object[] { defaultAttackInterval, defaultStrikesPerAttack, defaultStrikeInterval, defaultAttackIndicatorTime });
 	}
 
 	protected override void OnReset() {

@@ -86,7 +86,7 @@ public class LevelObjectiveCreator {
 		}
 
 		// NextFloat is assumed to lie in [0,1). For example, 0.7 with 3 entries gives index 2.
-		int index = Mathf.FloorToInt( random.NextFloat() * availableObjectives.Count);
+		int index = Mathf.FloorToInt( random.NextSingle() * availableObjectives.Count);
 		return availableObjectives[index];
 	}
 }

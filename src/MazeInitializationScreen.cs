@@ -32,7 +32,6 @@ public class MazeInitializationScreen : GUIInterfaceScreen
   {
     base.Activate();
 
-    IS_GladeNavigator.DumpMemoryDebug();
 
     mazeCreator = Hierarchy.GetComponentWithTag<MazeRuntime.MazeCreator>("MazeCreator");
     mazeUpdater = Hierarchy.GetComponentWithTag<MazeUpdater>("MazeCreator");

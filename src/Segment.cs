@@ -10,6 +10,9 @@ public class Segment : MonoBehaviour {
 	[SerializeField] private MazeTheme _theme;
 	[SerializeField] private LaneRange _laneRange;
 	[SerializeField] private Bounds _bounds;
+	[SerializeField] private bool _respawnInThisSeg;
+
+	private ObstacleManager _obstacleManager;
 
 	public MazeTheme theme {
 		get { return _theme; }
@@ -21,6 +24,36 @@ public class Segment : MonoBehaviour {
 
 	public Bounds bounds {
 		get { return _bounds; }
+	}
+
+	/// <summary>
+	/// Whether a revived runner may start again in this segment.
+	/// </summary>
+	public bool RespawnInThisSeg {
+		get { return _respawnInThisSeg; }
+	}
+
+	public Vector3 position {
+		get { return transform.position; }
+		set { transform.position = value; }
+	}
+
+	public Vector3 direction {
+		get { return transform.forward; }
+		set { transform.forward = value; }
+	}
+
+	/// <summary>
+	/// How far into the level the segment starts.
+	/// </summary>
+	public float entryDistance { get; set; }
+	public string runtimeHazardIdentifier { get; set; }
+	public int runtimeNodeIdentifier { get; set; }
+	public int runtimeID { get; set; }
+	public SegmentSpawnData spawnData { get; set; }
+
+	public ObstacleManager obstacleManager {
+		get { return _obstacleManager ?? (_obstacleManager = new ObstacleManager()); }
 	}
 
 	public Transform trans {

@@ -424,7 +424,7 @@ namespace MazeMovement
 
             if (wallrunPhysics.ready)
             {
-                return wallrunPhysics.side == WallrunArea.WallType.RIGHT ? CharacterState.wallrunRight : CharacterState.wallrunLeft;
+                return wallrunPhysics.side == WallrunArea.WallType.RIGHT ? CharacterState.runningWallRight : CharacterState.runningWallLeft;
             }
 
             if (falling)
@@ -464,14 +464,14 @@ namespace MazeMovement
                 // The sign of the cross product's y component tells which way the runner turned.
                 var turnLeft = Vector3.Cross(currentForward, lastForward).y < 0;
                 lastForward = currentForward;
-                return turnLeft ? CharacterState.turnLeft : CharacterState.turnRight;
+                return turnLeft ? CharacterState.corneringLeft : CharacterState.corneringRight;
             }
 
             lastForward = currentForward;
 
             if (currentSlipperySlope != null)
             {
-                return currentSlipperySlope.Direction == SlipperySlopeBehaviour.SlopeDirection.UP ? CharacterState.slipperySlopeUp : CharacterState.slipperySlopeDown;
+                return currentSlipperySlope.Direction == SlipperySlopeType.UP ? CharacterState.slipperySlopeUp : CharacterState.slipperySlopeDown;
             }
 
             if (configuration.additiveSprintSpeed > 0)

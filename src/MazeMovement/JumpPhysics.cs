@@ -73,7 +73,7 @@ namespace MazeMovement
             {
                 if (stateProvider.CurrentSlipperySlope != null)
                 {
-                    if (stateProvider.CurrentSlipperySlope.Direction == SlipperySlopeBehaviour.SlopeDirection.UP)
+                    if (stateProvider.CurrentSlipperySlope.Direction == SlipperySlopeType.UP)
                     {
                         verticalVelocity = Vector3.up * config.jumpForce * GameCore.SLIPPERYSLOPE_UP_JUMP_MULTIPLIER;
                     }

@@ -60,7 +60,7 @@ namespace MazeMovement
 
             // If the push found no ground, the runner walked off an edge, so the push is undone
             // instead of snapping down.
-            if (grounded && !flags.HasFlags(CollisionFlags.Below))
+            if (grounded && !flags.HasFlag(CollisionFlags.Below))
             {
                 controller.Move(Vector3.up * extraVelocity * Time.deltaTime);
             }

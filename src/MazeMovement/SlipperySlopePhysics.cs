@@ -23,7 +23,7 @@ namespace MazeMovement
 
             if (currentSlope != null)
             {
-                if (currentSlope.Direction == SlipperySlopeBehaviour.SlopeDirection.UP)
+                if (currentSlope.Direction == SlipperySlopeType.UP)
                 {
                     speed = Mathf.MoveTowards(speed, GameCore.SLIPPERYSLOPE_UP_MIN_SPEED, (float)(GameCore.SLIPPERYSLOPE_UP_DECELLERATION * Time.deltaTime));
                 }

@@ -228,7 +228,7 @@ namespace MazeRuntime
 
             foreach (var pair in node)
             {
-                SegmentPath exit = s.GetPathById(pair.Key);
+                SegmentPath exit = s.GetPathById(node.GetPathUID(pair.Key));
                 BuildMaze(pair.Value, depth, exit, segmentToRuntime, segmentPathToAngle, segmentToObstacles, levelData);
             }
             return s;
@@ -297,7 +297,7 @@ namespace MazeRuntime
             bool shouldExit = false;
             foreach (var pair in segmentToRuntime[segment])
             {
-                SegmentPath p = segment.GetPathById(pair.Key);
+                SegmentPath p = segment.GetPathById(segmentToRuntime[segment].GetPathUID(pair.Key));
                 if (p == null)
                 {
                     Debug.Log(segment.name + " error!", segment.gameObject);
@@ -332,7 +332,7 @@ namespace MazeRuntime
             }
             foreach (var pair in segmentToRuntime[segment])
             {
-                SegmentPath p = segment.GetPathById(pair.Key);
+                SegmentPath p = segment.GetPathById(segmentToRuntime[segment].GetPathUID(pair.Key));
                 if (p == null)
                 {
                     Debug.Log(segment.name + " error!", segment.gameObject);

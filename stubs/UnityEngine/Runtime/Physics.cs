@@ -233,7 +233,8 @@ namespace UnityEngine
 			return Cast(ray.origin, ray.direction, radius, out hit, distance, layerMask);
 		}
 
-		/// The nearest non-trigger box on the layers in the mask that the ray, grown by the radius, meets.
+		/// The nearest non-trigger box on the layers in the mask that the ray, grown by the radius, meets;
+		/// a box the ray starts inside is not met.
 		static bool Cast(Vector3 origin, Vector3 direction, float radius, out RaycastHit hit, float distance, int layerMask)
 		{
 			hit = new RaycastHit { distance = float.MaxValue };
@@ -246,7 +247,7 @@ namespace UnityEngine
 				c.GetBox(out min, out max);
 				min -= grow;
 				max += grow;
-				float enter = 0, exit = distance;
+				float enter = float.NegativeInfinity, exit = distance;
 				int axisHit = -1;
 				bool miss = false;
 				for (int i = 0; i < 3 && !miss; i++)
@@ -258,7 +259,7 @@ namespace UnityEngine
 					exit = Math.Min(exit, t2);
 					miss = enter > exit;
 				}
-				if (miss || enter >= hit.distance) continue;
+				if (miss || enter < 0 || enter >= hit.distance) continue;
 				var normal = Vector3.zero;
 				if (axisHit >= 0) normal[axisHit] = dir[axisHit] > 0 ? -1 : 1;
 				hit = new RaycastHit { collider = c, distance = enter, point = origin + dir * enter, normal = normal };

@@ -117,6 +117,7 @@ namespace UnityEngine
 	public static class RenderSettings
 	{
 		public static float fogDensity;
+		public static Color fogColor;
 	}
 
 	public static class GL

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MazeMovement;
+using UnityEngine;
+
+namespace Player
+{
+	public static partial class Scenes
+	{
+		/// The run: the maze that the creator streams and the updater follows, the character spawner, the
+		/// camera rig following the runner, the sky, the speed lines and the scene's environment, and the
+		/// screens of a run (the pre-game phase, the music, the run itself, the win). Started straight
+		/// from the build order with nothing selected, it runs the first level, as from the engine's editor.
+		static void Runner()
+		{
+			if (LevelSelection.currentLevel == null) LevelSelection.SelectLevel(MazeRunner.AreaLibrary.GetAreas()[0].FirstLevel);
+			new GameObject("Fader").AddComponent<NGUIFader>();
+			new GameObject("Quality").AddComponent<Quality>();
+			new GameObject("SwipeManager") { tag = "SwipeManager" }.AddComponent<SwipeManager>();
+			new GameObject("DataTracker").AddComponent<DataTracker>();
+			new GameObject("GrieverChase") { tag = "GrieverChaseController" }.AddComponent<GrieverChaseController>();
+			new GameObject("CharacterSpawner") { tag = "CharacterSpawner" }.AddComponent<CharacterSpawner>();
+
+			var maze = new GameObject("Maze") { tag = "MazeCreator" };
+			var mazeConfig = maze.AddComponent<MazeConfiguration>();
+			maze.AddComponent<MazeRuntime.MazeCreator>().Set("configuration", mazeConfig);
+			maze.AddComponent<RuntimePlayerDataInjector>().Set("maze", maze.AddComponent<MazeUpdater>()).Set("configuration", mazeConfig);
+
+			var environment = new GameObject("Environment") { tag = "EnvironmentSettings" };
+			environment.AddComponent<EnvironmentSettings>().Set("looks", new[]
+			{
+				new EnvironmentSettings.ThemeLook { theme = MazeTheme.GLADE, fogColor = new Color(0.6f, 0.7f, 0.5f, 1) },
+				new EnvironmentSettings.ThemeLook { theme = MazeTheme.THE_NARROWS, fogColor = new Color(0.4f, 0.4f, 0.45f, 1) },
+			}).Set("lightSetups", new[] { Child(environment, "LightsLow"), Child(environment, "LightsHigh") });
+
+			var rig = new GameObject("CameraRig");
+			var camera = Child(rig, "Main Camera");
+			camera.tag = "MainCamera";
+			var controller = rig.AddComponent<CameraController>();
+			controller.camera = camera.AddComponent<Camera>();
+			var follow = Child(rig, "Follow").AddComponent<CameraFollowPlayer>();
+			var shake = Child(rig, "Shake").AddComponent<CameraShake>().Set("camera", controller.camera);
+			controller.Set("layers", new List<CameraLayer> { Child(rig, "FollowLayer").AddComponent<CameraLayer>().Set("behaviour", follow), Child(rig, "ShakeLayer").AddComponent<CameraLayer>().Set("behaviour", shake) });
+			Child(rig, "Skydome").AddComponent<Skydome>().Background = Child(rig, "Background");
+			var lines = Child(rig, "SpeedLines");
+			lines.AddComponent<SpeedLineParticles>().Set("particles", lines.AddComponent<ParticleSystem>());
+
+			var ui = new GameObject("UI Root");
+			ui.AddComponent<UICamera>();
+			ui.AddComponent<UIPanel>();
+			var dimming = Child(ui, "Dimming");
+			var dim = Child(dimming, "Dim").AddComponent<UITexture>();
+			Child(dim.gameObject, "Spinner").AddComponent<UIAnimationPlayer>();
+			dimming.AddComponent<DimmingApi>().Set("txtrDim", dim).Set("pnlPanel", dimming.AddComponent<UIPanel>());
+			var init = Child(ui, "Initialize").AddComponent<InitializeState>();
+			var labels = Child(init.gameObject, "Labels").AddComponent<UIPanel>();
+			var level = Child(labels.gameObject, "LevelLabel").AddComponent<UILabel>().Set("serializedText", new SerializedString { key = "runner_level" });
+			var section = Child(labels.gameObject, "SectionLabel").AddComponent<UILabel>();
+			var intro = Child(init.gameObject, "IntroCutscene");
+			var introAnimation = intro.AddComponent<Animation>();
+			introAnimation.clip = new AnimationClip { name = "runner_intro", length = 2.5f };
+			init.Set("uiAnimation", labels.gameObject.AddComponent<UIAnimationPlayer>()).Set("introCutscene", intro.AddComponent<GenericCutscene>().Set("animation", introAnimation).Set("cameraController", controller))
+				.Set("labelPanel", labels).Set("levelLabel", level).Set("sectionLabel", section).Set("messages", new MessageHook[0]);
+			var music = Child(ui, "StartMusic").AddComponent<RunnerGame.StartMusic>();
+			music.Set("music", music.gameObject.AddComponent<PlayMusic>().Set("music", Audio("runner_music")));
+			var game = Child(ui, "Game").AddComponent<RunnerGame.GameState>();
+			var win = Child(ui, "Win").AddComponent<WinState>();
+			var confirm = Child(win.gameObject, "WinConfirm");
+			Child(confirm, "WinConfirmLabel").AddComponent<UILabel>().Set("serializedText", new SerializedString { key = "runner_win_confirm" });
+			win.Set("confirmButton", confirm.AddComponent<UIButton>()).Set("lblTitle", Child(win.gameObject, "WinTitle").AddComponent<UILabel>())
+				.Set("randomizedVictoryTitles", new[] { "You made it back!", "The Glade is in sight!", "Out of the maze!" });
+			Screens(init, true, ("Next", music));
+			Screens(music, false, ("Next", game));
+			Screens(game, false, ("Win", win));
+
+			new GameObject("RunReport").AddComponent<RunReport>();
+		}
+
+		/// Sets a screen's transitions, as the scene file does.
+		static void Screens(InterfaceScreen screen, bool activeOnStart, params (string name, InterfaceScreen target)[] transitions)
+		{
+			screen.Set("activeOnStart", activeOnStart).Set("transitions", transitions.Select(t => new InterfaceScreen.Transition { eventName = t.name, target = t.target }).ToList());
+		}
+
+		/// Prints the run as it goes: the segments the maze builds and drops, the runner's spawn, lane
+		/// changes and states, the segments it enters, and how the run ends.
+		class RunReport : MonoBehaviour
+		{
+			readonly HashSet<Segment> segments = new HashSet<Segment>();
+
+			static void Print(string text, params object[] args) { Console.WriteLine("  [{0:0.00}s] {1}", Time.time, string.Format(text, args)); }
+
+			void Awake()
+			{
+				GlobalEvents.Subscribe<RunnerSpawnedEvent>(e =>
+				{
+					Print("runner spawned");
+					var state = e.runner.GetComponent<CharacterStateProvider>();
+					state.onStateChanged += OnStateChanged;
+					e.runner.GetComponent<MazeView>().onLaneSwitched += dir => Print("runner moves {0} to lane {1}", dir > 0 ? "right" : "left", e.runner.GetComponent<MazeView>().currentLane.id);
+				});
+				GlobalEvents.Subscribe<RunnerBeginEvent>(e => Print("run begins: level {0} of {1}, try {2}", e.levelData.level.LevelName.Value, e.area.AreaName.text, e.attempt + 1));
+				GlobalEvents.Subscribe<RunnerProgressUpdateEvent>(e => Print("runner enters a segment {0:0} m into the level", e.distanceInLevel));
+				GlobalEvents.Subscribe<RunnerEndEvent>(e => Print("run ends: {0}; tries {1}, wins {2}", e.result, LevelSelection.currentLevelData.numberOfTries, LevelSelection.currentLevelData.numberOfWins));
+			}
+
+			CharacterState last = (CharacterState)(-1);
+
+			void OnStateChanged(CharacterState state)
+			{
+				if (state != last) Print("runner {0}", state);
+				last = state;
+			}
+
+			void Update()
+			{
+				foreach (Segment s in FindObjectsOfType(typeof(Segment)).Cast<Segment>().Where(s => segments.Add(s)))
+					Print("segment built: {0} of {1} at {2:0} m", s.name.Replace("(Clone)", ""), s.runtimeHazardIdentifier, s.entryDistance);
+				foreach (var s in segments.Where(s => s == null).ToList())
+				{
+					segments.Remove(s);
+					Print("segment dropped behind the runner");
+				}
+			}
+		}
+	}
+}

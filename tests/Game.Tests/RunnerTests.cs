@@ -1,0 +1,131 @@
+using MazeMovement;
+using MazeRunner;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class RunnerTests
+	{
+		static Level Tutorial { get { return AreaLibrary.GetAreas()[0].FirstLevel; } }
+
+		/// Starts the run of the tutorial as the game opens it and runs to the start signal.
+		static GameObject Run()
+		{
+			Game.Fresh();
+			LevelSelection.SelectLevel(Tutorial);
+			Engine.Start("Runner");
+			bool begun = false;
+			GlobalEvents.Subscribe<RunnerBeginEvent>(e => begun = true);
+			Assert.True(Engine.RunUntil(() => begun, 10));
+			return Object.FindObjectOfType<MazeView>().gameObject;
+		}
+
+		/// A finger down mid-screen, moved by (dx, dy) and lifted on the next frame; (0, 0) is a tap.
+		static void Touch(float dx, float dy)
+		{
+			Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+			Input.Press(KeyCode.Mouse0);
+			Engine.Step();
+			Input.mousePosition += new Vector3(dx, dy, 0);
+			Input.Release(KeyCode.Mouse0);
+			Engine.Step();
+			Engine.Step();
+		}
+
+		static void Wait(float seconds) { Engine.RunUntil(() => false, seconds); }
+
+		[Fact]
+		public void ATutorialRunToItsEndIsAWinThatTheNextStartSees()
+		{
+			Game.Fresh();
+			LevelSelection.SelectLevel(Tutorial);
+			Engine.Start("Runner");
+			RunnerEndEvent end = null;
+			GlobalEvents.Subscribe<RunnerEndEvent>(e => end = e);
+			Assert.True(Engine.RunUntil(() => end != null, 30));
+			Assert.Equal(RunnerEndEvent.RESULT.WIN, end.result);
+			Assert.True(Object.FindObjectOfType<WinState>().IsActive);
+
+			// Written out as the next scene's save sync does, then read by a new start.
+			SaveImplementation.Save();
+			PlayerPrefs.Save();
+			Game.Restart();
+			var data = SaveState.LoadLevelData(SaveState.GetCurrentUserID(), Tutorial);
+			Assert.Equal(1, data.numberOfTries);
+			Assert.Equal(1, data.numberOfWins);
+		}
+
+		[Fact]
+		public void SwipesMoveTheRunnerAcrossTheSegmentsLanesAndNoFurther()
+		{
+			var runner = Run();
+			var view = runner.GetComponent<MazeView>();
+			Touch(200, 0);
+			Touch(200, 0);
+			Assert.Equal(1, view.currentLane.id);
+			Touch(-200, 0);
+			Touch(-200, 0);
+			Touch(-200, 0);
+			Assert.Equal(-1, view.currentLane.id);
+			Wait(0.5f);
+			Assert.InRange(runner.transform.position.x, -2.05f, -1.95f);
+		}
+
+		[Fact]
+		public void ARunnerJumpsOnlyFromTheGroundAndSlidesOnWhileCoverIsLow()
+		{
+			var runner = Run();
+			var state = runner.GetComponent<CharacterStateProvider>();
+			var controller = runner.GetComponent<CharacterController>();
+			Touch(0, 200);
+			Assert.Equal(CharacterState.jumpingUp, state.state);
+			Wait(0.2f);
+			float height = runner.transform.position.y;
+			Touch(0, 200);
+			Wait(0.1f);
+			Assert.True(runner.transform.position.y < height + 0.5f);
+			Assert.True(Engine.RunUntil(() => state.state == CharacterState.running, 2));
+			Assert.InRange(runner.transform.position.y, -0.01f, 0.01f);
+
+			// Cover from just ahead for 12 m, too low to stand under but not to slide under.
+			var cover = new GameObject("Cover").AddComponent<BoxCollider>();
+			cover.center = runner.transform.position + new Vector3(0, 1.5f, 7);
+			cover.size = new Vector3(6, 0.6f, 12);
+			Touch(0, -200);
+			Assert.Equal(CharacterState.sliding, state.state);
+			Assert.True(controller.height < 1f);
+			Wait(1f);
+			Assert.Equal(CharacterState.sliding, state.state);
+			Assert.True(Engine.RunUntil(() => state.state == CharacterState.running, 1));
+			Assert.True(runner.transform.position.z > cover.center.z + 5);
+			Assert.True(controller.height > 1.5f);
+		}
+
+		[Fact]
+		public void TapsSprintUntilStaminaRunsOutAndAgainOnlyOnceItHasPartlyCome_back()
+		{
+			var runner = Run();
+			var config = runner.GetComponent<RunnerConfiguration>();
+			var state = runner.GetComponent<CharacterStateProvider>();
+			// Held in place, as the pre-game phase does, so the run lasts.
+			runner.GetComponent<MazeTraveller>().enabled = false;
+			Touch(0, 0);
+			Assert.Equal(CharacterState.sprinting, state.state);
+			Assert.True(config.additiveSprintSpeed > 0);
+			Assert.True(Engine.RunUntil(() =>
+			{
+				if (Time.frameCount % 6 == 0) Touch(0, 0);
+				return config.staminaValue <= 0;
+			}, 4));
+
+			Wait(1f);
+			float speed = config.additiveSprintSpeed;
+			Touch(0, 0);
+			Assert.True(config.additiveSprintSpeed <= speed);
+			Wait(1f);
+			Touch(0, 0);
+			Assert.True(config.additiveSprintSpeed > speed);
+		}
+	}
+}
