@@ -49,7 +49,33 @@ namespace Player
 				GladeEntrySegment(),
 				Runner(),
 				RunnerModel(),
-			};
+			}.Concat(GrieverChase()).ToList();
+		}
+
+		/// The griever chase: the griever that hangs back behind the runner and strikes at lanes, and the
+		/// triggers that start and end a chase. Its one-shot clips hold their last frame, as a strike or
+		/// sting waits for its clip's end.
+		static List<GameObject> GrieverChase()
+		{
+			var griever = Engine.Prefab("Griever");
+			var controller = griever.AddComponent<GrieverController>();
+			var animation = griever.AddComponent<Animation>();
+			animation.wrapMode = WrapMode.ClampForever;
+			griever.AddComponent<GrieverAnimator>().Set("controller", controller).Set("animation", animation);
+			griever.AddComponent<GrieverMovement>().Set("controller", controller);
+			griever.AddComponent<GrieverIndicator>().Set("controller", controller).Set("material", new Material((Shader)null));
+			return new List<GameObject> { griever, ChaseTrigger<GrieverChaseBeginTrigger>("GrieverChaseBegin"), ChaseTrigger<GrieverChaseEndTrigger>("GrieverChaseEnd") };
+		}
+
+		/// A trigger across the three lanes that the runner runs through.
+		static GameObject ChaseTrigger<T>(string name) where T : ObstacleBehaviour
+		{
+			var go = Engine.Prefab(name);
+			var box = go.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(6, 2, 1);
+			go.AddComponent<T>();
+			return go;
 		}
 
 		static GameObject Pickup<T>(string name, Pickup.Type type) where T : Pickup

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using MazeMovement;
 using UnityEngine;
 
@@ -72,9 +73,48 @@ namespace Player
 				.Set("randomizedVictoryTitles", new[] { "You made it back!", "The Glade is in sight!", "Out of the maze!" });
 			Screens(init, true, ("Next", music));
 			Screens(music, false, ("Next", game));
-			Screens(game, false, ("Win", win));
+			RunEnds(ui, controller, init, game, win);
 
 			new GameObject("RunReport").AddComponent<RunReport>();
+		}
+
+		/// What a run meets on its way to its end and after it: the objective monitor, the run's clock
+		/// and its time bonus, the griever chase's camera layer and health bar, the pause button, and the
+		/// screens that follow the run.
+		static void RunEnds(GameObject ui, CameraController cameraController, InitializeState init, RunnerGame.GameState game, WinState win)
+		{
+			init.gameObject.tag = "InitializeState";
+			new GameObject("LevelObjectiveMonitor") { tag = "LevelObjectiveMonitor" }.AddComponent<LevelObjectiveMonitor>();
+			new GameObject("TimedRunTracker") { tag = "TimedRunTracker" }.AddComponent<TimedRunTracker>();
+			new GameObject("TimeBonus") { tag = "TimeBonus" }.AddComponent<TimeBonus>();
+
+			var rig = cameraController.gameObject;
+			cameraController.camera.gameObject.AddComponent<CameraEvents>();
+			var layers = (List<CameraLayer>)typeof(CameraController).GetField("layers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cameraController);
+			layers.Insert(1, Child(rig, "GrieverChaseLayer").AddComponent<CameraLayer>().Set("behaviour", Child(rig, "GrieverChaseCamera").AddComponent<GrieverChaseCamera>()));
+
+			var chase = Child(ui, "GrieverChaseUI");
+			chase.AddComponent<UIPanel>();
+			chase.AddComponent<GrieverChaseUI>();
+			var block = Engine.Prefab("HealthBlock");
+			block.AddComponent<GrieverChaseHealthBarBlock>().Set("icon", block.AddComponent<UISprite>());
+			var bar = Child(chase, "HealthBar");
+			bar.AddComponent<GrieverChaseHealthBar>().Set("healthBlockPrefab", block).Set("iconGrid", Child(bar, "Icons").AddComponent<UIGrid>());
+
+			game.Set("pauseButton", Child(ui, "PauseButton").AddComponent<UIButton>());
+			Screens(game, false, ("Win", win));
+		}
+
+		/// The count from three to go that a run resumes after.
+		static GameObject CountDown()
+		{
+			var go = Engine.Prefab("CountDown");
+			go.tag = "CountDown";
+			var label = Engine.Prefab("CountDownLabel", go.transform).AddComponent<UILabel>();
+			go.AddComponent<MazeCountDown>().Set("label", label).Set("animation", label.gameObject.AddComponent<UIAnimationPlayer>())
+				.Set("three", new SerializedString { text = "3" }).Set("two", new SerializedString { text = "2" }).Set("one", new SerializedString { text = "1" })
+				.Set("go", new SerializedString { key = "runner_countdown_go" }).Set("countdownClip", Audio("countdown")).Set("goClip", Audio("countdown_go"));
+			return go;
 		}
 
 		/// Sets a screen's transitions, as the scene file does.

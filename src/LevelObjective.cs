@@ -12,21 +12,17 @@ public abstract class LevelObjective {
 	protected abstract void OnClear();
 	protected abstract void OnLevelEnd();
 
-	private bool completed;
-
 	/// <summary>
-	/// The getter reads the saved level data, while the setter compares against a private field, so
-	/// the two can disagree. Setting true fires Complete only on a false-to-true change of that
-	/// field.
+	/// Kept in the level data. Setting true fires Complete only on a false-to-true change.
 	/// </summary>
 	public bool Completed {
 		get {
 			return levelData.IsObjectiveCompleted(Identifier);
 		}
 		protected set {
-			if (completed != value) {
-				completed = value;
-				if( completed ) {
+			if (Completed != value) {
+				levelData.SetObjectiveCompleted(Identifier, value);
+				if( value ) {
 					Complete();
 				}
 			}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using MazeRunner;
-using SpaghettiMachine;
 using Goods;
 using System;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-using Localization;
+using static Localization;
 using MazeRunner;
 using Goods;
 

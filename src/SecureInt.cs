@@ -17,6 +17,8 @@ public struct SecureInt {
 		masked = value ^ key;
 	}
 
+	public int Value { get { return this; } }
+
 	public static implicit operator SecureInt(int value) {
 		return new SecureInt(value);
 	}

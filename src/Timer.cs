@@ -3,8 +3,9 @@ using UnityEngine;
 /// <summary>
 /// Counts time from its creation towards a duration; true while it runs. It counts game time,
 /// or with timescaled set real time that goes on when the game's time scale is lowered or frozen.
+/// A timer never set is one of no duration, already run out.
 /// </summary>
-public class Timer {
+public struct Timer {
 
 	private readonly float start;
 	private readonly bool unscaled;
@@ -14,7 +15,7 @@ public class Timer {
 	public Timer(float duration, bool timescaled = false) {
 		this.duration = duration;
 		unscaled = timescaled;
-		start = Now;
+		start = timescaled ? Time.unscaledTime : Time.time;
 	}
 
 	/// A game-time timer that has already run for the elapsed time.
@@ -34,6 +35,6 @@ public class Timer {
 	public float progress { get { return duration <= 0 ? 1 : Mathf.Clamp01(time / duration); } }
 
 	public static implicit operator bool(Timer timer) {
-		return timer != null && !timer.expired;
+		return !timer.expired;
 	}
 }

@@ -35,6 +35,19 @@ namespace MazeMovement
         public bool GrieverChaseActive { get { return CurrentGrieverChase != null; } }
         public SecureInt GrieverChaseLives { get; private set; }
 
+        /// <summary>
+        /// The lives a chase starts with: the game's default and the upgrade.
+        /// </summary>
+        public SecureInt GrieverChaseTotalLives
+        {
+            get { return GameCore.GRIEVERCHASE_DEFAULT_LIVES + (int)WalletHelper.GetUpgradeValue(WalletHelper.UpgradeTypes.GrieverLives); }
+        }
+
+        /// <summary>
+        /// Called each time the griever takes one of the runner's lives.
+        /// </summary>
+        public event Action GrieverLifeLost = () => { };
+
         public override Position data
         {
             get
@@ -88,12 +101,13 @@ namespace MazeMovement
         public void BeginGrieverChase(IGrieverChaseData chase)
         {
             CurrentGrieverChase = chase;
-            GrieverChaseLives = GameCore.GRIEVERCHASE_DEFAULT_LIVES;
+            GrieverChaseLives = GrieverChaseTotalLives;
         }
 
         public void TakeGrieverLife()
         {
             GrieverChaseLives = GrieverChaseLives - 1;
+            GrieverLifeLost();
         }
 
         public void StopGrieverChase()

@@ -14,6 +14,23 @@ namespace MazeMovement
             public Vector3 forward;
             public Vector3 right;
             public Vector3 laneOffset;
+
+            /// <summary>
+            /// A point given across (x), up (y) and along (z) the path from this place, in the world.
+            /// </summary>
+            public Vector3 TransformPoint(Vector3 local)
+            {
+                return position + right * local.x + Vector3.up * local.y + forward * local.z;
+            }
+
+            /// <summary>
+            /// A world point across (x), up (y) and along (z) the path from this place.
+            /// </summary>
+            public Vector3 InverseTransformPoint(Vector3 world)
+            {
+                Vector3 d = world - position;
+                return new Vector3(Vector3.Dot(d, right), d.y, Vector3.Dot(d, forward));
+            }
         }
 
         public abstract Position data { get; }

@@ -3,7 +3,7 @@ using System.Collections;
 
 using MazeRunner;
 
-using Localization;
+using static Localization;
 using Goods;
 
 namespace RunnerGame
