@@ -1,4 +1,4 @@
-// The prefabs the game loads by name (maze segments, pickups, the runner and its character's model), built in
+// The prefabs the game loads by name (maze segments, pickups, obstacles, the runner and its character's model), built in
 // code as the engine would load them from the project, and the bundled catalogues a scene hands to
 // Goods.Catalogues.
 using System;
@@ -49,7 +49,7 @@ namespace Player
 				GladeEntrySegment(),
 				Runner(),
 				RunnerModel(),
-			};
+			}.Concat(Hazards()).ToList();
 		}
 
 		static GameObject Pickup<T>(string name, Pickup.Type type) where T : Pickup
@@ -67,6 +67,7 @@ namespace Player
 			var go = Engine.Prefab(name);
 			go.AddComponent<Segment>().Set("_theme", MazeTheme.THE_NARROWS).Set("_laneRange", new LaneRange { min = -1, max = 1 })
 				.Set("_bounds", new Bounds(new Vector3(split ? 7.5f : 0, 0, 15), new Vector3(split ? 21 : 6, 4, 30)));
+			go.AddComponent<SpawnPickups>();
 			var paths = go.AddComponent<SegmentPathContainer>();
 			paths.mainPath = new SegmentPath(go.transform, Curve("Main", new Vector3(0, 0, 0), new Vector3(0, 0, 10), new Vector3(0, 0, 20), new Vector3(0, 0, 30)), false, "main");
 			var right = new SegmentPath(go.transform, Curve("Right", new Vector3(0, 0, 15), new Vector3(0, 0, 23), new Vector3(7, 0, 30), new Vector3(15, 0, 30)), false, "right");
@@ -111,6 +112,7 @@ namespace Player
 			view.Set("horizontalInput", horizontal).Set("stateProvider", physics);
 			go.AddComponent<RunnerAnimator>().Set("targetState", physics).Set("analogInput", analog).Set("mazeView", view).Set("config", config);
 			go.AddComponent<LocalEventSystem>();
+			RunnerPickups(go);
 			return go;
 		}
 
@@ -137,6 +139,68 @@ namespace Player
 			var system = steps.AddComponent<FootStepRayCastSystem>().Set("bones", bones).Set("footStep", footStep);
 			steps.AddComponent<FootStepSoundManager>().Set("footStepSystem", system);
 			return go;
+		}
+
+		/// What a pickup does to the runner for a while: the coin and clue magnets, each with the box it moves
+		/// ahead of the runner and its sound, and the power revive.
+		static void RunnerPickups(GameObject go)
+		{
+			var audio = Engine.Prefab("MagnetAudio");
+			audio.AddComponent<AudioPlayer>();
+			go.AddComponent<RunnerPickupCoinMagnet>().Set("pickupType", global::Pickup.Type.CoinMagnet).Set("magnetPrefab", MagnetBox("CoinMagnetBox"))
+				.Set("magnetAudio", Sound("coin_magnet")).Set("magnetAudioPlayerPrefab", audio);
+			go.AddComponent<RunnerPickupClueMagnet>().Set("pickupType", global::Pickup.Type.ClueMagnet).Set("magnetPrefab", MagnetBox("ClueMagnetBox"))
+				.Set("magnetAudio", Sound("clue_magnet")).Set("magnetAudioPlayerPrefab", audio);
+			go.AddComponent<RunnerPickupPowerRevive>().Set("pickupType", global::Pickup.Type.PowerRevive);
+			go.AddComponent<DebugPosition>();
+		}
+
+		static AudioAsset Sound(string name)
+		{
+			var sound = ScriptableObject.CreateInstance<AudioAsset>();
+			sound.name = name;
+			return sound;
+		}
+
+		static GameObject MagnetBox(string name)
+		{
+			var go = Engine.Prefab(name);
+			go.AddComponent<BoxCollider>().isTrigger = true;
+			go.AddComponent<Rigidbody>();
+			go.AddComponent<ForwardCollision>();
+			return go;
+		}
+
+		/// The pickups a crate gives and the obstacles the hazards place: the crate, the bats that make the
+		/// runner stumble and the box that shows a tutorial message while the runner is in it.
+		static IEnumerable<GameObject> Hazards()
+		{
+			yield return Pickup<PickupGem>("PickUp_Gem", global::Pickup.Type.Gem);
+			var sapphire = Pickup<PickupCoin>("PickUp_CoinSapphire", global::Pickup.Type.Coin_Blue);
+			sapphire.AddComponent<PickupMegaCoin>();
+			yield return sapphire;
+
+			var crate = Engine.Prefab("Crate");
+			crate.AddComponent<BoxCollider>().size = new Vector3(1.6f, 1.5f, 1);
+			var animation = crate.AddComponent<Animation>();
+			animation.clip = new AnimationClip { name = "crate_break" };
+			animation.playAutomatically = false;
+			var particles = Engine.Prefab("Splinters", crate.transform).AddComponent<ParticleSystem>();
+			crate.AddComponent<Crate>().Set("breakSound", Sound("crate_break")).Set("breakParticles", particles)
+				.Set("destroyer", crate.AddComponent<WaitAndDestroy>().Set("runOnStart", false));
+			yield return crate;
+
+			var bats = Engine.Prefab("Bats");
+			bats.AddComponent<BoxCollider>().size = new Vector3(1.6f, 1, 1);
+			bats.AddComponent<StumbleObject>();
+			yield return bats;
+
+			var message = Engine.Prefab("TutorialMessage");
+			var box = message.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(6, 3, 8);
+			message.AddComponent<TutorialMessageBehaviour>();
+			yield return message;
 		}
 
 		static CompoundCurve Curve(string name, params Vector3[] points)

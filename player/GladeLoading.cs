@@ -83,9 +83,10 @@ namespace Player
 			Console.WriteLine("  [{0:0.00}s] settings applied ({1}): ad cooldown {2} s (the game's default is {3} s)", Time.time,
 				PingServer.hasConnection ? "connected to the server" : "offline", (float)GameCore.AD_COOLDOWN, new GameCore.SerializedCore().adCooldown);
 			while (!syncSaveGame.Finished) yield return null;
-			Console.WriteLine("  [{0:0.00}s] save: {1}, tutorial won {2} times, {3} gems", Time.time,
+			Console.WriteLine("  [{0:0.00}s] save: {1}, tutorial won {2} times, {3} gems, {4} coins", Time.time,
 				SaveImplementation.sequence == 0 ? "none yet, a fresh profile" : "loaded (saved " + SaveImplementation.sequence + " times so far)",
-				SaveState.LoadLevelData(SaveState.GetCurrentUserID(), tutorial).numberOfWins, WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Gem));
+				SaveState.LoadLevelData(SaveState.GetCurrentUserID(), tutorial).numberOfWins, WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Gem),
+				WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin));
 		}
 	}
 }

@@ -75,6 +75,69 @@ namespace Player
 			Screens(game, false, ("Win", win));
 
 			new GameObject("RunReport").AddComponent<RunReport>();
+			RunnerPickups(ui, maze, controller.camera, game);
+		}
+
+		/// The run's pickups, hazards and tutorial prompts: the catalogues that price the pickups, the singletons
+		/// that fly a picked-up item to its counter and pay it into the wallet, the counters on the run's screen,
+		/// the tutorial message screen, the debug helpers, and the report of what is picked up and hit.
+		static void RunnerPickups(GameObject ui, GameObject maze, Camera mainCamera, RunnerGame.GameState game)
+		{
+			var init = new GameObject("LevelInitialization") { tag = "LevelInitialization" };
+			var catalogues = Child(init, "Catalogues").AddComponent<Goods.Catalogues>().Set("inventories", Assets.Catalogues());
+			catalogues.gameObject.tag = "Catalogues";
+			init.AddComponent<LevelInitialization>().Set("initializers", new List<Initializer> { catalogues, Child(init, "SyncSaveGame").AddComponent<SyncSaveGame>() });
+
+			var counters = Child(game.gameObject, "Counters");
+			var coins = Child(counters, "CoinCounter");
+			coins.transform.localPosition = new Vector3(-4, 2.5f, 10);
+			coins.AddComponent<CurrencyCounter>().Set("label", Child(coins, "CoinLabel").AddComponent<UILabel>()).Set("animationRoot", coins)
+				.Set("currencyCounterProvider", coins.AddComponent<CurrencyCounterProvider>());
+			var bars = new List<ResourceAnimation.ResourceAnimationBar>();
+			foreach (PickupAnimationType type in Enum.GetValues(typeof(PickupAnimationType)))
+			{
+				var bar = type == PickupAnimationType.GoldCoin || type == PickupAnimationType.SilverCoin ? coins : Child(counters, type + "Bar");
+				bar.transform.localPosition = new Vector3(-4 + 2 * bars.Count, 2.5f, 10);
+				bars.Add(new ResourceAnimation.ResourceAnimationBar { Bar = bar.transform, Resource = type });
+			}
+			var singletons = new GameObject("Singletons") { tag = "Singletons" };
+			singletons.AddComponent<ResourceAnimation>().Set("animationBars", bars.ToArray()).Set("uiCam", ui.AddComponent<Camera>())
+				.Set("coinCam", Child(mainCamera.gameObject, "CoinCamera").AddComponent<Camera>());
+			singletons.AddComponent<PickupMonetizer>();
+
+			var tutorial = Child(ui, "TutorialMessage");
+			var arrow = Child(tutorial, "ArrowParticle");
+			arrow.AddComponent<ParticleSystem>();
+			tutorial.AddComponent<TutorialMessageState>().Set("label", Child(tutorial, "TutorialLabel").AddComponent<UILabel>()).Set("ArrowParticle", arrow.transform)
+				.Set("DoubleArrowScale", Child(tutorial, "DoubleArrowScale")).Set("SingleArrowScale", Child(tutorial, "SingleArrowScale"));
+
+			maze.AddComponent<GhostPosition>();
+			new GameObject("DebugRunner").AddComponent<DebugRunner>();
+			new GameObject("PickupReport").AddComponent<PickupReport>().Set("tutorial", tutorial);
+		}
+
+		/// Prints what the runner picks up and hits, the wallet's coins as pickups are paid in, and the
+		/// tutorial prompts as they show and hide.
+		class PickupReport : MonoBehaviour
+		{
+			[SerializeField] private GameObject tutorial;
+			bool prompt;
+
+			static void Print(string text, params object[] args) { Console.WriteLine("  [{0:0.00}s] {1}", Time.time, string.Format(text, args)); }
+
+			void Awake()
+			{
+				GlobalEvents.Subscribe<RunnerPickupEvent>(e => Print("picked up: {0}", e.PickupType));
+				GlobalEvents.Subscribe<Goods.TransactionEvent>(e => Print("wallet: {0} coins, {1} gems", WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin), WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Gem)));
+				GlobalEvents.Subscribe<CrateBrokenEvent>(e => Print("crate broken"));
+				GlobalEvents.Subscribe<TutorialMessageEvent>(e => Print("tutorial prompt shown: {0}, arrow {1}", e.message, e.arrow));
+			}
+
+			void Update()
+			{
+				if (prompt && !tutorial.activeSelf) Print("tutorial prompt hidden");
+				prompt = tutorial.activeSelf;
+			}
 		}
 
 		/// Sets a screen's transitions, as the scene file does.

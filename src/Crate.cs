@@ -16,15 +16,14 @@ public class Crate : Breakable
 
         GlobalEvents.Invoke(new CrateBrokenEvent());
 
-        // Two independent rolls, so a crate can give none, one or both items. The prefab names are
-        // kept as they stand next to their odds constants.
+        // Two independent rolls, so a crate can give none, one or both items.
         if (UnityEngine.Random.value < MazeRunner.GameCore.CRATE_GEM_ODDS)
         {
-            toAward.Enqueue("PickUp_CoinSapphire");
+            toAward.Enqueue("PickUp_Gem");
         }
         if (UnityEngine.Random.value < MazeRunner.GameCore.CRATE_MEGA_COIN_ODDS)
         {
-            toAward.Enqueue("PickUp_Gem");
+            toAward.Enqueue("PickUp_CoinSapphire");
         }
 
         StartCoroutine(AwardPickups());

@@ -7,4 +7,11 @@ using System;
 public struct LaneRange {
 	public int min;
 	public int max;
+
+	/// <summary>
+	/// How many lanes the range holds.
+	/// </summary>
+	public int width {
+		get { return max - min + 1; }
+	}
 }

@@ -29,6 +29,11 @@ namespace MazeMovement
         public SecureFloat sprintSpeedMinInterval = 0.5f;
         public SecureFloat staminaRegenerationMinimum = 0.3f;
         public SecureFloat characterTimeAid = 0f;
+        /// <summary>
+        /// How far ahead of the runner, and how high, the coin magnet's box reaches.
+        /// </summary>
+        public SecureFloat coinMagnetRange = 10f;
+        public SecureFloat coinMagnetHeight = 3f;
 
         public SecureFloat additiveSprintSpeed = 0f;
         public SecureFloat staminaValue = 1f;
@@ -42,6 +47,11 @@ namespace MazeMovement
         public SecureFloat sprintMaxSpeedIncrease { get { return GameCore.RUNNER_SPEED * GameCore.SPRINT_SPEED_MAX_BOOST_MIN; } }
         public SecureFloat staminaDepletionDuration { get { return GameCore.STAMINA_DEPLETION_MIN; } }
         public SecureFloat staminaRegenerationDuration { get { return GameCore.STAMINA_REGEN_DURATION; } }
+        /// <summary>
+        /// The settings' shortest magnet and power revive, lengthened by the player's upgrades.
+        /// </summary>
+        public SecureFloat coinMagnetDuration { get { return GameCore.COIN_MAGNET_DURATION_MIN + WalletHelper.GetUpgradeValue(WalletHelper.UpgradeTypes.CoinMagnet); } }
+        public SecureFloat powerReviveDuration { get { return GameCore.POWERREVIVE_DURATION_MIN + WalletHelper.GetUpgradeValue(WalletHelper.UpgradeTypes.PowerRevive); } }
         /// <summary>
         /// The sprint speed added in a tube, so that the runner slides at the tube speed.
         /// </summary>

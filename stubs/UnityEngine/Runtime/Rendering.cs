@@ -177,6 +177,7 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
+		public void Emit(int count) { }
 	}
 
 	public class ParticleEmitter : Component
