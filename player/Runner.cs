@@ -166,6 +166,37 @@ namespace Player
 
 			game.Set("pauseButton", Child(ui, "PauseButton").AddComponent<UIButton>());
 			Screens(game, false, ("Win", win));
+			new GameObject("RunEndReport").AddComponent<RunEndReport>();
+		}
+
+		/// Prints the run's objective as it starts and completes, the griever's chase, strikes and
+		/// stings, the runner's deaths and revives, and what a won run's time left is worth.
+		class RunEndReport : MonoBehaviour
+		{
+			GrieverController.GrieverMode? mode;
+
+			static void Print(string text, params object[] args) { Console.WriteLine("  [{0:0.00}s] {1}", Time.time, string.Format(text, args)); }
+
+			void Awake()
+			{
+				GlobalEvents.Subscribe<ObjectiveStartedEvent>(e => Print("objective: {0}", e.Objective.story.Value));
+				GlobalEvents.Subscribe<ObjectiveCompletedEvent>(e => Print("objective completed: {0}", e.Objective.assignment.Value));
+				GlobalEvents.Subscribe<RunnerDiedEvent>(e => Print("runner died: {0}", e.reason));
+				GlobalEvents.Subscribe<RunnerReviveEvent>(e => Print("runner revived: {0}, {1} gems", e.method, e.cost));
+				GlobalEvents.Subscribe<RunnerEndEvent>(e =>
+				{
+					var bonus = FindObjectOfType<TimeBonus>();
+					if (e.result == RunnerEndEvent.RESULT.WIN) Print("time left {0:0.00} s, worth {1} coins; best before {2:0.00} s", bonus.TimeRemaining, bonus.BonusProduct.Benefit.GetCurrency("coin"), PersonalBestTime.GetPersonalBestForLevel(LevelSelection.currentLevel));
+				});
+			}
+
+			void Update()
+			{
+				var griever = FindObjectOfType<GrieverController>();
+				var now = griever == null ? (GrieverController.GrieverMode?)null : griever.Mode;
+				if (now != mode) Print(now == null ? "griever gone" : "griever: {0}", now);
+				mode = now;
+			}
 		}
 
 		/// The count from three to go that a run resumes after.
