@@ -232,7 +232,7 @@ public class RevivePopup : GUIInterfaceScreen
 		{
 			Product revive = new Product("revive");
 			revive.Identifier = "spend gems on revive";
-			revive.Cost.Currency.Add(WalletHelper.CurrencyTypes.Gem,(float)currentCost);
+			revive.Cost.Currency.Add(WalletHelper.currencyStrings[WalletHelper.CurrencyTypes.Gem],(float)currentCost);
 			
 			// The countdown stops while the purchase runs so it cannot cancel mid-purchase.
 			StopCoroutine("doCountDown");
