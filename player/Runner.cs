@@ -183,11 +183,13 @@ namespace Player
 				GlobalEvents.Subscribe<ObjectiveCompletedEvent>(e => Print("objective completed: {0}", e.Objective.assignment.Value));
 				GlobalEvents.Subscribe<RunnerDiedEvent>(e => Print("runner died: {0}", e.reason));
 				GlobalEvents.Subscribe<RunnerReviveEvent>(e => Print("runner revived: {0}, {1} gems", e.method, e.cost));
-				GlobalEvents.Subscribe<RunnerEndEvent>(e =>
-				{
-					var bonus = FindObjectOfType<TimeBonus>();
-					if (e.result == RunnerEndEvent.RESULT.WIN) Print("time left {0:0.00} s, worth {1} coins; best before {2:0.00} s", bonus.TimeRemaining, bonus.BonusProduct.Benefit.GetCurrency("coin"), PersonalBestTime.GetPersonalBestForLevel(LevelSelection.currentLevel));
-				});
+				GlobalEvents.Subscribe<RunnerEndEvent>(OnRunnerEnd);
+			}
+
+			void OnRunnerEnd(RunnerEndEvent e)
+			{
+				var bonus = FindObjectOfType<TimeBonus>();
+				if (e.result == RunnerEndEvent.RESULT.WIN) Print("time left {0:0.00} s, worth {1} coins; best before {2:0.00} s", bonus.TimeRemaining, bonus.BonusProduct.Benefit.GetCurrency("coin"), PersonalBestTime.GetPersonalBestForLevel(LevelSelection.currentLevel));
 			}
 
 			void Update()
