@@ -48,6 +48,9 @@ namespace UnityEngine
 		public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.white; }
 		public void SetColor(string property, Color value) { colors[property] = value; }
 		public bool SetPass(int pass) { return true; }
+
+		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+		public void SetTextureOffset(string property, Vector2 offset) { offsets[property] = offset; }
 	}
 
 	public class Mesh : Object { }
@@ -224,5 +227,6 @@ namespace UnityEngine
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
 		public void Call(string methodName, params object[] args) { }
+		public T Call<T>(string methodName, params object[] args) { return default(T); }
 	}
 }
