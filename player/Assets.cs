@@ -12,7 +12,7 @@ namespace Player
 	public static class Assets
 	{
 		/// The catalogue files under src/Resources/Goods, one a subject.
-		public static readonly string[] CatalogueSubjects = { "upgrades", "pickups", "goodies", "areas" };
+		public static readonly string[] CatalogueSubjects = { "upgrades", "pickups", "goodies", "areas", "gifts" };
 
 		static List<GameObject> prefabs;
 
@@ -44,7 +44,16 @@ namespace Player
 				Pickup<PickupGem>("Gem", global::Pickup.Type.Gem),
 				Segment("StraightSegment", false),
 				Segment("SplitSegment", true),
+				Runner(),
 			};
+		}
+
+		/// A runner's model (the characters' prefab): its idle animation and nothing to draw.
+		static GameObject Runner()
+		{
+			var go = Engine.Prefab("Runner");
+			go.AddComponent<Animation>().clip = new AnimationClip { name = "Idle" };
+			return go;
 		}
 
 		static GameObject Pickup<T>(string name, Pickup.Type type) where T : Pickup

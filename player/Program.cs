@@ -1,7 +1,9 @@
 // The start: does the engine's part and no more. It keeps the scene build order, builds each scene's
 // objects as the engine would load them, runs frames with a fixed simulated delta and prints what happens.
 // While standard input is open, frames keep to real time, so that a person can type a tap ("tap", or
-// "tap NAME" for a named button) while a scene plays; with no input left the frames run as fast as they can.
+// "tap NAME" for a named button or thing), a swipe ("swipe X1 Y1 X2 Y2") or text for the on-screen keyboard
+// ("type TEXT") while a scene plays; with no input left the frames run as fast as they can. An argument
+// names the scene to start at.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -17,6 +19,8 @@ namespace Player
 		const float SceneTimeLimit = 600;
 
 		static readonly ConcurrentQueue<string> typed = new ConcurrentQueue<string>();
+		/// Where a finger that swipes is on the frames to come.
+		static readonly Queue<Vector3> drag = new Queue<Vector3>();
 		static volatile bool inputOpen = true;
 
 		public static int Main(string[] args)
@@ -32,8 +36,10 @@ namespace Player
 			}
 			new Thread(ReadInput) { IsBackground = true }.Start();
 			GlobalEvents.Subscribe<NUFEvent>(e => Console.WriteLine("  [{0:0.00}s] new user flow: {1}", Time.time, e.state), true);
+			GlobalEvents.Subscribe<Goods.TransactionEvent>(e => Console.WriteLine("  [{0:0.00}s] {1} ({2}): wallet {3} coins, {4} gems", Time.time, e.Product.Identifier,
+				e.Product.Subject, WalletHelper.Wallet.GetCurrency("coin"), WalletHelper.Wallet.GetCurrency("gem")), true);
 			Scenes.Install();
-			Engine.Start();
+			Engine.Start(args.Length > 0 ? args[0] : null);
 			float fader = NGUIFader.alpha;
 			var shown = new Dictionary<UILabel, string>();
 			var clock = Stopwatch.StartNew();
@@ -47,9 +53,9 @@ namespace Player
 					else if (now != fader && (fader == 0 || fader == 1)) Console.WriteLine("  [{0:0.00}s] screen fading from alpha {1}", Time.time, fader);
 					fader = now;
 					PrintLabels(shown);
-					Input.Release(KeyCode.Mouse0);
+					NextFrame();
 					string line;
-					while (typed.TryDequeue(out line)) Tap(line.Trim());
+					while (typed.TryDequeue(out line)) Command(line.Trim());
 					int wait = (int)(Time.unscaledTime * 1000 - clock.ElapsedMilliseconds);
 					if (inputOpen && wait > 0) Thread.Sleep(wait);
 					return Application.loadedLevel != scene;
@@ -87,7 +93,33 @@ namespace Player
 			}
 		}
 
-		/// A tap on the screen; it lands on the named button, or on the one button there is.
+		/// Moves a swiping finger on, or lifts the finger that tapped; once a frame, before the typed lines.
+		public static void NextFrame()
+		{
+			if (drag.Count > 0) Input.mousePosition = drag.Dequeue();
+			else Input.Release(KeyCode.Mouse0);
+		}
+
+		/// A typed line: a tap, a swipe or text for the on-screen keyboard.
+		public static void Command(string line)
+		{
+			string[] words = line.Split(' ');
+			if (words[0] == "swipe" && words.Length == 5) Swipe(new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0), new Vector3(float.Parse(words[3]), float.Parse(words[4]), 0));
+			else if (words[0] == "type") TouchScreenKeyboard.Type(line.Substring(4).Trim(), true);
+			else Tap(line);
+		}
+
+		/// A finger put down on the first point, moved to the second over a few frames and lifted.
+		static void Swipe(Vector3 from, Vector3 to)
+		{
+			Console.WriteLine("  [{0:0.00}s] swipe from ({1}, {2}) to ({3}, {4})", Time.time, from.x, from.y, to.x, to.y);
+			Input.mousePosition = from;
+			Input.Press(KeyCode.Mouse0);
+			for (int i = 1; i <= 4; i++) drag.Enqueue(Vector3.Lerp(from, to, i / 4f));
+		}
+
+		/// A tap on the screen; it lands on the named button, or on the one button there is, or where
+		/// the named thing is seen.
 		static void Tap(string line)
 		{
 			if (line != "tap" && !line.StartsWith("tap ")) return;
@@ -95,6 +127,8 @@ namespace Player
 			Input.Press(KeyCode.Mouse0);
 			var buttons = UnityEngine.Object.FindObjectsOfType(typeof(UIButton));
 			var target = name != "" ? GameObject.Find(name) : buttons.Length == 1 ? ((UIButton)buttons[0]).gameObject : null;
+			var thing = target == null || target.GetComponent<UIButton>() != null ? null : target.GetComponentInChildren<Collider>();
+			Input.mousePosition = thing == null ? Vector3.zero : Camera.main.WorldToScreenPoint(thing.bounds.center);
 			Console.WriteLine("  [{0:0.00}s] tap{1}", Time.time, target == null ? "" : " on " + target.name);
 			if (target != null) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -5,6 +6,9 @@ using UnityEngine;
 /// The asset listing every character, in the order they are shown.
 /// </summary>
 public class CharacterAssetLibrary : ScriptableObject {
+
+	/// Each runner's stats by its asset name, as the config gives them.
+	public static Hashtable stats = new Hashtable();
 
 	[SerializeField] private List<CharacterAsset> characters = new List<CharacterAsset>();
 

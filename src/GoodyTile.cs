@@ -62,10 +62,12 @@ public class GoodyTile : ShopTile
 	
 	void OnEnable () {
 		IapWrapper.onStoreInitialized += UpdateDisplay;
+		BuyButton.onClick += OnBuyButtonClick;
 	}
 	
 	void OnDisable () {
 		IapWrapper.onStoreInitialized -= UpdateDisplay;
+		BuyButton.onClick -= OnBuyButtonClick;
 	}
 
 	IEnumerator UpdateLater()

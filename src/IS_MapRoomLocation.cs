@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using MazeRunner;
-using Localization;
+using static Localization;
 using Popups;
 
 
@@ -165,6 +165,7 @@ public class IS_MapRoomLocation : IS_GladeLocation {
 		
 	//enqueue an area to be unlocked on activation
 	public void RegisterForUnlock(Area a) {
+		a.unlocked = true;
 		scheduledUnlocks.Enqueue(a);
 	}
 
@@ -190,6 +191,7 @@ public class IS_MapRoomLocation : IS_GladeLocation {
 	protected override void Activate() {
 		base.Activate();
 		closing = false;
+		areaLibrary.AreasToUnlock().ForEach(RegisterForUnlock);
 		// Started by name so it can be found by string, unlike the reference-started coroutines.
 		StartCoroutine("ActivateImpl");
 		GlobalEvents.Invoke(new NUFEvent(NUFState.MAP_ROOM));

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Localization;
+using static Localization;
 using MazeRunner;
 using System.Collections;
 using System.Collections.Generic;

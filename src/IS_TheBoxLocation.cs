@@ -169,7 +169,7 @@ public class IS_TheBoxLocation : IS_GladeLocation
         while (hasPopup) {
             yield return null;
         }
-        dailyPanel.GetComponentInChildren<DailyScreenVisual>().ClaimPrize();
+        dailyPanel.GetComponentInChildren<DailyScreenVisualOld>().ClaimPrize();
     }
 
     public void PlayVideoForCurrency() {

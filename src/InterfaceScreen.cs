@@ -63,15 +63,16 @@ public class InterfaceScreen : MonoBehaviour {
 	}
 
 	protected void SendEvent(string eventName) {
+		if (!IsActive) {
+			return;
+		}
 		Transition transition = transitions.Find(t => t.eventName == eventName);
 		if (transition == null) {
 			Debug.LogWarning(name + " has no transition for " + eventName);
 			return;
 		}
-		if (IsActive) {
-			IsActive = false;
-			Deactivate();
-		}
+		IsActive = false;
+		Deactivate();
 		transition.target.Enter();
 	}
 }

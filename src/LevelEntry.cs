@@ -1,5 +1,5 @@
 using UnityEngine;
-using Localization;
+using static Localization;
 
 /// <summary>
 /// One row in the level list showing the number, name, coin progress and an optional reset.

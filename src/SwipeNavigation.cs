@@ -71,7 +71,7 @@ public class SwipeNavigation : MonoBehaviour
 		
 		// Tracking ends when the handle is released or the finger leaves the bounds, whichever
 		// comes first.
-		while (handle && b.Contains(lastPos.InvertScreenY()))
+		while (handle && rect.Contains(lastPos.InvertScreenY()))
 		{
 			lastPos = handle.lastPosition;
 			yield return null;

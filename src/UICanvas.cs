@@ -6,7 +6,7 @@ using UnityEngine;
 public class UICanvas : MonoBehaviour {
 
 	/// The world position of a screen point, on the canvas.
-	public Vector3 CalculatePosition(Vector2 screenPosition) {
+	public Vector2 CalculatePosition(Vector2 screenPosition) {
 		return transform.TransformPoint(new Vector3(screenPosition.x - Screen.width * 0.5f, screenPosition.y - Screen.height * 0.5f, 0f));
 	}
 }

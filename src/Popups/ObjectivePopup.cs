@@ -1,4 +1,4 @@
-using Localization;
+using static Localization;
 using Popups;
 using System;
 using System.Collections;

@@ -30,7 +30,27 @@ namespace Game.Tests
 			SaveState.ResetAllData();
 			WalletHelper.ResetAllData();
 			foreach (var (type, field) in caches) type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			IS_GladeOverview.ResetAllData();
+			IS_GladeOverview.ReturnToGladeAfterRun = false;
+			typeof(IS_GladeNavigator).GetField("firstRun", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+			DailyGiftManager.NeedToShowFailure = false;
 			Player.Scenes.Install();
+		}
+
+		/// A save where the tutorial is won: its level won with the clue found, and the run's coins
+		/// and clue in the wallet.
+		public static void TutorialWon(int coins = 100)
+		{
+			var tutorial = MazeRunner.AreaLibrary.GetAreas()[0].Levels[0];
+			var data = SaveState.LoadLevelData(SaveState.GetCurrentUserID(), tutorial);
+			data.numberOfTries = data.numberOfWins = 1;
+			data.Pickup<PickupClue>(0, 0);
+			SaveState.SaveLevelData(SaveState.GetCurrentUserID(), data);
+			var run = new Goods.Product("tutorial");
+			run.Benefit.Currency["coin"] = (float)coins;
+			run.Benefit.Currency["clue"] = 1f;
+			run.Benefit.Achievements["clue"] = 1f;
+			WalletHelper.Wallet.Gift(run);
 		}
 
 		/// Starts at the scene and runs until the game asks for another one.

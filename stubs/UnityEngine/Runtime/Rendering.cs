@@ -74,6 +74,9 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60, nearClipPlane = 0.3f;
+		/// An orthographic camera (the interface's) sees orthographicSize units up from its centre at any depth.
+		public bool orthographic;
+		public float orthographicSize = 5;
 
 		public static Camera main
 		{
@@ -86,7 +89,8 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			var p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float x = p.x / (p.z * Tan * Aspect), y = p.y / (p.z * Tan);
+			float depth = orthographic ? orthographicSize : p.z * Tan;
+			float x = p.x / (depth * Aspect), y = p.y / depth;
 			return new Vector3((x + 1) * 0.5f * Screen.width, (y + 1) * 0.5f * Screen.height, p.z);
 		}
 
