@@ -14,7 +14,7 @@ namespace Player
 	public static class Assets
 	{
 		/// The catalogue files under src/Resources/Goods, one a subject.
-		public static readonly string[] CatalogueSubjects = { "upgrades", "pickups", "goodies", "areas" };
+		public static readonly string[] CatalogueSubjects = { "upgrades", "pickups", "goodies", "areas", "gifts" };
 
 		static List<GameObject> prefabs;
 

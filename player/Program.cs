@@ -1,9 +1,10 @@
 // The start: does the engine's part and no more. It keeps the scene build order, builds each scene's
 // objects as the engine would load them, runs frames with a fixed simulated delta and prints what happens.
 // While standard input is open, frames keep to real time, so that a person can type a tap ("tap", or
-// "tap NAME" for a named button) or swipe ("left", "right", "up", "down"; "sprint" is a tap that hits no button)
-// while a scene plays; with no input left the frames run as fast as they can. A scene named as the first
-// argument starts the game there.
+// "tap NAME" for a named button or thing), a swipe ("swipe X1 Y1 X2 Y2"; in a run "left", "right", "up",
+// "down", and "sprint" for a tap that hits no button) or text for the on-screen keyboard ("type TEXT") while
+// a scene plays; with no input left the frames run as fast as they can. An argument names the scene to
+// start at.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -19,6 +20,8 @@ namespace Player
 		const float SceneTimeLimit = 600;
 
 		static readonly ConcurrentQueue<string> typed = new ConcurrentQueue<string>();
+		/// Where a finger that swipes is on the frames to come.
+		static readonly Queue<Vector3> drag = new Queue<Vector3>();
 		static volatile bool inputOpen = true;
 
 		public static int Main(string[] args)
@@ -34,6 +37,8 @@ namespace Player
 			}
 			new Thread(ReadInput) { IsBackground = true }.Start();
 			GlobalEvents.Subscribe<NUFEvent>(e => Console.WriteLine("  [{0:0.00}s] new user flow: {1}", Time.time, e.state), true);
+			GlobalEvents.Subscribe<Goods.TransactionEvent>(e => Console.WriteLine("  [{0:0.00}s] {1} ({2}): wallet {3} coins, {4} gems", Time.time, e.Product.Identifier,
+				e.Product.Subject, WalletHelper.Wallet.GetCurrency("coin"), WalletHelper.Wallet.GetCurrency("gem")), true);
 			Scenes.Install();
 			Engine.Start(args.Length > 0 ? args[0] : null);
 			float fader = NGUIFader.alpha;
@@ -49,11 +54,9 @@ namespace Player
 					else if (now != fader && (fader == 0 || fader == 1)) Console.WriteLine("  [{0:0.00}s] screen fading from alpha {1}", Time.time, fader);
 					fader = now;
 					PrintLabels(shown);
-					if (swipeEnd != null) Input.mousePosition = swipeEnd.Value;
-					swipeEnd = null;
-					Input.Release(KeyCode.Mouse0);
+					NextFrame();
 					string line;
-					while (typed.TryDequeue(out line)) { Tap(line.Trim()); Swipe(line.Trim()); }
+					while (typed.TryDequeue(out line)) Command(line.Trim());
 					int wait = (int)(Time.unscaledTime * 1000 - clock.ElapsedMilliseconds);
 					if (inputOpen && wait > 0) Thread.Sleep(wait);
 					return Application.loadedLevel != scene;
@@ -70,22 +73,6 @@ namespace Player
 				Console.WriteLine("Game server stand-in stopped.");
 			}
 			return 0;
-		}
-
-		static readonly string[] swipes = { "left", "right", "up", "down", "sprint" };
-		static Vector3? swipeEnd;
-
-		/// A finger going down mid-screen and, for a swipe, moving a fifth of the screen's height that way
-		/// by the next frame, where it lifts.
-		static void Swipe(string line)
-		{
-			int i = Array.IndexOf(swipes, line);
-			if (i < 0) return;
-			float d = Screen.height * 0.2f;
-			Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-			Input.Press(KeyCode.Mouse0);
-			swipeEnd = Input.mousePosition + new Vector3(i == 0 ? -d : i == 1 ? d : 0, i == 2 ? d : i == 3 ? -d : 0, 0);
-			Console.WriteLine("  [{0:0.00}s] {1}", Time.time, line);
 		}
 
 		static void ReadInput()
@@ -107,7 +94,40 @@ namespace Player
 			}
 		}
 
-		/// A tap on the screen; it lands on the named button, or on the one button there is.
+		/// Moves a swiping finger on, or lifts the finger that tapped; once a frame, before the typed lines.
+		public static void NextFrame()
+		{
+			if (drag.Count > 0) Input.mousePosition = drag.Dequeue();
+			else Input.Release(KeyCode.Mouse0);
+		}
+
+		/// The runner's swipes a fifth of the screen's height from its middle, and the sprint's tap.
+		static readonly string[] directions = { "left", "right", "up", "down", "sprint" };
+
+		/// A typed line: a tap, a swipe or text for the on-screen keyboard.
+		public static void Command(string line)
+		{
+			string[] words = line.Split(' ');
+			int direction = Array.IndexOf(directions, line);
+			var middle = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+			float d = Screen.height * 0.2f;
+			if (direction >= 0) Swipe(middle, middle + new Vector3(direction == 0 ? -d : direction == 1 ? d : 0, direction == 2 ? d : direction == 3 ? -d : 0, 0));
+			else if (words[0] == "swipe" && words.Length == 5) Swipe(new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0), new Vector3(float.Parse(words[3]), float.Parse(words[4]), 0));
+			else if (words[0] == "type") TouchScreenKeyboard.Type(line.Substring(4).Trim(), true);
+			else Tap(line);
+		}
+
+		/// A finger put down on the first point, moved to the second over a few frames and lifted.
+		static void Swipe(Vector3 from, Vector3 to)
+		{
+			Console.WriteLine("  [{0:0.00}s] swipe from ({1}, {2}) to ({3}, {4})", Time.time, from.x, from.y, to.x, to.y);
+			Input.mousePosition = from;
+			Input.Press(KeyCode.Mouse0);
+			for (int i = 1; i <= 4; i++) drag.Enqueue(Vector3.Lerp(from, to, i / 4f));
+		}
+
+		/// A tap on the screen; it lands on the named button, or on the one button there is, or where
+		/// the named thing is seen.
 		static void Tap(string line)
 		{
 			if (line != "tap" && !line.StartsWith("tap ")) return;
@@ -115,6 +135,8 @@ namespace Player
 			Input.Press(KeyCode.Mouse0);
 			var buttons = UnityEngine.Object.FindObjectsOfType(typeof(UIButton));
 			var target = name != "" ? GameObject.Find(name) : buttons.Length == 1 ? ((UIButton)buttons[0]).gameObject : null;
+			var thing = target == null || target.GetComponent<UIButton>() != null ? null : target.GetComponentInChildren<Collider>();
+			Input.mousePosition = thing == null ? Vector3.zero : Camera.main.WorldToScreenPoint(thing.bounds.center);
 			Console.WriteLine("  [{0:0.00}s] tap{1}", Time.time, target == null ? "" : " on " + target.name);
 			if (target != null) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}

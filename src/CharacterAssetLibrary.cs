@@ -7,8 +7,8 @@ using UnityEngine;
 /// </summary>
 public class CharacterAssetLibrary : ScriptableObject {
 
-	/// The characters' stats table from the downloaded settings.
-	public static Hashtable stats;
+	/// Each runner's stats by its asset name, as the config gives them.
+	public static Hashtable stats = new Hashtable();
 
 	[SerializeField] private List<CharacterAsset> characters = new List<CharacterAsset>();
 
