@@ -138,6 +138,7 @@ namespace Player
 			view.Set("horizontalInput", horizontal).Set("stateProvider", physics);
 			go.AddComponent<RunnerAnimator>().Set("targetState", physics).Set("analogInput", analog).Set("mazeView", view).Set("config", config);
 			go.AddComponent<LocalEventSystem>();
+			go.AddComponent<RunnerDebugGUI>();
 			RunnerPickups(go);
 			return go;
 		}

@@ -34,6 +34,8 @@ namespace Player
 			Tagged<LevelInitialization>("LevelInitialization").Set("initializers", new List<Initializer> { catalogues, store });
 			Tagged<DailyGiftManager>("Dailies");
 			Tagged<SwipeManager>("SwipeManager");
+			new GameObject("CrossPromotion").AddComponent<RunMelriLorOnStart>();
+			new GameObject("SocialDebugger").AddComponent<UserData.SocialDebugger>();
 
 			var ui = new GameObject("UI Root");
 			ui.AddComponent<UICamera>();
@@ -235,17 +237,56 @@ namespace Player
 			Label(loggedOut, "LeaderboardLoggedOut", "leaderboard_logged_out");
 			var bonus = Child(loggedOut, "LoginBonus");
 			var scores = Child(board, "Scores");
+			scores.SetActive(false);
+			var loading = Child(board, "Loading");
+			board.AddComponent<UserData.SocialDisabler>();
+			var rows = Child(scores, "Rows");
+			var scoresDisplay = scores.AddComponent<UIBetterLeaderboard>().Set("leaderboardEntries", Enumerable.Range(0, 5).Select(i => LeaderboardRow(rows, i)).ToArray())
+				.Set("unavailableState", Label(scores, "LeaderboardUnavailable", "leaderboard_unavailable").gameObject).Set("visibleState", rows)
+				.Set("loadingState", Child(scores, "RowsLoading"));
 			var leaderboard = board.AddComponent<UILeaderboardsMaproom>();
 			leaderboard.Set("bonusContainer", bonus).Set("bonusLabel", Label(bonus, "LoginBonusLabel", "leaderboard_login_bonus"))
-				.Set("loginButton", Button(loggedOut, "LeaderboardLogin", "leaderboard_login")).Set("uiLeaderboard", scores.AddComponent<UILeaderboard>())
-				.Set("loggedOutState", loggedOut).Set("visibleState", scores).Set("loadingState", Child(board, "Loading"))
+				.Set("loginButton", Button(loggedOut, "LeaderboardLogin", "leaderboard_login")).Set("uiLeaderboard", board.AddComponent<UILeaderboard>().Set("leaderboard", scoresDisplay))
+				.Set("loggedOutState", loggedOut).Set("visibleState", scores).Set("loadingState", loading)
 				.Set("globalToggle", Child(scores, "Global").AddComponent<UIToggle>()).Set("friendsToggle", Child(scores, "Friends").AddComponent<UIToggle>())
 				.Set("panel", scores.AddComponent<UIDraggablePanel>());
+			board.AddComponent<LeaderboardReport>().states = new[] { loggedOut, scores, loading };
 
 			missions.Set("areaLibrary", MazeRunner.AreaLibrary.Instance).Set("button_back", Button(panel, "LevelsBack", "back"))
 				.Set("button_mapRoom", Button(panel, "LevelsMapRoom", "levels_map_room")).Set("button_run", Button(panel, "Run", "run"))
 				.Set("missionSelectMusic", Audio("levels_music")).Set("maproom", mapRoom).Set("uiLeaderboards", leaderboard).Set("messages", new MessageHook[0])
 				.Set("display", display);
+		}
+
+		/// Prints the state the leaderboard panel shows when it changes, and again after a login fails.
+		class LeaderboardReport : MonoBehaviour
+		{
+			public GameObject[] states;
+			string last;
+
+			void Awake() { UserData.SocialWrapper.OnUserAuthenticationFailed += Reprint; }
+
+			void OnDestroy() { UserData.SocialWrapper.OnUserAuthenticationFailed -= Reprint; }
+
+			void Reprint() { last = null; }
+
+			void Update()
+			{
+				var shown = states.FirstOrDefault(s => s.activeSelf);
+				string state = shown == null ? "no" : shown.name;
+				if (state != last) System.Console.WriteLine("  [{0:0.00}s] leaderboard panel shows its {1} state", Time.time, state);
+				last = state;
+			}
+		}
+
+		/// A leaderboard's row: the place, name, time left and picture of a player.
+		static UILeaderboardEntry LeaderboardRow(GameObject parent, int i)
+		{
+			var row = Child(parent, "LeaderboardRow" + i);
+			var time = Child(row, "Time").AddComponent<FormattedTimeDisplay>();
+			time.Set("lblMinutes", Label(time.gameObject, "Minutes")).Set("lblSeconds", Label(time.gameObject, "Seconds")).Set("lblHundredths", Label(time.gameObject, "Hundredths"));
+			return row.AddComponent<UILeaderboardEntry>().Set("rankLabel", Label(row, "Rank")).Set("nameLabel", Label(row, "Name")).Set("scoreDisplay", time)
+				.Set("pictureTexture", Child(row, "Picture").AddComponent<UITexture>());
 		}
 
 		/// A level's tile: its number, best time, lock and the clues found (seven pips).
@@ -288,7 +329,7 @@ namespace Player
 
 			var daily = Panel(box.gameObject, "DailyPanel");
 			var back = Button(daily, "DailyBack", "back");
-			var video = Button(daily, "WatchVideo", "daily_watch_video");
+			var video = Button(daily, "WatchVideo", "daily_watch_video").Set("analyticsId", "UI:Monetization:DailyWatchVideo").Set("analyticsType", GA_ButtonType.Monetization);
 			var screen = Child(daily, "DailyScreen").AddComponent<DailyScreenVisualOld>();
 			var normal = Child(screen.gameObject, "NormalElements");
 			var grandPrize = Child(screen.gameObject, "GrandPrizeElements");
@@ -438,6 +479,8 @@ namespace Player
 				return page;
 			}
 			var misc = Page<IS_SettingsMisc>("SettingsMisc", "settings_misc");
+			var moreGames = Button(misc.gameObject, "MoreGames", "settings_more_games");
+			moreGames.gameObject.AddComponent<MelriLorMoreGamesButton>().Set("menuButton", moreGames);
 			var sound = Child(misc.gameObject, "SoundNotice");
 			misc.gameObject.AddComponent<LabelOnSoundToggle>().Set("states", new[]
 			{

@@ -7,6 +7,7 @@ namespace Player
 		static void Splash()
 		{
 			new GameObject("Fader").AddComponent<NGUIFader>();
+			new GameObject("Analytics").AddComponent<GameAnalyticsEventSender>();
 			new GameObject("SplashScreen").AddComponent<SplashScreen>();
 		}
 	}

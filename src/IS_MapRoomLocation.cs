@@ -166,6 +166,7 @@ public class IS_MapRoomLocation : IS_GladeLocation {
 	//enqueue an area to be unlocked on activation
 	public void RegisterForUnlock(Area a) {
 		a.unlocked = true;
+		GlobalEvents.Invoke(new AreaUnlockedEvent(a.name));
 		scheduledUnlocks.Enqueue(a);
 	}
 

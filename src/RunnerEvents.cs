@@ -38,6 +38,11 @@ public class RunnerDiedEvent {
 
 	public readonly Reason reason;
 
+	/// What killed the runner, by name.
+	public string hazardName {
+		get { return reason.ToString(); }
+	}
+
 	public RunnerDiedEvent(Reason reason) {
 		this.reason = reason;
 	}

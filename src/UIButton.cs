@@ -14,6 +14,10 @@ public class UIButton : MonoBehaviour {
 	/// releases it.
 	public event Action<bool> onEnabledChanged = (enabled) => { };
 
+	/// What analytics hears of a tap: the id (none for an untracked button) and its kind.
+	[SerializeField] private string analyticsId;
+	[SerializeField] private GA_ButtonType analyticsType;
+
 	private readonly HashSet<object> disablers = new HashSet<object>();
 
 	public void RequestDisable(object requester) {
@@ -31,6 +35,7 @@ public class UIButton : MonoBehaviour {
 	/// Sent by the engine when the button is tapped.
 	private void OnClick() {
 		if (disablers.Count == 0) {
+			GlobalEvents.Invoke(new UIButtonEvent(analyticsId, analyticsType));
 			onClick();
 		}
 	}

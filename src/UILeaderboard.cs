@@ -1,23 +1,79 @@
 using System;
 using UnityEngine;
+using Sticky.GameServices;
 
 /// <summary>
-/// The scores of a level, for everyone or among friends. No leaderboard service is reachable, so
-/// a request to show one answers at once that none was loaded.
+/// Loads a level's global and friends leaderboards from the game server for the signed-in player,
+/// keeps the last few levels' boards, and shows one of them in its leaderboard display.
 /// </summary>
-public class UILeaderboard : MonoBehaviour {
+public class UILeaderboard : MonoBehaviour
+{
+    private const int CACHE_SIZE = 10;
 
-	public event Action<bool> LeaderboardLoaded = (success) => { };
+    /// <summary>
+    /// Both leaderboards of one level, kept together in the cache.
+    /// </summary>
+    public class CachedLeaderboardSet
+    {
+        public Leaderboard global;
+        public Leaderboard friends;
+    }
 
-	public void ShowLeaderboardByLevel(MazeRunner.Level level) {
-		LeaderboardLoaded(false);
-	}
+    [SerializeField] private UIBetterLeaderboard leaderboard;
 
-	public void ShowGlobalLeaderboard() {
-		LeaderboardLoaded(false);
-	}
+    public event Action<bool> LeaderboardLoaded = (success) => { };
 
-	public void ShowFriendsLeaderboard() {
-		LeaderboardLoaded(false);
-	}
+    private ObjectLoader loader;
+
+    protected void Awake()
+    {
+        loader = new ObjectLoader(CACHE_SIZE, LoadLeaderboards);
+    }
+
+    /// <summary>
+    /// Shows the level's boards, loading them unless cached; a set that failed to load is dropped
+    /// from the cache so the next request asks again.
+    /// </summary>
+    public void ShowLeaderboardByLevel(MazeRunner.Level level)
+    {
+        loader.Load(level.name, delegate(CachedLeaderboardSet set)
+        {
+            leaderboard.SetLeaderboard(UIBetterLeaderboard.LeaderboardType.Global, set.global);
+            leaderboard.SetLeaderboard(UIBetterLeaderboard.LeaderboardType.Friends, set.friends);
+            bool success = IsLoaded(set.global) && IsLoaded(set.friends);
+            if (!success) loader.Remove(level.name);
+            LeaderboardLoaded(success);
+        });
+    }
+
+    public void ShowGlobalLeaderboard()
+    {
+        leaderboard.SetType(UIBetterLeaderboard.LeaderboardType.Global);
+        LeaderboardLoaded(IsLoaded(leaderboard.CurrentLeaderboard));
+    }
+
+    public void ShowFriendsLeaderboard()
+    {
+        leaderboard.SetType(UIBetterLeaderboard.LeaderboardType.Friends);
+        LeaderboardLoaded(IsLoaded(leaderboard.CurrentLeaderboard));
+    }
+
+    private static bool IsLoaded(Leaderboard board)
+    {
+        return board != null && board.status == Leaderboard.Status.Loaded;
+    }
+
+    /// <summary>
+    /// Loads the global board, then the friends board, with the session's token.
+    /// </summary>
+    private void LoadLeaderboards(string levelName, Action<CachedLeaderboardSet> callback)
+    {
+        var set = new CachedLeaderboardSet
+        {
+            global = new Leaderboard("global", levelName),
+            friends = new Leaderboard("friends", levelName)
+        };
+        string token = UserData.SocialWrapper.CurrentApiToken;
+        set.global.Load(token, () => set.friends.Load(token, () => callback(set)));
+    }
 }

@@ -126,6 +126,7 @@ public abstract class UILeaderboards : MonoBehaviour
     private void OnLoginClicked()
     {
         State = LeaderboardState.Loading;
+        UserData.SocialWrapper.Login(delegate(bool success) { if (success) SocialLoginBonus.HandleFirstLoginBonus(); });
     }
 
     private void OnLoggedOut()

@@ -54,8 +54,8 @@ public class GameServer {
 		}
 	}
 
-	/// status.php: the Unix time; game_config: the file; user/load and user/connections: refused, as
-	/// no player is signed in to the social network the server would check them against.
+	/// status.php: the Unix time; game_config: the file; user/load, user/connections and the leaderboards:
+	/// refused, as no player is signed in to the social network the server would check them against.
 	private void Answer(HttpListenerContext context) {
 		int status = 200;
 		string text;
@@ -68,6 +68,8 @@ public class GameServer {
 			break;
 		case "user/load":
 		case "user/connections":
+		case "leaderboard/global":
+		case "leaderboard/friends":
 			status = 401;
 			text = "{\"error\":\"not signed in\"}";
 			break;

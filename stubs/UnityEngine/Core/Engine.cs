@@ -171,7 +171,7 @@ namespace UnityEngine
 			Call("Update");
 			Resume(false);
 			Call("LateUpdate");
-			Call("OnGUI");
+			Call("OnGUI", true);
 			Resume(true);
 			Animation.Advance();
 			Input.EndFrame();
@@ -190,10 +190,11 @@ namespace UnityEngine
 			if (pendingScene != null) LoadScene(pendingScene);
 		}
 
-		static void Call(string message)
+		/// A GUI message (startedOnly) reaches only behaviours that have had their Start.
+		static void Call(string message, bool startedOnly = false)
 		{
 			foreach (var b in Behaviours())
-				if (!b.destroyed && b.enabled && b.gameObject.activeInHierarchy) Messages.Call(b, message);
+				if (!b.destroyed && b.enabled && b.gameObject.activeInHierarchy && (!startedOnly || started.Contains(b))) Messages.Call(b, message);
 		}
 
 		static void Resume(bool endOfFrame)
