@@ -13,7 +13,7 @@ namespace Player
 
 		/// The hub: its screens on one machine (the navigator picks the first), the camera rig with a
 		/// view for each location, the map room's map, the runner display with the runners, the daily
-		/// gift, the shops and the popups.
+		/// gift, the shops, the popups, and the maze's entrance that runs the player's current level.
 		static void Glade()
 		{
 			var camera = new GameObject("Main Camera");
@@ -56,6 +56,7 @@ namespace Player
 			var mapRoom = AddScreen<IS_MapRoomLocation>(ui, "MapRoom");
 			var missions = AddScreen<IS_MissionSelection>(ui, "MissionSelection");
 			var loadRunner = AddScreen<IS_LoadRunner>(ui, "LoadRunner");
+			var runImmediate = AddScreen<MazeRunner.IS_RunImmediate>(ui, "RunImmediate").Set("areaLibrary", MazeRunner.AreaLibrary.Instance);
 			var box = AddScreen<IS_TheBoxLocation>(ui, "TheBox");
 			var runners = AddScreen<IS_RunnerSelection>(ui, "Runners");
 			runners.gameObject.tag = "RunnerSelection";
@@ -73,7 +74,8 @@ namespace Player
 			var toOverview = CameraTransition(ui, "ToOverview", layer, overviewView, overview);
 			Link(navigator, "Glade", overview, "Entrance", overview, "MapRoom", toMapRoom, "MapRoomDirect", mapRoom, "MissionSelect", missions,
 				"LevelSelect", missions, "TheBox", toBox, "Runners", toRunners, "RunnerUpgrades", toUpgrades);
-			Link(overview, "MapRoom", toMapRoom, "TheBox", toBox, "Runners", toRunners, "RunnerUpgrades", toUpgrades, "Options", options);
+			Link(overview, "MapRoom", toMapRoom, "TheBox", toBox, "Runners", toRunners, "RunnerUpgrades", toUpgrades, "Options", options, "Entrance", runImmediate);
+			Link(runImmediate, "Next", loadRunner);
 			Link(mapRoom, "Back", toOverview, "Glade", toOverview, "Next", missions);
 			Link(missions, "Back", toOverview, "MapRoom", mapRoom, "Next", loadRunner);
 			Link(box, "Back", toOverview);
@@ -86,7 +88,7 @@ namespace Player
 			locations.AddComponent<GladeLocations>();
 			var overviewPanel = Panel(overview.gameObject, "OverviewPanel");
 			var places = new[] { ("MapRoom", "location_maproom", mapRoomView), ("TheBox", "location_box", boxView), ("Runners", "location_runners", runnersView),
-				("RunnerUpgrades", "location_upgrades", upgradesView), ("Options", "location_options", null) };
+				("RunnerUpgrades", "location_upgrades", upgradesView), ("Options", "location_options", null), ("Entrance", "location_entrance", null) };
 			overview.Set("locations", places.Select(p =>
 			{
 				var button = Button(overviewPanel, p.Item1 + "Button", p.Item2);

@@ -3,8 +3,9 @@
 // While standard input is open, frames keep to real time, so that a person can type a tap ("tap", or
 // "tap NAME" for a named button or thing), a swipe ("swipe X1 Y1 X2 Y2"; in a run "left", "right", "up",
 // "down", and "sprint" for a tap that hits no button) or text for the on-screen keyboard ("type TEXT") while
-// a scene plays; with no input left the frames run as fast as they can. An argument names the scene to
-// start at.
+// a scene plays; with no input left the frames run as fast as they can, and where nothing new is printed
+// for a while the program taps the one button shown, or stops when there are more or none. An argument
+// names the scene to start at.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -18,6 +19,8 @@ namespace Player
 	{
 		/// Simulated seconds a scene may run before the program gives up on it.
 		const float SceneTimeLimit = 600;
+		/// Simulated seconds with nothing printed, once no input is left, before the program taps or stops.
+		const float IdleTime = 10;
 
 		static readonly ConcurrentQueue<string> typed = new ConcurrentQueue<string>();
 		/// Where a finger that swipes is on the frames to come.
@@ -35,6 +38,7 @@ namespace Player
 				Environment.SetEnvironmentVariable("GAME_API_URL", server.Url);
 				Console.WriteLine("Game server stand-in listening at {0}", server.Url);
 			}
+			Console.SetOut(new Printed(Console.Out));
 			new Thread(ReadInput) { IsBackground = true }.Start();
 			GlobalEvents.Subscribe<NUFEvent>(e => Console.WriteLine("  [{0:0.00}s] new user flow: {1}", Time.time, e.state), true);
 			GlobalEvents.Subscribe<Goods.TransactionEvent>(e => Console.WriteLine("  [{0:0.00}s] {1} ({2}): wallet {3} coins, {4} gems", Time.time, e.Product.Identifier,
@@ -44,6 +48,7 @@ namespace Player
 			float fader = NGUIFader.alpha;
 			var shown = new Dictionary<UILabel, string>();
 			var clock = Stopwatch.StartNew();
+			bool idle = false;
 			while (!Engine.quit)
 			{
 				int scene = Application.loadedLevel;
@@ -59,10 +64,21 @@ namespace Player
 					while (typed.TryDequeue(out line)) Command(line.Trim());
 					int wait = (int)(Time.unscaledTime * 1000 - clock.ElapsedMilliseconds);
 					if (inputOpen && wait > 0) Thread.Sleep(wait);
+					if (!inputOpen && typed.IsEmpty && Time.unscaledTime - Printed.at > IdleTime)
+					{
+						if (UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Length != 1) return idle = true;
+						Console.WriteLine("  [{0:0.00}s] no input left and nothing new for {1} s: tap", Time.time, IdleTime);
+						Tap("tap");
+					}
 					return Application.loadedLevel != scene;
 				}, SceneTimeLimit) && !Engine.quit)
 				{
 					Console.WriteLine("Scene \"{0}\" still running after {1} simulated seconds; stopping.", Application.loadedLevelName, SceneTimeLimit);
+					break;
+				}
+				if (idle)
+				{
+					Console.WriteLine("No input left and nothing new for {0} simulated seconds in scene \"{1}\", where no one button waits for a tap; stopping.", IdleTime, Application.loadedLevelName);
 					break;
 				}
 			}
@@ -139,6 +155,21 @@ namespace Player
 			Input.mousePosition = thing == null ? Vector3.zero : Camera.main.WorldToScreenPoint(thing.bounds.center);
 			Console.WriteLine("  [{0:0.00}s] tap{1}", Time.time, target == null ? "" : " on " + target.name);
 			if (target != null) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
+
+		/// The console, noting the simulated time of the last thing printed.
+		class Printed : System.IO.TextWriter
+		{
+			public static float at;
+			readonly System.IO.TextWriter console;
+
+			public Printed(System.IO.TextWriter console) { this.console = console; }
+
+			public override System.Text.Encoding Encoding { get { return console.Encoding; } }
+
+			public override void Write(char value) { console.Write(value); at = Time.unscaledTime; }
+
+			public override void Write(string value) { console.Write(value); at = Time.unscaledTime; }
 		}
 	}
 }

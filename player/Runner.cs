@@ -73,10 +73,11 @@ namespace Player
 				.Set("randomizedVictoryTitles", new[] { "You made it back!", "The Glade is in sight!", "Out of the maze!" });
 			Screens(init, true, ("Next", music));
 			Screens(music, false, ("Next", game));
-			RunEnds(ui, controller, init, game, win);
+			RunEnds(ui, controller, init, game);
 
 			new GameObject("RunReport").AddComponent<RunReport>();
 			RunnerPickups(ui, maze, controller.camera, game);
+			RunScreens(ui, controller, game, win);
 		}
 
 		/// The run's pickups, hazards and tutorial prompts: the catalogues that price the pickups, the singletons
@@ -142,9 +143,8 @@ namespace Player
 		}
 
 		/// What a run meets on its way to its end and after it: the objective monitor, the run's clock
-		/// and its time bonus, the griever chase's camera layer and health bar, the pause button, and the
-		/// screens that follow the run.
-		static void RunEnds(GameObject ui, CameraController cameraController, InitializeState init, RunnerGame.GameState game, WinState win)
+		/// and its time bonus, the griever chase's camera layer and health bar, and the pause button.
+		static void RunEnds(GameObject ui, CameraController cameraController, InitializeState init, RunnerGame.GameState game)
 		{
 			init.gameObject.tag = "InitializeState";
 			new GameObject("LevelObjectiveMonitor") { tag = "LevelObjectiveMonitor" }.AddComponent<LevelObjectiveMonitor>();
@@ -164,16 +164,17 @@ namespace Player
 			var bar = Child(chase, "HealthBar");
 			bar.AddComponent<GrieverChaseHealthBar>().Set("healthBlockPrefab", block).Set("iconGrid", Child(bar, "Icons").AddComponent<UIGrid>());
 
-			game.Set("pauseButton", Child(ui, "PauseButton").AddComponent<UIButton>());
-			Screens(game, false, ("Win", win));
+			game.Set("pauseButton", Button(game.gameObject, "PauseButton", "runner_pause"));
 			new GameObject("RunEndReport").AddComponent<RunEndReport>();
 		}
 
 		/// Prints the run's objective as it starts and completes, the griever's chase, strikes and
-		/// stings, the runner's deaths and revives, and what a won run's time left is worth.
+		/// stings, the runner's deaths and revives, what a won run's time left is worth, and the game's
+		/// time as it stops and runs again.
 		class RunEndReport : MonoBehaviour
 		{
 			GrieverController.GrieverMode? mode;
+			float timeScale = 1;
 
 			static void Print(string text, params object[] args) { Console.WriteLine("  [{0:0.00}s] {1}", Time.time, string.Format(text, args)); }
 
@@ -198,7 +199,158 @@ namespace Player
 				var now = griever == null ? (GrieverController.GrieverMode?)null : griever.Mode;
 				if (now != mode) Print(now == null ? "griever gone" : "griever: {0}", now);
 				mode = now;
+				if ((Time.timeScale == 0 || Time.timeScale == 1) && Time.timeScale != timeScale)
+				{
+					timeScale = Time.timeScale;
+					Print(timeScale == 0 ? "game time stops" : "game time runs");
+				}
 			}
+		}
+
+		/// The screens a run goes to: the pause (with the count to resume), the revive offer and the run
+		/// resumed from the last position, the upgrade shop after giving up (its run button runs the level
+		/// again, its back button leaves for the Glade), the time-up screen, the results after the win, the
+		/// ways back to the Glade or into the next run; the popups and the sound's pause.
+		static void RunScreens(GameObject ui, CameraController controller, RunnerGame.GameState game, WinState win)
+		{
+			new GameObject("AudioChannelManager") { tag = "AudioChannelManager" }.AddComponent<AudioChannelManager>();
+			var popups = new GameObject("PopupManager").AddComponent<Popups.PopupManager>().Set("catalogues", Hierarchy.GetComponentWithTag<Goods.Catalogues>("Catalogues"));
+			Asset(() => PopupPrefabs(popups));
+			var countDown = CountDown();
+
+			var pause = Child(ui, "Pause").AddComponent<RunnerGame.PauseState>();
+			var pausePanel = Panel(pause.gameObject, "PausePanel");
+			Label(pausePanel, "PauseTitle", "runner_paused");
+			var simple = Child(pausePanel, "PauseTutorial");
+			Label(simple, "PauseTutorialLabel", "runner_pause_tutorial");
+			var clues = Child(pausePanel, "PauseClues");
+			clues.AddComponent<PauseScreenDisplayClues>().Set("displayLabel", Label(clues, "PauseCluesLabel", "runner_pause_clues"));
+			var objective = Child(pausePanel, "PauseObjective");
+			pause.gameObject.AddComponent<PauseScreenDisplayObjectives>().Set("displayLabel", Label(objective, "PauseObjectiveLabel")).Set("icon", Child(objective, "PauseObjectiveIcon").AddComponent<UISprite>());
+			pause.Set("quitButton", Button(pausePanel, "QuitButton", "runner_quit")).Set("pauseButton", Button(pausePanel, "ContinueButton", "runner_continue"))
+				.Set("coinCam", controller.camera.GetComponentsInChildren<Camera>().First(c => c.name == "CoinCamera")).Set("countDownPrefab", countDown)
+				.Set("elements_Tutorial", simple).Set("elements_Regular", clues).Set("elements_Objectives", objective);
+
+			var revive = Child(ui, "Revive").AddComponent<RevivePopup>();
+			var revivePanel = Panel(revive.gameObject, "RevivePanel");
+			var cost = Child(revivePanel, "ReviveCost");
+			revive.Set("sldrCountdown", Child(revivePanel, "ReviveCountdown").AddComponent<UISlider>()).Set("lblCost", Label(cost, "ReviveCostLabel")).Set("lblTitle", Label(revivePanel, "ReviveTitle"))
+				.Set("buttonRevive", Button(revivePanel, "ReviveButton", "runner_revive")).Set("buttonQuit", Button(revivePanel, "ReviveQuit", "runner_revive_quit")).Set("cost", cost)
+				.Set("backgroundElements_main", Child(revivePanel, "ReviveBackground")).Set("backgroundElements_tutorial", Child(revivePanel, "ReviveBackgroundTutorial"))
+				.Set("randomizedGamoverTitles", new[] { "runner_gameover_1", "runner_gameover_2" }).Set("pnlContainer", revivePanel.GetComponent<UIPanel>());
+			var resume = Child(ui, "PlayFromLastPosition").AddComponent<PlayFromLastPosition>().Set("countDownPrefab", countDown);
+			var upgrade = Child(ui, "Upgrade").AddComponent<UpgradeState>();
+
+			var timeUp = Child(ui, "TimeUp").AddComponent<TimeUpState>();
+			var timeUpPanel = Panel(timeUp.gameObject, "TimeUpPanel");
+			Label(timeUpPanel, "TimeUpTitle", "runner_time_up");
+			timeUp.Set("tryAgainButton", Button(timeUpPanel, "TimeUpTryAgain", "timeup_try_again")).Set("upgradeButton", Button(timeUpPanel, "TimeUpUpgrade", "timeup_upgrade"))
+				.Set("confirmButton", Button(timeUpPanel, "TimeUpConfirm", "runner_win_confirm")).Set("cutscene", Cutscene("DoorCutscene", "runner_doors_close", controller)).Set("messages", new MessageHook[0]);
+
+			var toGlade = Child(ui, "LoadingToGlade").AddComponent<LoadingToGlade>().Set("pauseState", pause);
+			var toUpgrades = Child(ui, "LoadingToGladeUpgrade").AddComponent<LoadingToGladeUpgrade>().Set("pauseState", pause);
+			var results = Results(ui, controller);
+			var loadRunner = Child(ui, "LoadRunner").AddComponent<IS_LoadRunner>();
+			Screens(game, false, ("Pause", pause), ("Win", win), ("Died", revive), ("TimeUp", timeUp));
+			Screens(pause, false, ("Continue", game), ("Quit", toGlade));
+			Screens(revive, false, ("Next", resume), ("Cancel", upgrade));
+			Screens(resume, false, ("Next", game));
+			Screens(upgrade, false, ("Next", loadRunner));
+			Screens(timeUp, false, ("Upgrade", toUpgrades), ("Next", toGlade));
+			Screens(win, false, ("Next", results));
+			Screens(results, false, ("ToGlade", toGlade), ("PlayAgain", loadRunner));
+		}
+
+		/// The results: the time left against the best, the clues and the objective, the top runners, the
+		/// end cutscene and the ways on (the Glade, the map room, the levels, again or the next level).
+		static IS_ResultScreen Results(GameObject ui, CameraController controller)
+		{
+			var results = Child(ui, "Results").AddComponent<IS_ResultScreen>();
+			var panel = Panel(results.gameObject, "ResultsPanel");
+
+			var time = Child(panel, "TimeSlide").AddComponent<ResultScreenTotalTime>();
+			var times = Child(time.gameObject, "Times");
+			var first = Child(times, "FirstRun");
+			var again = Child(times, "SubsequentRun");
+			time.Set("inAnimation", time.gameObject.AddComponent<UIAnimationPlayer>()).Set("lblTimeLeftFirst", TimeDisplay(first, "TimeLeftFirst"))
+				.Set("lblTimeLeftSubsequent", TimeDisplay(again, "TimeLeft")).Set("lblBestTime", TimeDisplay(again, "BestTime"))
+				.Set("lblCoins", Label(time.gameObject, "TimeBonusCoins")).Set("lblGems", Label(time.gameObject, "TimeBonusGems"))
+				.Set("newRecord", Label(again, "NewRecord", "result_new_record").gameObject).Set("firstRunRoot", first).Set("subsequentRunRoot", again)
+				.Set("coinCountAudio", Audio("coin_count"));
+
+			var clues = Child(panel, "CluesSlide").AddComponent<ResultScreenClues>();
+			var congrats = Child(clues.gameObject, "Congrats");
+			congrats.AddComponent<UIAnimationPlayer>();
+			clues.Set("inAnimation", clues.gameObject.AddComponent<UIAnimationPlayer>()).Set("clueDisplay4Clues", ClueDisplay(clues.gameObject, "Clues4", 4))
+				.Set("clueDisplay7Clues", ClueDisplay(clues.gameObject, "Clues7", 7)).Set("objectiveDescriptionLabel", Label(clues.gameObject, "ResultObjective"))
+				.Set("congratsObject", congrats).Set("objectiveCompletedLabel", Label(congrats, "ResultObjectiveCompleted"))
+				.Set("currentObjectiveTitle", Text("result_objective")).Set("completedObjectiveTitle", Text("result_objective_completed"))
+				.Set("nextObjectiveTitle", Text("result_next_objective")).Set("completedCurrentCongrats", Text("result_objective_completed"))
+				.Set("completedAllCongrats", Text("result_all_objectives")).Set("clueCountBoom", Audio("clue_boom")).Set("boomPlayer", Child(clues.gameObject, "Boom").AddComponent<UIAnimationPlayer>());
+
+			var topRunners = Child(panel, "TopRunnersSlide").AddComponent<ResultScreenTopRunners>();
+			topRunners.Set("inAnimation", topRunners.gameObject.AddComponent<UIAnimationPlayer>());
+			Label(topRunners.gameObject, "TopRunnersTitle", "result_top_runners");
+
+			var toGlade = Button(panel, "ResultToGlade", "runner_win_confirm");
+			toGlade.gameObject.AddComponent<UIAnchor>();
+			var remaining = Child(panel, "CluesRemaining");
+			Label(remaining, "CluesRemainingLabel", "maproom_clues_remaining");
+			results.Set("timePanel", time).Set("cluesPanel", clues).Set("topRunnersPanel", topRunners).Set("wooshSound", Audio("woosh")).Set("resultMusic", Audio("result_music"))
+				.Set("btn_quitToGlade", toGlade).Set("btn_retry", Button(panel, "ResultRetry", "result_retry")).Set("btn_nextLevel", Button(panel, "ResultNextLevel", "result_next_level"))
+				.Set("btn_mapRoom", Button(panel, "ResultMapRoom", "location_maproom")).Set("btn_levelSelect", Button(panel, "ResultLevelSelect", "result_levels"))
+				.Set("cluesRemainingMessage", remaining).Set("victorymessages", new List<SerializedString> { Text("result_victory_1"), Text("result_victory_2") })
+				.Set("myPanel", panel.GetComponent<UIPanel>()).Set("endCutscene", Cutscene("EndCutscene", "runner_end", controller))
+				.Set("uiLeaderboards", ResultLeaderboards(topRunners.gameObject)).Set("titlelabel", Label(panel, "ResultTitle")).Set("labelLevelNumberLabel", Label(panel, "ResultLevel"))
+				.Set("labelLevelNum", Text("runner_level")).Set("labelTutorial", Text("result_tutorial")).Set("popupMessages", new MessageHook[0]);
+			return results;
+		}
+
+		/// The leaderboard's place on the results. The results' own panel comes with the leaderboards;
+		/// until then the map room's kind stands in, hidden, and answers that nobody is signed in.
+		static UILeaderboards ResultLeaderboards(GameObject parent)
+		{
+			var board = Child(Child(parent, "LeaderboardPlace"), "Leaderboard");
+			board.SetActive(false);
+			var scores = Child(board, "Scores");
+			var loggedOut = Child(board, "LoggedOut");
+			var bonus = Child(loggedOut, "LoginBonus");
+			return board.AddComponent<UILeaderboardsMaproom>().Set("bonusContainer", bonus).Set("bonusLabel", Label(bonus, "LoginBonusLabel", "leaderboard_login_bonus"))
+				.Set("loginButton", Button(loggedOut, "LeaderboardLogin", "leaderboard_login")).Set("uiLeaderboard", scores.AddComponent<UILeaderboard>())
+				.Set("loggedOutState", loggedOut).Set("visibleState", scores).Set("loadingState", Child(board, "Loading"))
+				.Set("globalToggle", Child(scores, "Global").AddComponent<UIToggle>()).Set("friendsToggle", Child(scores, "Friends").AddComponent<UIToggle>())
+				.Set("panel", scores.AddComponent<UIDraggablePanel>());
+		}
+
+		/// A time in minutes, seconds and hundredths, each a label.
+		static FormattedTimeDisplay TimeDisplay(GameObject parent, string name)
+		{
+			var go = Child(parent, name);
+			return go.AddComponent<FormattedTimeDisplay>().Set("lblMinutes", Label(go, name + "Minutes")).Set("lblSeconds", Label(go, name + "Seconds")).Set("lblHundredths", Label(go, name + "Hundredths"));
+		}
+
+		/// The level's clues as slices that light one by one, with their count.
+		static ResultScreenCluesDisplay ClueDisplay(GameObject parent, string name, int slices)
+		{
+			var go = Child(parent, name);
+			var complete = go.AddComponent<UIAnimationPlayer>();
+			return go.AddComponent<ResultScreenCluesDisplay>().Set("clueCompleteAnimation", complete).Set("clueCountLabel", Label(go, name + "Count", "result_clue_count"))
+				.Set("clueSlices", Enumerable.Range(1, slices).Select(i =>
+				{
+					var slice = Child(go, name + "Slice" + i);
+					Child(slice, "Glow").AddComponent<UIAnimationPlayer>();
+					return slice;
+				}).ToList()).Set("clueCountIn", Audio("clue_in")).Set("clueCountBoom", Audio("clue_boom")).Set("clueCountComplete", Audio("clue_complete"));
+		}
+
+		/// A cutscene the camera rig stands aside for while its animation plays.
+		static GenericCutscene Cutscene(string name, string clip, CameraController controller)
+		{
+			var go = new GameObject(name);
+			var animation = go.AddComponent<Animation>();
+			animation.clip = new AnimationClip { name = clip, length = 2 };
+			animation.playAutomatically = false;
+			return go.AddComponent<GenericCutscene>().Set("animation", animation).Set("cameraController", controller);
 		}
 
 		/// The count from three to go that a run resumes after.

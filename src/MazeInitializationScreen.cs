@@ -32,6 +32,7 @@ public class MazeInitializationScreen : GUIInterfaceScreen
   {
     base.Activate();
 
+    IS_GladeNavigator.DumpMemoryDebug();
 
     mazeCreator = Hierarchy.GetComponentWithTag<MazeRuntime.MazeCreator>("MazeCreator");
     mazeUpdater = Hierarchy.GetComponentWithTag<MazeUpdater>("MazeCreator");

@@ -84,7 +84,7 @@ public class TimeUpState : GUIInterfaceScreen
 		// fade after it.
 		CameraFader.Fade(CameraFader.Type.Game,1f,0);
 		yield return null;
-		cutscene.Play(isRunner:true);
+		cutscene.Play(stashCamera:true);
 		while(cutscene.IsPlaying)
 			yield return null;
 		CameraFader.Fade(CameraFader.Type.Game,0f,0);

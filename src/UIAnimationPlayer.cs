@@ -2,9 +2,9 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Plays a UIAnimation on the widgets below it, forward or backward. Play runs from where the
-/// animation stands to the end of the current direction; rewinding puts it back where that play
-/// began, so the next Play runs it again.
+/// Plays a UIAnimation on the widgets below it, forward or backward, in real time, so that it runs
+/// while the game's time is frozen. Play runs from where the animation stands to the end of the
+/// current direction; rewinding puts it back where that play began, so the next Play runs it again.
 /// </summary>
 public class UIAnimationPlayer : MonoBehaviour {
 
@@ -48,7 +48,7 @@ public class UIAnimationPlayer : MonoBehaviour {
 		float start = position;
 		float end = direction == PlayDirection.Forward ? 1f : 0f;
 		while (position != end) {
-			Sample(clip.duration <= 0 ? end : Mathf.MoveTowards(position, end, Time.deltaTime / clip.duration));
+			Sample(clip.duration <= 0 ? end : Mathf.MoveTowards(position, end, Time.unscaledDeltaTime / clip.duration));
 			yield return null;
 		}
 		Sample(end);

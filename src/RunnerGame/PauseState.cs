@@ -212,6 +212,7 @@ namespace RunnerGame
 		/// </summary>
 		public void OnContinue()
 		{
+			TimeManager.RemoveTimeModifier(this);
 			SendEvent("Continue");
 			MazeCountDown.Create(countDownPrefab, transform.parent);
 		}

@@ -32,6 +32,8 @@ namespace Game.Tests
 			MazeRunner.GameCore.Set(new MazeRunner.GameCore.SerializedCore());
 			WalletHelper.ResetAllData();
 			foreach (var (type, field) in caches) type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			// The time modifiers that the last run's screens held.
+			((System.Collections.IDictionary)typeof(TimeManager).GetField("modifiers", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 			IS_GladeOverview.ResetAllData();
 			IS_GladeOverview.ReturnToGladeAfterRun = false;
 			typeof(IS_GladeNavigator).GetField("firstRun", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using MazeRunner;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// The screens around a run's end: the pause, the revive offer, quitting, the time-up screen, the
+	/// results and the run's popups.
+	public class RunScreenTests : IDisposable
+	{
+		static Level Tutorial { get { return AreaLibrary.GetAreas()[0].Levels[0]; } }
+		static Level Level1 { get { return AreaLibrary.GetAreas()[0].Levels[1]; } }
+		static float Gems { get { return WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Gem); } }
+
+		/// What the game logs while a test runs; a fault in it fails the test.
+		readonly List<string> log = new List<string>();
+
+		public RunScreenTests()
+		{
+			Debug.logged += log.Add;
+		}
+
+		public void Dispose()
+		{
+			Debug.logged -= log.Add;
+			Assert.DoesNotContain(log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
+		}
+
+		/// Starts a run of the level as the game opens it and waits until it is under way.
+		static void Run(Level level)
+		{
+			LevelSelection.SelectLevel(level);
+			Engine.Start("Runner");
+			Assert.True(Until(Active<RunnerGame.GameState>, 10));
+		}
+
+		static bool Until(Func<bool> condition, float seconds)
+		{
+			return Engine.RunUntil(() => { Program.NextFrame(); return condition(); }, seconds);
+		}
+
+		static void Tap(string name)
+		{
+			Program.Command("tap " + name);
+		}
+
+		static bool Active<T>() where T : InterfaceScreen
+		{
+			return UnityEngine.Object.FindObjectOfType<T>().IsActive;
+		}
+
+		static T Shown<T>() where T : Component
+		{
+			return UnityEngine.Object.FindObjectOfType<T>();
+		}
+
+		/// The runner dies as the griever's sting kills it, and the revive offer shows.
+		static void Die()
+		{
+			GlobalEvents.Invoke(new RunnerDiedEvent(RunnerDiedEvent.Reason.GRIEVER_HIT));
+			Assert.True(Until(() => GameObject.Find("ReviveButton") != null, 5));
+		}
+
+		[Fact]
+		public void APauseStopsTheGamesTimeAndContinueResumesItAfterTheCountFromThree()
+		{
+			Game.Fresh();
+			Run(Tutorial);
+			Tap("PauseButton");
+			float paused = Time.time;
+			Until(() => false, 2);
+			Assert.True(Active<RunnerGame.PauseState>());
+			Assert.Equal(paused, Time.time);
+
+			Tap("ContinueButton");
+			Assert.True(Active<RunnerGame.GameState>());
+			Until(() => false, 2);
+			Assert.InRange(Time.time - paused, 0, Engine.frameDelta);
+			Assert.True(Until(() => Time.timeScale == 1, 2));
+			Assert.True(Time.time > paused);
+		}
+
+		[Fact]
+		public void ARevivesGemCostDoublesUpToItsCapIsFreeInTheTutorialAndWithoutTheGemsOpensTheBuyCurrencyPopup()
+		{
+			Game.Fresh();
+			GameCore.Set(new GameCore.SerializedCore { revivePopupMaxCost = 3 });
+			Run(AreaLibrary.GetAreas()[1].FirstLevel);
+			RunnerReviveEvent revived = null;
+			GlobalEvents.Subscribe<RunnerReviveEvent>(e => revived = e);
+			foreach (int cost in new[] { 1, 2, 3 })
+			{
+				float gems = Gems;
+				Die();
+				Tap("ReviveButton");
+				Assert.Equal(cost, revived.cost);
+				Assert.Equal(gems - cost, Gems);
+				Assert.True(Until(() => Active<RunnerGame.GameState>() && Time.timeScale == 1, 10));
+			}
+			var spend = new Goods.Product("spend");
+			spend.Cost.Currency["gem"] = Gems - 2;
+			WalletHelper.Wallet.Buy(spend, (product, cost) => { });
+			revived = null;
+			Die();
+			Tap("ReviveButton");
+			Assert.Null(revived);
+			Assert.NotNull(Shown<Popups.BuyCurrencyPopup>());
+
+			Game.Fresh();
+			Run(Tutorial);
+			Die();
+			Tap("ReviveButton");
+			Assert.Equal("tutorial", revived.method);
+			Assert.Equal(20, Gems);
+		}
+
+		[Fact]
+		public void QuittingFromThePauseAsksFirstThenEndsTheRunAsQuitAndGoesBackToTheGlade()
+		{
+			Game.Fresh();
+			Game.TutorialWon();
+			Run(Level1);
+			Tap("PauseButton");
+			Tap("QuitButton");
+			Assert.True(Until(() => GameObject.Find("PopupCancel") != null, 1));
+			Tap("PopupCancel");
+			Assert.True(Until(() => Shown<Popups.ConfirmCancelPopup>() == null, 1));
+			Assert.True(Active<RunnerGame.PauseState>());
+
+			RunnerEndEvent end = null;
+			GlobalEvents.Subscribe<RunnerEndEvent>(e => end = e);
+			Tap("QuitButton");
+			Assert.True(Until(() => GameObject.Find("PopupOK") != null, 1));
+			Tap("PopupOK");
+			Assert.True(Until(() => Application.loadedLevelName == "GladeLoading", 2));
+			Assert.Equal(RunnerEndEvent.RESULT.QUIT, end.result);
+			Assert.Equal(1, Time.timeScale);
+		}
+
+		[Fact]
+		public void ARunOutOfTimeShowsTheTimeUpScreenWhoseUpgradeButtonLeadsToTheUpgrades()
+		{
+			Game.Fresh();
+			Run(AreaLibrary.GetAreas()[2].FirstLevel);
+			Engine.Step();
+			Engine.Step();
+			var tracker = Shown<TimedRunTracker>();
+			tracker.SetTimerBack(-tracker.remaining);
+			Assert.True(Until(() => GameObject.Find("TimeUpUpgrade") != null, 5));
+			Tap("TimeUpUpgrade");
+			Assert.True(Until(() => Application.loadedLevelName == "GladeLoading", 2));
+			Assert.Equal(IS_GladeOverview.GladeStartLocation.RunnerUpgrades, IS_GladeOverview.StartLocation);
+		}
+
+		[Fact]
+		public void AWonRunsResultsShowItsTimeAgainstTheBestPayTheBonusesAndPlayAgainOpensTheNextRun()
+		{
+			Game.Fresh();
+			Game.TutorialWon();
+			PersonalBestTime.Record(Level1, 0.5f);
+			Run(Level1);
+			Engine.Step();
+			Engine.Step();
+			for (int i = 0; i < 20; i++) GlobalEvents.Invoke(new RunnerPickupEvent(Pickup.Type.Clock));
+			Assert.True(Until(() => GameObject.Find("WinConfirm") != null, 60));
+			float gems = Gems, coins = WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin);
+			Tap("WinConfirm");
+			Assert.True(Until(() => Gems > gems, 15));
+			Assert.Equal(gems + (int)GameCore.PB_BEAT_BONUS_FIRST, Gems);
+			Assert.NotNull(GameObject.Find("NewRecord"));
+			Assert.Equal("50", GameObject.Find("BestTimeHundredths").GetComponent<UILabel>().text);
+			Assert.True(Until(() => WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin) > coins, 5));
+			Assert.Equal(Shown<TimeBonus>().BonusProduct.Benefit.GetCurrency("coin"), WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin) - coins);
+
+			Tap("ResultRetry");
+			Assert.True(Until(() => Application.loadedLevelName == "RunnerLoading", 2));
+			Assert.Same(Level1, LevelSelection.currentLevel);
+		}
+
+		[Fact]
+		public void ARunShowsItsObjectiveInAPopupThatGoesAwayByItself()
+		{
+			Game.Fresh();
+			SaveState.LoadLevelData(SaveState.GetCurrentUserID(), Tutorial).Pickup<PickupClue>(0, 3);
+			LevelSelection.SelectLevel(Tutorial);
+			Engine.Start("Runner");
+			Assert.True(Until(() => Shown<Popups.ObjectivePopup>() != null, 5));
+			var objective = Shown<LevelObjectiveMonitor>().CurrentObjectiveDescription;
+			Assert.Equal(objective.story.Value, Shown<Popups.ObjectivePopup>().GetComponentInChildren<UILabel>().text);
+			Assert.True(Until(() => Shown<Popups.ObjectivePopup>() == null, 6));
+		}
+	}
+}
