@@ -13,7 +13,7 @@ namespace Player
 
 		/// The hub: its screens on one machine (the navigator picks the first), the camera rig with a
 		/// view for each location, the map room's map, the runner display with the runners, the daily
-		/// gift, the shops and the popups.
+		/// gift, the shops, the popups, and the maze's entrance that runs the player's current level.
 		static void Glade()
 		{
 			var camera = new GameObject("Main Camera");
@@ -58,6 +58,7 @@ namespace Player
 			var mapRoom = AddScreen<IS_MapRoomLocation>(ui, "MapRoom");
 			var missions = AddScreen<IS_MissionSelection>(ui, "MissionSelection");
 			var loadRunner = AddScreen<IS_LoadRunner>(ui, "LoadRunner");
+			var runImmediate = AddScreen<MazeRunner.IS_RunImmediate>(ui, "RunImmediate").Set("areaLibrary", MazeRunner.AreaLibrary.Instance);
 			var box = AddScreen<IS_TheBoxLocation>(ui, "TheBox");
 			var runners = AddScreen<IS_RunnerSelection>(ui, "Runners");
 			runners.gameObject.tag = "RunnerSelection";
@@ -75,7 +76,8 @@ namespace Player
 			var toOverview = CameraTransition(ui, "ToOverview", layer, overviewView, overview);
 			Link(navigator, "Glade", overview, "Entrance", overview, "MapRoom", toMapRoom, "MapRoomDirect", mapRoom, "MissionSelect", missions,
 				"LevelSelect", missions, "TheBox", toBox, "Runners", toRunners, "RunnerUpgrades", toUpgrades);
-			Link(overview, "MapRoom", toMapRoom, "TheBox", toBox, "Runners", toRunners, "RunnerUpgrades", toUpgrades, "Options", options);
+			Link(overview, "MapRoom", toMapRoom, "TheBox", toBox, "Runners", toRunners, "RunnerUpgrades", toUpgrades, "Options", options, "Entrance", runImmediate);
+			Link(runImmediate, "Next", loadRunner);
 			Link(mapRoom, "Back", toOverview, "Glade", toOverview, "Next", missions);
 			Link(missions, "Back", toOverview, "MapRoom", mapRoom, "Next", loadRunner);
 			Link(box, "Back", toOverview);
@@ -88,7 +90,7 @@ namespace Player
 			locations.AddComponent<GladeLocations>();
 			var overviewPanel = Panel(overview.gameObject, "OverviewPanel");
 			var places = new[] { ("MapRoom", "location_maproom", mapRoomView), ("TheBox", "location_box", boxView), ("Runners", "location_runners", runnersView),
-				("RunnerUpgrades", "location_upgrades", upgradesView), ("Options", "location_options", null) };
+				("RunnerUpgrades", "location_upgrades", upgradesView), ("Options", "location_options", null), ("Entrance", "location_entrance", null) };
 			overview.Set("locations", places.Select(p =>
 			{
 				var button = Button(overviewPanel, p.Item1 + "Button", p.Item2);
@@ -232,25 +234,9 @@ namespace Player
 				.Set("button_nextArea", Button(panel, "NextArea", "levels_next_area")).Set("button_prevArea", Button(panel, "PrevArea", "levels_previous_area"))
 				.Set("unlockButtons", unlockButtons.ToArray());
 
-			var board = Child(panel, "Leaderboard");
-			var loggedOut = Child(board, "LoggedOut");
-			Label(loggedOut, "LeaderboardLoggedOut", "leaderboard_logged_out");
-			var bonus = Child(loggedOut, "LoginBonus");
-			var scores = Child(board, "Scores");
-			scores.SetActive(false);
-			var loading = Child(board, "Loading");
-			board.AddComponent<UserData.SocialDisabler>();
-			var rows = Child(scores, "Rows");
-			var scoresDisplay = scores.AddComponent<UIBetterLeaderboard>().Set("leaderboardEntries", Enumerable.Range(0, 5).Select(i => LeaderboardRow(rows, i)).ToArray())
-				.Set("unavailableState", Label(scores, "LeaderboardUnavailable", "leaderboard_unavailable").gameObject).Set("visibleState", rows)
-				.Set("loadingState", Child(scores, "RowsLoading"));
-			var leaderboard = board.AddComponent<UILeaderboardsMaproom>();
-			leaderboard.Set("bonusContainer", bonus).Set("bonusLabel", Label(bonus, "LoginBonusLabel", "leaderboard_login_bonus"))
-				.Set("loginButton", Button(loggedOut, "LeaderboardLogin", "leaderboard_login")).Set("uiLeaderboard", board.AddComponent<UILeaderboard>().Set("leaderboard", scoresDisplay))
-				.Set("loggedOutState", loggedOut).Set("visibleState", scores).Set("loadingState", loading)
+			var leaderboard = Leaderboard<UILeaderboardsMaproom>(Child(panel, "Leaderboard"), out GameObject scores)
 				.Set("globalToggle", Child(scores, "Global").AddComponent<UIToggle>()).Set("friendsToggle", Child(scores, "Friends").AddComponent<UIToggle>())
 				.Set("panel", scores.AddComponent<UIDraggablePanel>());
-			board.AddComponent<LeaderboardReport>().states = new[] { loggedOut, scores, loading };
 
 			missions.Set("areaLibrary", MazeRunner.AreaLibrary.Instance).Set("button_back", Button(panel, "LevelsBack", "back"))
 				.Set("button_mapRoom", Button(panel, "LevelsMapRoom", "levels_map_room")).Set("button_run", Button(panel, "Run", "run"))
@@ -277,6 +263,27 @@ namespace Player
 				if (state != last) System.Console.WriteLine("  [{0:0.00}s] leaderboard panel shows its {1} state", Time.time, state);
 				last = state;
 			}
+		}
+
+		/// A leaderboard panel of the game's kind T: the logged-out state with the login and its bonus, the
+		/// scores (hidden until the panel shows them) with their rows, and the loading state.
+		static T Leaderboard<T>(GameObject board, out GameObject scores) where T : UILeaderboards
+		{
+			var loggedOut = Child(board, "LoggedOut");
+			Label(loggedOut, "LeaderboardLoggedOut", "leaderboard_logged_out");
+			var bonus = Child(loggedOut, "LoginBonus");
+			scores = Child(board, "Scores");
+			scores.SetActive(false);
+			var loading = Child(board, "Loading");
+			var rows = Child(scores, "Rows");
+			var display = scores.AddComponent<UIBetterLeaderboard>().Set("leaderboardEntries", Enumerable.Range(0, 5).Select(i => LeaderboardRow(rows, i)).ToArray())
+				.Set("unavailableState", Label(scores, "LeaderboardUnavailable", "leaderboard_unavailable").gameObject).Set("visibleState", rows)
+				.Set("loadingState", Child(scores, "RowsLoading"));
+			board.AddComponent<UserData.SocialDisabler>();
+			board.AddComponent<LeaderboardReport>().states = new[] { loggedOut, scores, loading };
+			return board.AddComponent<T>().Set("bonusContainer", bonus).Set("bonusLabel", Label(bonus, "LoginBonusLabel", "leaderboard_login_bonus"))
+				.Set("loginButton", Button(loggedOut, "LeaderboardLogin", "leaderboard_login")).Set("uiLeaderboard", board.AddComponent<UILeaderboard>().Set("leaderboard", display))
+				.Set("loggedOutState", loggedOut).Set("visibleState", scores).Set("loadingState", loading);
 		}
 
 		/// A leaderboard's row: the place, name, time left and picture of a player.
