@@ -1,4 +1,5 @@
 using System;
+using MazeMovement;
 using UnityEngine;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using MazeMovement;
 using UnityEngine;
 
 public class PickupBoost : Pickup

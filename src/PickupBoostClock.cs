@@ -1,3 +1,4 @@
+using MazeMovement;
 using UnityEngine;
 
 /// <summary>
