@@ -1,18 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps an object at a side or corner of the screen, moved by an offset in pixels.
+/// Where an object of the interface keeps to on the screen, moved by an offset in pixels; it keeps
+/// its state and moves nothing.
 /// </summary>
 public class UIAnchor : MonoBehaviour {
 
 	public enum Side {
-		BottomLeft,
-		Left,
-		TopLeft,
-		Top,
-		TopRight,
-		Right,
-		BottomRight,
 		Bottom,
 		Center,
 	}
