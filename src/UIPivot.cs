@@ -1,3 +1,3 @@
 public enum UIPivot {
-	TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight,
+	TopLeft, Top, TopRight, Left, Center, Right, Bottom, BottomRight,
 }
