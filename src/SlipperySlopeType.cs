@@ -3,5 +3,4 @@
 /// </summary>
 public enum SlipperySlopeType {
 	UP,
-	DOWN,
 }
