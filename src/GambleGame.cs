@@ -13,6 +13,5 @@ public static class GambleGame {
 	/// </summary>
 	public enum PerkCombineType {
 		Additive,
-		Multiplicative,
 	}
 }
