@@ -73,15 +73,10 @@ public class RunnerProgressUpdateEvent {
 }
 
 /// <summary>
-/// Sent every ten or so units run, with the total and the part since the last one.
+/// Sent every ten or so units run; the maze updater gives the total and the part since the last one.
 /// </summary>
 public class DistanceRunEvent {
-	public readonly float total;
-	public readonly float delta;
-
 	public DistanceRunEvent(float total, float delta) {
-		this.total = total;
-		this.delta = delta;
 	}
 }
 
@@ -99,11 +94,7 @@ public class PreMazeCreationEvent {}
 /// Sent when a dead runner's ragdoll has been made, with its object.
 /// </summary>
 public class RagdollSpawnedEvent {
-	public readonly GameObject ragdoll;
-
-	public RagdollSpawnedEvent(GameObject ragdoll) {
-		this.ragdoll = ragdoll;
-	}
+	public GameObject ragdoll;
 }
 
 /// <summary>
