@@ -13,10 +13,7 @@ public class RunnerPickupEvent {
 /// Sent, besides RunnerPickupEvent, when the runner picks up a coin.
 /// </summary>
 public class RunnerCoinEvent {
-	public Pickup.Type PickupType { get; private set; }
-
 	public RunnerCoinEvent(Pickup.Type type) {
-		PickupType = type;
 	}
 }
 
