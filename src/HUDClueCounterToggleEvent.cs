@@ -8,9 +8,6 @@ public class HUDClueCounterToggleEvent {
 		TotalClues
 	}
 
-	public readonly CounterType counterType;
-
 	public HUDClueCounterToggleEvent(CounterType counterType) {
-		this.counterType = counterType;
 	}
 }
