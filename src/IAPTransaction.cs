@@ -8,10 +8,8 @@ public class IAPTransaction {
 		SUCCESS,
 	}
 
-	public readonly string productIdentifier;
 	public State state;
 
 	public IAPTransaction(string productIdentifier) {
-		this.productIdentifier = productIdentifier;
 	}
 }
