@@ -2,17 +2,14 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Plays one sound at a time at a volume that can fade. Sound output is silent: what plays and how
-/// loud is the player's state.
+/// Plays one sound at a time at a volume that can fade. Sound output is silent: how loud it would
+/// play is the player's state.
 /// </summary>
 public class AudioPlayer : MonoBehaviour {
 
 	private static AudioPlayer blaster;
 
 	private Coroutine fade;
-
-	/// The sound playing, or null.
-	public AudioAsset asset { get; private set; }
 
 	public float volume { get; private set; }
 
@@ -32,11 +29,9 @@ public class AudioPlayer : MonoBehaviour {
 	}
 
 	public void PlayAsset(AudioAsset sound) {
-		asset = sound;
 	}
 
 	public void Stop() {
-		asset = null;
 	}
 
 	public void SetVolume(float value) {
