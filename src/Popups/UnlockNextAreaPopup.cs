@@ -11,16 +11,12 @@ namespace Popups
 		[SerializeField]
 		private UILabel offerLabel;
 
-		private MazeRunner.Area unlockArea;
-
 		public MazeRunner.Area UnlockArea
 		{
-			get { return unlockArea; }
 			set
 			{
-				unlockArea = value;
-				offerLabel.SetParameter("AREA", unlockArea.AreaName);
-				offerLabel.SetParameter("VALUE", new UnlocalizedStringItem(MazeRunner.AreaLibrary.Instance.GemsToUnlock(unlockArea).ToString(), StringItem.Effect.NoEffect));
+				offerLabel.SetParameter("AREA", value.AreaName);
+				offerLabel.SetParameter("VALUE", new UnlocalizedStringItem(MazeRunner.AreaLibrary.Instance.GemsToUnlock(value).ToString(), StringItem.Effect.NoEffect));
 			}
 		}
 	}
