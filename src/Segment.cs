@@ -39,7 +39,6 @@ public class Segment : MonoBehaviour {
 	}
 
 	public Vector3 direction {
-		get { return transform.forward; }
 		set { transform.forward = value; }
 	}
 
