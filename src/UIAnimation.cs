@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// A short animation of the widgets below a UIAnimationPlayer: their alpha goes from one value to

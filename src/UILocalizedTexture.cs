@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A texture widget whose texture is made for the player's language (the logo, titles).
 /// </summary>

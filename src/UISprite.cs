@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A widget that shows a sprite of its atlas, by name.
 /// </summary>
