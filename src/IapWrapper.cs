@@ -28,7 +28,7 @@ public static class IapWrapper {
 	public static Dictionary<string, Goody> Products { get; private set; }
 
 	/// <summary>
-	/// The game is built for Android, so the Android identifier is the one the store knows.
+	/// The identifier of the platform the game is built for, the one the store knows.
 	/// </summary>
 	public static string GetStoreIdentifier(Goody goody) {
 		return goody.StoreIdentifierAndroid;
