@@ -12,7 +12,7 @@ public class TutorialMessageEvent {
 }
 
 /// <summary>
-/// Hides the tutorial message that the event carried showed.
+/// Hides the tutorial message that the event it carries showed.
 /// </summary>
 public class StopTutorialMessageEvent {
 	public readonly TutorialMessageEvent evt;
