@@ -6,8 +6,7 @@ using UnityEngine;
 /// </summary>
 public class GUIInterfaceScreen : InterfaceScreen {
 
-	protected override void Awake() {
-		base.Awake();
+	protected virtual void Awake() {
 		ShowChildren(false);
 	}
 

@@ -28,9 +28,6 @@ public class InterfaceScreen : MonoBehaviour {
 
 	public bool IsActive { get; private set; }
 
-	protected virtual void Awake() {
-	}
-
 	protected void Start() {
 		if (activeOnStart && !IsActive) {
 			Enter();
