@@ -12,7 +12,7 @@ public abstract class RunnerPickupImplementation : MonoBehaviour
 
 	protected Timer timer;
 
-	protected virtual void Awake()
+	protected void Awake()
 	{
 		GlobalEvents.Subscribe<RunnerPickupEvent>(OnPickup);
 	}

@@ -29,7 +29,7 @@ namespace Popups
 			onResult += callback;
 		}
 
-		protected virtual void Awake()
+		protected void Awake()
 		{
 			confirmButton.onClick += () => Answer(true);
 			if (cancelButton != null)
