@@ -19,13 +19,7 @@ public class ShoppingPopup : Popup
 
 	public event System.Action onPopupCloseButtonPressed = () => { };
 
-	private System.Action popupRemoved = () => { };
-
-	public override System.Action onPopupRemoved
-	{
-		get { return popupRemoved; }
-		set { popupRemoved = value; }
-	}
+	public override System.Action onPopupRemoved { get; set; } = () => { };
 
 	private bool closing;
 
