@@ -278,7 +278,7 @@ namespace Game.Tests
 			Start();
 			Type("tap OptionsButton");
 			Type("tap ToSettingsCredits");
-			Assert.Equal("Made by the maze runner team.\n\n", Shown("Credits"));
+			Assert.Equal("Made by the game's team.\n\n", Shown("Credits"));
 			Type("tap SettingsCreditsBack");
 			Type("tap ToSettingsNotifications");
 			Type("tap NotifyGift");

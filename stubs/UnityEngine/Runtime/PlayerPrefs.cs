@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		/// The file the preferences are kept in; the PLAYER_PREFS setting names it.
 		public static string path = Environment.GetEnvironmentVariable("PLAYER_PREFS")
-			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "maze-runner", "PlayerPrefs.json");
+			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "runner-game", "PlayerPrefs.json");
 
 		static Dictionary<string, JsonElement> values = Read();
 
