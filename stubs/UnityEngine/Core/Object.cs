@@ -7,14 +7,10 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		static int nextId;
-		readonly int id = ++nextId;
 		string objectName;
 		internal bool destroyed;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-
-		public int GetInstanceID() { return id; }
 
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
