@@ -16,8 +16,6 @@ namespace UnityEngine
 		public static Func<string, Action> sceneBuilder = name => null;
 		/// Set by Application.Quit or when a scene that isn't built is asked for.
 		public static bool quit;
-		/// Whether the game runs inside the engine's editor; only a test sets it.
-		public static bool isEditor;
 		/// Assets that Resources.Load finds by path, besides the text files in resourcesFolder.
 		public static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		public static string resourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -241,7 +239,6 @@ namespace UnityEngine
 			pendingScene = null;
 			pendingOperation = null;
 			quit = false;
-			isEditor = false;
 			Time.Reset();
 			Input.Reset();
 			PlayerPrefs.Load();
