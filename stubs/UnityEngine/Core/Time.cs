@@ -52,8 +52,6 @@ namespace UnityEngine
 
 		public static void LoadLevel(string name) { Engine.RequestScene(name, null); }
 
-		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Engine.scenes[index]); }
-
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
 			var op = new AsyncOperation { allowSceneActivation = true };
