@@ -16,14 +16,12 @@ namespace UnityEngine
 		readonly Task task;
 		byte[] data = new byte[0];
 
-		public string url { get; private set; }
 		public string error { get; private set; }
 
 		public WWW(string url) : this(url, null, null) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null) request.Content = new ByteArrayContent(postData);
 			if (headers != null)
@@ -48,7 +46,6 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return task.IsCompleted; } }
-		public byte[] bytes { get { return data; } }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
 
 		public void LoadImageIntoTexture(Texture2D texture) { }
