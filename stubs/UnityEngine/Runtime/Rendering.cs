@@ -76,7 +76,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60, nearClipPlane = 0.3f;
+		public float fieldOfView = 60;
 		/// An orthographic camera (the interface's) sees orthographicSize units up from its centre at any depth.
 		public bool orthographic;
 		public float orthographicSize = 5;
@@ -224,7 +224,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum iPhoneGeneration { Unknown }
+	public enum iPhoneGeneration { }
 
 	/// The device's Java side: there is none, so calls reach nothing.
 	public class AndroidJavaObject
