@@ -48,9 +48,7 @@ namespace UnityEngine
 		public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.white; }
 		public void SetColor(string property, Color value) { colors[property] = value; }
 		public bool SetPass(int pass) { return true; }
-
-		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-		public void SetTextureOffset(string property, Vector2 offset) { offsets[property] = offset; }
+		public void SetTextureOffset(string property, Vector2 offset) { }
 	}
 
 	public class Mesh : Object { }
