@@ -63,10 +63,7 @@ namespace UnityEngine
 	}
 
 	/// A kinematic body: it makes its colliders report triggers, as the character controller does.
-	public class Rigidbody : Component
-	{
-		public bool isKinematic = true;
-	}
+	public class Rigidbody : Component { }
 
 	public class CharacterController : Collider
 	{
