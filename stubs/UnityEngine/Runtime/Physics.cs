@@ -138,7 +138,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point, normal;
+		public Vector3 point;
 		public float distance;
 	}
 
@@ -245,21 +245,18 @@ namespace UnityEngine
 				min -= grow;
 				max += grow;
 				float enter = float.NegativeInfinity, exit = distance;
-				int axisHit = -1;
 				bool miss = false;
 				for (int i = 0; i < 3 && !miss; i++)
 				{
 					if (Math.Abs(dir[i]) < 1e-6f) { miss = origin[i] < min[i] || origin[i] > max[i]; continue; }
 					float t1 = (min[i] - origin[i]) / dir[i], t2 = (max[i] - origin[i]) / dir[i];
 					if (t1 > t2) { var t = t1; t1 = t2; t2 = t; }
-					if (t1 > enter) { enter = t1; axisHit = i; }
+					enter = Math.Max(enter, t1);
 					exit = Math.Min(exit, t2);
 					miss = enter > exit;
 				}
 				if (miss || enter < 0 || enter >= hit.distance) continue;
-				var normal = Vector3.zero;
-				if (axisHit >= 0) normal[axisHit] = dir[axisHit] > 0 ? -1 : 1;
-				hit = new RaycastHit { collider = c, distance = enter, point = origin + dir * enter, normal = normal };
+				hit = new RaycastHit { collider = c, distance = enter, point = origin + dir * enter };
 			}
 			return hit.collider != null;
 		}
