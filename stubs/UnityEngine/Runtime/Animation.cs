@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
 
-	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
+	public enum AnimationCullingType { AlwaysAnimate }
 
 	public class AnimationClip : Object
 	{
@@ -85,8 +85,6 @@ namespace UnityEngine
 			state.fadeSpeed = 0;
 			return true;
 		}
-
-		public void CrossFade(string name) { CrossFade(name, 0.3f); }
 
 		public void CrossFade(string name, float fadeLength)
 		{
