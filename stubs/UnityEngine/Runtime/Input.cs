@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, Mouse0, Q, X, Space }
+	public enum KeyCode { Mouse0, Q, X, Space }
 
 	public static class Input
 	{
