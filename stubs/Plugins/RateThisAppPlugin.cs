@@ -4,8 +4,6 @@ using UnityEngine;
 
 public static class RateThisAppResponse {
 	public enum RatingResponse {
-		Never,
-		Rate,
 		Later
 	}
 }
