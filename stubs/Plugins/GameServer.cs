@@ -9,20 +9,18 @@ using System.Threading;
 public class GameServer {
 	private readonly HttpListener listener = new HttpListener();
 	private readonly string configPath;
-	private readonly int port;
 	private Thread thread;
 
 	/// The address the game calls, e.g. http://127.0.0.1:5000/.
 	public string Url { get; private set; }
 
-	/// Serves the config file at game_config; port 0 takes a free one.
-	public GameServer(string configPath, int port = 0) {
+	/// Serves the config file at game_config; Start takes a free port.
+	public GameServer(string configPath) {
 		this.configPath = configPath;
-		this.port = port;
 	}
 
 	public void Start() {
-		Url = "http://127.0.0.1:" + (port != 0 ? port : FreePort()) + "/";
+		Url = "http://127.0.0.1:" + FreePort() + "/";
 		listener.Prefixes.Add(Url);
 		listener.Start();
 		thread = new Thread(Serve) { IsBackground = true, Name = "GameServer" };
