@@ -213,12 +213,11 @@ namespace UnityEngine
 			return current = new TouchScreenKeyboard { text = text };
 		}
 
-		/// Feeds typed text to the open keyboard, and whether it was confirmed or canceled.
-		public static void Type(string text, bool done, bool canceled = false)
+		/// Feeds typed text to the open keyboard, and whether it was confirmed.
+		public static void Type(string text, bool done)
 		{
 			current.text = text;
 			current.done = done;
-			current.wasCanceled = canceled;
 		}
 	}
 
