@@ -82,7 +82,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			var routine = (IEnumerator)Messages.Invoke(this, methodName, value, true);
+			var routine = (IEnumerator)Messages.Invoke(this, methodName, value);
 			return Coroutine.Start(this, routine, methodName);
 		}
 

@@ -130,17 +130,12 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static bool Send(Component c, string name, object arg)
-		{
-			return Call(c, name, arg);
-		}
-
-		internal static object Invoke(Component c, string name, object arg, bool required)
+		internal static object Invoke(Component c, string name, object arg)
 		{
 			var m = Find(c.GetType(), name);
 			if (m == null)
 			{
-				if (required) Debug.LogError("Coroutine '" + name + "' couldn't be started!");
+				Debug.LogError("Coroutine '" + name + "' couldn't be started!");
 				return null;
 			}
 			return Invoke(c, m, arg);

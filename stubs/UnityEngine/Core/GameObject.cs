@@ -101,7 +101,7 @@ namespace UnityEngine
 		{
 			bool received = false;
 			foreach (var c in components.OfType<MonoBehaviour>().ToList())
-				received |= Messages.Send(c, methodName, value);
+				received |= Messages.Call(c, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
