@@ -135,7 +135,7 @@ namespace UnityEngine
 			var m = Find(c.GetType(), name);
 			if (m == null)
 			{
-				Debug.LogError("Coroutine '" + name + "' couldn't be started!");
+				Debug.LogError("StartCoroutine: " + c.GetType().Name + " has no method " + name);
 				return null;
 			}
 			return Invoke(c, m, arg);

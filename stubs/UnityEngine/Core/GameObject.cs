@@ -103,7 +103,7 @@ namespace UnityEngine
 			foreach (var c in components.OfType<MonoBehaviour>().ToList())
 				received |= Messages.Call(c, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+				Debug.LogError("SendMessage: nothing on " + name + " receives " + methodName);
 		}
 
 		public static GameObject Find(string name)
