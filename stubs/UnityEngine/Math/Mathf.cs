@@ -38,10 +38,10 @@ namespace UnityEngine
 			return Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
 		}
 
-		// Equal within a millionth of the larger size, or a few float steps near zero.
+		// Equal, or within a millionth of the larger size.
 		public static bool Approximately(float a, float b)
 		{
-			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
+			return a == b || Math.Abs(b - a) < 1e-6f * Math.Max(Math.Abs(a), Math.Abs(b));
 		}
 	}
 }
