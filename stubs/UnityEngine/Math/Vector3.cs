@@ -127,13 +127,13 @@ namespace UnityEngine
 			return a * (float)Math.Cos(turn) + side * (float)Math.Sin(turn);
 		}
 
-		// Critically damped ease toward target over about smoothTime seconds of game time.
+		// Critically damped ease toward target over about smoothTime seconds of game time: the offset c and
+		// velocity v move as the spring exactly does over the frame, c' = (c + (v + w c) dt) e^(-w dt).
 		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
 		{
 			float dt = Time.deltaTime;
 			float omega = 2f / Math.Max(0.0001f, smoothTime);
-			float k = omega * dt;
-			float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
+			float decay = (float)Math.Exp(-omega * dt);
 			Vector3 change = current - target;
 			Vector3 temp = (currentVelocity + omega * change) * dt;
 			currentVelocity = (currentVelocity - omega * temp) * decay;
