@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
+	public enum WrapMode { Default, Once, Loop, ClampForever }
 
 	public enum AnimationCullingType { AlwaysAnimate }
 

@@ -16,7 +16,7 @@ namespace UnityEngine
 		public int width, height;
 	}
 
-	public enum TextureFormat { ARGB32 = 5 }
+	public enum TextureFormat { ARGB32 }
 
 	public class Texture2D : Texture
 	{
@@ -196,7 +196,7 @@ namespace UnityEngine
 		public static bool pause;
 	}
 
-	public enum TouchScreenKeyboardType { ASCIICapable = 1 }
+	public enum TouchScreenKeyboardType { ASCIICapable }
 
 	/// The on-screen keyboard: what a person types reaches it through Type.
 	public class TouchScreenKeyboard
