@@ -34,7 +34,6 @@ namespace UnityEngine
 			return n < 1e-20f ? q : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
 
-		// Degrees; turns about z first, then x, then y.
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -52,6 +51,7 @@ namespace UnityEngine
 			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
 		}
 
+		// Degrees; turns about z first, then x, then y.
 		public static Quaternion Euler(float x, float y, float z)
 		{
 			return Axis(0, 1, 0, y) * Axis(1, 0, 0, x) * Axis(0, 0, 1, z);
