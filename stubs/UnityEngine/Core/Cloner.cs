@@ -53,7 +53,7 @@ namespace UnityEngine
 				if (type == typeof(MonoBehaviour)) continue;
 				foreach (var f in type.GetFields(Fields))
 				{
-					if (f.IsLiteral || f.IsNotSerialized || (engineType ? false : f.IsInitOnly || !Serialized(f))) continue;
+					if (f.IsLiteral || f.IsNotSerialized || !engineType && (f.IsInitOnly || !Serialized(f))) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), f.GetValue(to), map, depth));
 				}
 			}
