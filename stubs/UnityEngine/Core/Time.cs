@@ -54,7 +54,7 @@ namespace UnityEngine
 
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
-			var op = new AsyncOperation { allowSceneActivation = true };
+			var op = new AsyncOperation();
 			Engine.RequestScene(name, op);
 			return op;
 		}
