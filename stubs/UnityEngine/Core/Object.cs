@@ -1,6 +1,5 @@
 // Stand-in for the game engine's object model: the base of every engine object, plain.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -54,14 +53,7 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			var found = new List<Object>();
-			foreach (var go in Engine.SceneObjects())
-			{
-				if (!go.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(go)) found.Add(go);
-				found.AddRange(go.components.Where(c => type.IsInstanceOfType(c)));
-			}
-			return found.ToArray();
+			return Engine.SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components).Where(type.IsInstanceOfType).ToArray<Object>();
 		}
 	}
 
