@@ -45,7 +45,7 @@ namespace UnityEngine
 			if (Engine.assets.TryGetValue(path, out asset) && type.IsInstanceOfType(asset)) return asset;
 			bool text = type.IsAssignableFrom(typeof(TextAsset));
 			if (!text && !typeof(ScriptableObject).IsAssignableFrom(type)) return null;
-			var file = new[] { ".json", ".txt", ".bytes", "" }.Select(e => Path.Combine(Engine.resourcesFolder, path + e)).FirstOrDefault(File.Exists);
+			var file = new[] { ".json", ".txt" }.Select(e => Path.Combine(Engine.resourcesFolder, path + e)).FirstOrDefault(File.Exists);
 			if (file == null) return null;
 			if (text) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
 			using (var json = JsonDocument.Parse(File.ReadAllText(file)))
