@@ -26,7 +26,7 @@ namespace UnityEngine
 		static readonly List<Component> pendingAwake = new List<Component>();
 		static readonly HashSet<Component> awake = new HashSet<Component>();
 		static readonly HashSet<Component> started = new HashSet<Component>();
-		static readonly List<(Object obj, float at)> doomed = new List<(Object, float)>();
+		static readonly List<Object> doomed = new List<Object>();
 		internal static readonly List<Coroutine> routines = new List<Coroutine>();
 		static int loading;
 		static string pendingScene;
@@ -103,7 +103,7 @@ namespace UnityEngine
 			return copy.components[index];
 		}
 
-		internal static void ScheduleDestroy(Object obj, float at) { doomed.Add((obj, at)); }
+		internal static void ScheduleDestroy(Object obj) { doomed.Add(obj); }
 
 		internal static void DestroyNow(Object obj)
 		{
@@ -173,11 +173,9 @@ namespace UnityEngine
 			Resume(true);
 			Animation.Advance();
 			Input.EndFrame();
-			foreach (var d in doomed.Where(d => d.at <= Time.time).ToList())
-			{
-				doomed.Remove(d);
-				DestroyNow(d.obj);
-			}
+			var ending = doomed.ToList();
+			doomed.Clear();
+			foreach (var obj in ending) DestroyNow(obj);
 			if (pendingOperation != null && !pendingOperation.isDone)
 			{
 				pendingOperation.progress = 0.9f;

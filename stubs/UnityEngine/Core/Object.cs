@@ -24,13 +24,7 @@ namespace UnityEngine
 
 		public static implicit operator bool(Object o) { return o != null; }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0); }
-
-		public static void Destroy(Object obj, float t)
-		{
-			if (obj == null) return;
-			Engine.ScheduleDestroy(obj, Time.time + t);
-		}
+		public static void Destroy(Object obj) { if (obj != null) Engine.ScheduleDestroy(obj); }
 
 		public static void DestroyImmediate(Object obj) { if (obj != null) Engine.DestroyNow(obj); }
 
