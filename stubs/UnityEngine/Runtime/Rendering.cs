@@ -56,14 +56,13 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material sharedMaterial;
 
-		/// The renderer's own material: the shared one is copied on first use.
+		/// The renderer's own material, a blank one made on first use.
 		public Material material
 		{
 			get
 			{
-				if (ownMaterial == null) ownMaterial = new Material(sharedMaterial ?? new Material((Shader)null));
+				if (ownMaterial == null) ownMaterial = new Material((Shader)null);
 				return ownMaterial;
 			}
 			set { ownMaterial = value; }
