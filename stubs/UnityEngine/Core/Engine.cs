@@ -202,10 +202,10 @@ namespace UnityEngine
 		/// Runs frames until the condition holds, the game quits, or the simulated time runs out.
 		public static bool RunUntil(Func<bool> condition, float maxSeconds)
 		{
-			float end = Time.realtimeSinceStartup + maxSeconds;
+			float end = Time.unscaledTime + maxSeconds;
 			while (!condition())
 			{
-				if (quit || Time.realtimeSinceStartup >= end) return false;
+				if (quit || Time.unscaledTime >= end) return false;
 				Step();
 			}
 			return true;

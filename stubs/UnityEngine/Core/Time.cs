@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static int frameCount { get; private set; }
 
 		public static float timeScale
