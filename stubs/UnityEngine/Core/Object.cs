@@ -41,9 +41,7 @@ namespace UnityEngine
 			return Engine.Clone(original, position, rotation);
 		}
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectsOfType(typeof(T)).FirstOrDefault(); }
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
