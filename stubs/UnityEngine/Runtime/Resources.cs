@@ -21,11 +21,9 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
-		public static ScriptableObject CreateInstance(Type type)
+		public static T CreateInstance<T>() where T : ScriptableObject
 		{
-			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			var so = (T)Activator.CreateInstance(typeof(T), true);
 			so.name = "";
 			Messages.Call(so, "Awake");
 			Messages.Call(so, "OnEnable");
