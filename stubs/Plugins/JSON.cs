@@ -142,8 +142,8 @@ public static class JSON {
 			writer.WriteNull();
 			return;
 		}
-		Func<object, object> exporter = FindExporter(value.GetType());
-		if (exporter != null) {
+		Func<object, object> exporter;
+		if (exporters.TryGetValue(value.GetType(), out exporter)) {
 			WriteValue(writer, exporter(value), depth + 1);
 			return;
 		}
@@ -184,21 +184,6 @@ public static class JSON {
 			}
 			writer.WriteEndObject();
 		}
-	}
-
-	static Func<object, object> FindExporter(Type type) {
-		Func<object, object> exporter;
-		for (Type t = type; t != null; t = t.BaseType) {
-			if (exporters.TryGetValue(t, out exporter)) {
-				return exporter;
-			}
-		}
-		foreach (var pair in exporters) {
-			if (pair.Key.IsInterface && pair.Key.IsAssignableFrom(type)) {
-				return pair.Value;
-			}
-		}
-		return null;
 	}
 
 	static IEnumerable<FieldInfo> Fields(Type type) {
