@@ -68,11 +68,11 @@ namespace UnityEngine
 			return sqr < 1e-15f ? zero : onNormal * (Dot(v, onNormal) / sqr);
 		}
 
-		// Degrees between the two directions, 0..180.
+		// Degrees between the two directions, 0..180; 0 when either has no length.
 		public static float Angle(Vector3 from, Vector3 to)
 		{
 			float m = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (m < 1e-15f) return 0;
+			if (m == 0) return 0;
 			return (float)(Math.Acos(Mathf.Clamp(Dot(from, to) / m, -1, 1)) * Mathf.Rad2Deg);
 		}
 
