@@ -139,7 +139,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public Vector3 point;
-		public float distance;
 	}
 
 	public static class Physics
@@ -234,7 +233,8 @@ namespace UnityEngine
 		/// a box the ray starts inside is not met.
 		static bool Cast(Vector3 origin, Vector3 direction, float radius, out RaycastHit hit, float distance, int layerMask)
 		{
-			hit = new RaycastHit { distance = float.MaxValue };
+			hit = new RaycastHit();
+			float nearest = float.MaxValue;
 			var dir = direction.normalized;
 			var grow = new Vector3(radius, radius, radius);
 			foreach (var c in Colliders())
@@ -255,8 +255,9 @@ namespace UnityEngine
 					exit = Math.Min(exit, t2);
 					miss = enter > exit;
 				}
-				if (miss || enter < 0 || enter >= hit.distance) continue;
-				hit = new RaycastHit { collider = c, distance = enter, point = origin + dir * enter };
+				if (miss || enter < 0 || enter >= nearest) continue;
+				nearest = enter;
+				hit = new RaycastHit { collider = c, point = origin + dir * enter };
 			}
 			return hit.collider != null;
 		}
