@@ -64,8 +64,6 @@ namespace UnityEngine
 			return new Quaternion(ax * s, ay * s, az * s, (float)Math.Cos(half));
 		}
 
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
 		// The rotation that turns +z onto forward and keeps +y as close to upwards as it can.
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
 		{
