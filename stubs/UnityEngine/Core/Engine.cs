@@ -16,8 +16,6 @@ namespace UnityEngine
 		public static Func<string, Action> sceneBuilder = name => null;
 		/// Set by Application.Quit or when a scene that isn't built is asked for.
 		public static bool quit;
-		/// Whether the game runs inside the engine's editor; only a test sets it.
-		public static bool isEditor;
 		/// Assets that Resources.Load finds by path, besides the text files in resourcesFolder.
 		public static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		public static string resourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -28,7 +26,7 @@ namespace UnityEngine
 		static readonly List<Component> pendingAwake = new List<Component>();
 		static readonly HashSet<Component> awake = new HashSet<Component>();
 		static readonly HashSet<Component> started = new HashSet<Component>();
-		static readonly List<(Object obj, float at)> doomed = new List<(Object, float)>();
+		static readonly List<Object> doomed = new List<Object>();
 		internal static readonly List<Coroutine> routines = new List<Coroutine>();
 		static int loading;
 		static string pendingScene;
@@ -105,7 +103,7 @@ namespace UnityEngine
 			return copy.components[index];
 		}
 
-		internal static void ScheduleDestroy(Object obj, float at) { doomed.Add((obj, at)); }
+		internal static void ScheduleDestroy(Object obj) { doomed.Add(obj); }
 
 		internal static void DestroyNow(Object obj)
 		{
@@ -175,11 +173,9 @@ namespace UnityEngine
 			Resume(true);
 			Animation.Advance();
 			Input.EndFrame();
-			foreach (var d in doomed.Where(d => d.at <= Time.time).ToList())
-			{
-				doomed.Remove(d);
-				DestroyNow(d.obj);
-			}
+			var ending = doomed.ToList();
+			doomed.Clear();
+			foreach (var obj in ending) DestroyNow(obj);
 			if (pendingOperation != null && !pendingOperation.isDone)
 			{
 				pendingOperation.progress = 0.9f;
@@ -206,10 +202,10 @@ namespace UnityEngine
 		/// Runs frames until the condition holds, the game quits, or the simulated time runs out.
 		public static bool RunUntil(Func<bool> condition, float maxSeconds)
 		{
-			float end = Time.realtimeSinceStartup + maxSeconds;
+			float end = Time.unscaledTime + maxSeconds;
 			while (!condition())
 			{
-				if (quit || Time.realtimeSinceStartup >= end) return false;
+				if (quit || Time.unscaledTime >= end) return false;
 				Step();
 			}
 			return true;
@@ -241,7 +237,6 @@ namespace UnityEngine
 			pendingScene = null;
 			pendingOperation = null;
 			quit = false;
-			isEditor = false;
 			Time.Reset();
 			Input.Reset();
 			PlayerPrefs.Load();

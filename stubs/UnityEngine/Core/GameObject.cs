@@ -52,8 +52,6 @@ namespace UnityEngine
 		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -67,12 +65,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-
-		public Component GetComponent(Type type)
-		{
-			return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-		}
+		public T GetComponent<T>() { return (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed); }
 
 		public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
 
@@ -101,9 +94,9 @@ namespace UnityEngine
 		{
 			bool received = false;
 			foreach (var c in components.OfType<MonoBehaviour>().ToList())
-				received |= Messages.Send(c, methodName, value);
+				received |= Messages.Call(c, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+				Debug.LogError("SendMessage: nothing on " + name + " receives " + methodName);
 		}
 
 		public static GameObject Find(string name)

@@ -1,20 +1,15 @@
 // Stand-in for the game engine's object model: the base of every engine object, plain.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
 	public class Object
 	{
-		static int nextId;
-		readonly int id = ++nextId;
 		string objectName;
 		internal bool destroyed;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-
-		public int GetInstanceID() { return id; }
 
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
@@ -29,13 +24,7 @@ namespace UnityEngine
 
 		public static implicit operator bool(Object o) { return o != null; }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0); }
-
-		public static void Destroy(Object obj, float t)
-		{
-			if (obj == null) return;
-			Engine.ScheduleDestroy(obj, Time.time + t);
-		}
+		public static void Destroy(Object obj) { if (obj != null) Engine.ScheduleDestroy(obj); }
 
 		public static void DestroyImmediate(Object obj) { if (obj != null) Engine.DestroyNow(obj); }
 
@@ -52,20 +41,11 @@ namespace UnityEngine
 			return Engine.Clone(original, position, rotation);
 		}
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectsOfType(typeof(T)).FirstOrDefault(); }
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			var found = new List<Object>();
-			foreach (var go in Engine.SceneObjects())
-			{
-				if (!go.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(go)) found.Add(go);
-				found.AddRange(go.components.Where(c => type.IsInstanceOfType(c)));
-			}
-			return found.ToArray();
+			return Engine.SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components).Where(type.IsInstanceOfType).ToArray<Object>();
 		}
 	}
 

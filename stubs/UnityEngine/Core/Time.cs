@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static int frameCount { get; private set; }
 
 		public static float timeScale
@@ -44,7 +43,7 @@ namespace UnityEngine
 	{
 		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; }
-		public static bool isEditor { get { return Engine.isEditor; } }
+		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
@@ -52,11 +51,9 @@ namespace UnityEngine
 
 		public static void LoadLevel(string name) { Engine.RequestScene(name, null); }
 
-		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Engine.scenes[index]); }
-
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
-			var op = new AsyncOperation { allowSceneActivation = true };
+			var op = new AsyncOperation();
 			Engine.RequestScene(name, op);
 			return op;
 		}

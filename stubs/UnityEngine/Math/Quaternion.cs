@@ -34,7 +34,6 @@ namespace UnityEngine
 			return n < 1e-20f ? q : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
 
-		// Degrees; turns about z first, then x, then y.
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -52,6 +51,7 @@ namespace UnityEngine
 			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
 		}
 
+		// Degrees; turns about z first, then x, then y.
 		public static Quaternion Euler(float x, float y, float z)
 		{
 			return Axis(0, 1, 0, y) * Axis(1, 0, 0, x) * Axis(0, 0, 1, z);
@@ -63,8 +63,6 @@ namespace UnityEngine
 			float s = (float)Math.Sin(half);
 			return new Quaternion(ax * s, ay * s, az * s, (float)Math.Cos(half));
 		}
-
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
 		// The rotation that turns +z onto forward and keeps +y as close to upwards as it can.
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)

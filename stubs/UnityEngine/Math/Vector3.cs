@@ -32,8 +32,6 @@ namespace UnityEngine
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
-		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
@@ -68,11 +66,11 @@ namespace UnityEngine
 			return sqr < 1e-15f ? zero : onNormal * (Dot(v, onNormal) / sqr);
 		}
 
-		// Degrees between the two directions, 0..180.
+		// Degrees between the two directions, 0..180; 0 when either has no length.
 		public static float Angle(Vector3 from, Vector3 to)
 		{
 			float m = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (m < 1e-15f) return 0;
+			if (m == 0) return 0;
 			return (float)(Math.Acos(Mathf.Clamp(Dot(from, to) / m, -1, 1)) * Mathf.Rad2Deg);
 		}
 
@@ -127,13 +125,13 @@ namespace UnityEngine
 			return a * (float)Math.Cos(turn) + side * (float)Math.Sin(turn);
 		}
 
-		// Critically damped ease toward target over about smoothTime seconds of game time.
+		// Critically damped ease toward target over about smoothTime seconds of game time: the offset c and
+		// velocity v move as the spring exactly does over the frame, c' = (c + (v + w c) dt) e^(-w dt).
 		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
 		{
 			float dt = Time.deltaTime;
 			float omega = 2f / Math.Max(0.0001f, smoothTime);
-			float k = omega * dt;
-			float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
+			float decay = (float)Math.Exp(-omega * dt);
 			Vector3 change = current - target;
 			Vector3 temp = (currentVelocity + omega * change) * dt;
 			currentVelocity = (currentVelocity - omega * temp) * decay;

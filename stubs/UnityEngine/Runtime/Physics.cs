@@ -63,10 +63,7 @@ namespace UnityEngine
 	}
 
 	/// A kinematic body: it makes its colliders report triggers, as the character controller does.
-	public class Rigidbody : Component
-	{
-		public bool isKinematic = true;
-	}
+	public class Rigidbody : Component { }
 
 	public class CharacterController : Collider
 	{
@@ -141,8 +138,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point, normal;
-		public float distance;
+		public Vector3 point;
 	}
 
 	public static class Physics
@@ -237,7 +233,8 @@ namespace UnityEngine
 		/// a box the ray starts inside is not met.
 		static bool Cast(Vector3 origin, Vector3 direction, float radius, out RaycastHit hit, float distance, int layerMask)
 		{
-			hit = new RaycastHit { distance = float.MaxValue };
+			hit = new RaycastHit();
+			float nearest = float.MaxValue;
 			var dir = direction.normalized;
 			var grow = new Vector3(radius, radius, radius);
 			foreach (var c in Colliders())
@@ -248,21 +245,19 @@ namespace UnityEngine
 				min -= grow;
 				max += grow;
 				float enter = float.NegativeInfinity, exit = distance;
-				int axisHit = -1;
 				bool miss = false;
 				for (int i = 0; i < 3 && !miss; i++)
 				{
 					if (Math.Abs(dir[i]) < 1e-6f) { miss = origin[i] < min[i] || origin[i] > max[i]; continue; }
 					float t1 = (min[i] - origin[i]) / dir[i], t2 = (max[i] - origin[i]) / dir[i];
 					if (t1 > t2) { var t = t1; t1 = t2; t2 = t; }
-					if (t1 > enter) { enter = t1; axisHit = i; }
+					enter = Math.Max(enter, t1);
 					exit = Math.Min(exit, t2);
 					miss = enter > exit;
 				}
-				if (miss || enter < 0 || enter >= hit.distance) continue;
-				var normal = Vector3.zero;
-				if (axisHit >= 0) normal[axisHit] = dir[axisHit] > 0 ? -1 : 1;
-				hit = new RaycastHit { collider = c, distance = enter, point = origin + dir * enter, normal = normal };
+				if (miss || enter < 0 || enter >= nearest) continue;
+				nearest = enter;
+				hit = new RaycastHit { collider = c, point = origin + dir * enter };
 			}
 			return hit.collider != null;
 		}

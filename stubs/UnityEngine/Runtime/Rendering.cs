@@ -16,7 +16,7 @@ namespace UnityEngine
 		public int width, height;
 	}
 
-	public enum TextureFormat { ARGB32 = 5 }
+	public enum TextureFormat { ARGB32 }
 
 	public class Texture2D : Texture
 	{
@@ -48,9 +48,7 @@ namespace UnityEngine
 		public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.white; }
 		public void SetColor(string property, Color value) { colors[property] = value; }
 		public bool SetPass(int pass) { return true; }
-
-		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-		public void SetTextureOffset(string property, Vector2 offset) { offsets[property] = offset; }
+		public void SetTextureOffset(string property, Vector2 offset) { }
 	}
 
 	public class Mesh : Object { }
@@ -58,14 +56,13 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material sharedMaterial;
 
-		/// The renderer's own material: the shared one is copied on first use.
+		/// The renderer's own material, a blank one made on first use.
 		public Material material
 		{
 			get
 			{
-				if (ownMaterial == null) ownMaterial = new Material(sharedMaterial ?? new Material((Shader)null));
+				if (ownMaterial == null) ownMaterial = new Material((Shader)null);
 				return ownMaterial;
 			}
 			set { ownMaterial = value; }
@@ -76,7 +73,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60, nearClipPlane = 0.3f;
+		public float fieldOfView = 60;
 		/// An orthographic camera (the interface's) sees orthographicSize units up from its centre at any depth.
 		public bool orthographic;
 		public float orthographicSize = 5;
@@ -198,7 +195,7 @@ namespace UnityEngine
 		public static bool pause;
 	}
 
-	public enum TouchScreenKeyboardType { ASCIICapable = 1 }
+	public enum TouchScreenKeyboardType { ASCIICapable }
 
 	/// The on-screen keyboard: what a person types reaches it through Type.
 	public class TouchScreenKeyboard
@@ -215,16 +212,15 @@ namespace UnityEngine
 			return current = new TouchScreenKeyboard { text = text };
 		}
 
-		/// Feeds typed text to the open keyboard, and whether it was confirmed or canceled.
-		public static void Type(string text, bool done, bool canceled = false)
+		/// Feeds typed text to the open keyboard, and whether it was confirmed.
+		public static void Type(string text, bool done)
 		{
 			current.text = text;
 			current.done = done;
-			current.wasCanceled = canceled;
 		}
 	}
 
-	public enum iPhoneGeneration { Unknown }
+	public enum iPhoneGeneration { }
 
 	/// The device's Java side: there is none, so calls reach nothing.
 	public class AndroidJavaObject

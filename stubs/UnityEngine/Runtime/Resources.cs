@@ -21,11 +21,9 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
-		public static ScriptableObject CreateInstance(Type type)
+		public static T CreateInstance<T>() where T : ScriptableObject
 		{
-			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			var so = (T)Activator.CreateInstance(typeof(T), true);
 			so.name = "";
 			Messages.Call(so, "Awake");
 			Messages.Call(so, "OnEnable");
@@ -45,7 +43,7 @@ namespace UnityEngine
 			if (Engine.assets.TryGetValue(path, out asset) && type.IsInstanceOfType(asset)) return asset;
 			bool text = type.IsAssignableFrom(typeof(TextAsset));
 			if (!text && !typeof(ScriptableObject).IsAssignableFrom(type)) return null;
-			var file = new[] { ".json", ".txt", ".bytes", "" }.Select(e => Path.Combine(Engine.resourcesFolder, path + e)).FirstOrDefault(File.Exists);
+			var file = new[] { ".json", ".txt" }.Select(e => Path.Combine(Engine.resourcesFolder, path + e)).FirstOrDefault(File.Exists);
 			if (file == null) return null;
 			if (text) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
 			using (var json = JsonDocument.Parse(File.ReadAllText(file)))
