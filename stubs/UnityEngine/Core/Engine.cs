@@ -238,6 +238,7 @@ namespace UnityEngine
 			pendingOperation = null;
 			quit = false;
 			Time.Reset();
+			Random.Reseed();
 			Input.Reset();
 			PlayerPrefs.Load();
 		}

@@ -3,7 +3,10 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		static readonly System.Random rng = new System.Random();
+		static System.Random rng = new System.Random();
+
+		// A fresh start in the same process draws the same numbers each time.
+		internal static void Reseed() { rng = new System.Random(0); }
 
 		// 0..1, both ends included.
 		public static float value { get { return rng.Next(int.MaxValue) / (float)(int.MaxValue - 1); } }
