@@ -13,7 +13,9 @@ public class AudioPlayer : MonoBehaviour {
 
 	public float volume { get; private set; }
 
+	/// <summary>
 	/// Plays a one-shot sound on the shared effects player.
+	/// </summary>
 	public static void Blast(AudioAsset sfx) {
 		if (blaster == null) {
 			blaster = new GameObject("AudioPlayer.Blast").AddComponent<AudioPlayer>();
@@ -22,7 +24,9 @@ public class AudioPlayer : MonoBehaviour {
 		blaster.PlayAsset(sfx);
 	}
 
+	/// <summary>
 	/// Plays a one-shot sound at a place in the world.
+	/// </summary>
 	public static void Blast(AudioAsset sfx, Vector3 position) {
 		Blast(sfx);
 		blaster.transform.position = position;

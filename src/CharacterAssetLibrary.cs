@@ -7,7 +7,9 @@ using UnityEngine;
 /// </summary>
 public class CharacterAssetLibrary : ScriptableObject {
 
+	/// <summary>
 	/// Each runner's stats by its asset name, as the config gives them.
+	/// </summary>
 	public static Hashtable stats = new Hashtable();
 
 	[SerializeField] private List<CharacterAsset> characters = new List<CharacterAsset>();

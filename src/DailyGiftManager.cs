@@ -11,7 +11,9 @@ using UnityEngine;
 /// </summary>
 public class DailyGiftManager : MonoBehaviour
 {
+	/// <summary>
 	/// The clock was set back by timeSpan since the gift clock was last read.
+	/// </summary>
 	public class TimeCheatEvent
 	{
 		public TimeSpan timeSpan;
@@ -19,11 +21,15 @@ public class DailyGiftManager : MonoBehaviour
 
 	private const int DAYS = 7;
 
+	/// <summary>
 	/// Set when the row was broken, until the daily screen has told the player.
+	/// </summary>
 	public static bool NeedToShowFailure { get; set; }
 
+	/// <summary>
 	/// Set while the gift of a row that goes on waits, so the daily screen moves on from the day
 	/// before.
+	/// </summary>
 	public static bool NeedToShowTransition { get; private set; }
 
 	private SaveState.DailyProgress saved;
@@ -33,7 +39,9 @@ public class DailyGiftManager : MonoBehaviour
 		get { return MazeRunner.GameCore.MINUTES_PER_DAILY * 60; }
 	}
 
+	/// <summary>
 	/// The day of the next gift, from 0.
+	/// </summary>
 	public int progressionNumber
 	{
 		get { return saved.progress; }
@@ -67,14 +75,18 @@ public class DailyGiftManager : MonoBehaviour
 		NeedToShowTransition = progress > 0 && hasReward;
 	}
 
+	/// <summary>
 	/// The gift of a day of the row.
+	/// </summary>
 	public Goods.Product Get(int day)
 	{
 		return Hierarchy.GetComponentWithTag<Goods.Catalogues>("Catalogues").GetCatalogue(Goods.Keys.SUBJECT_GIFTS).Get("day_" + (day + 1));
 	}
 
+	/// <summary>
 	/// Puts the waiting gift into the wallet and moves the row on; without a gift waiting it does
 	/// nothing.
+	/// </summary>
 	public void ClaimCurrentReward()
 	{
 		if (!hasReward)

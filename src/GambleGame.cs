@@ -5,7 +5,9 @@ using System.Collections;
 /// </summary>
 public static class GambleGame {
 
+	/// <summary>
 	/// The spinner game's awards table from the downloaded settings.
+	/// </summary>
 	public static Hashtable configTable;
 
 	/// <summary>

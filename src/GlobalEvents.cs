@@ -14,7 +14,9 @@ public static class GlobalEvents {
 		public bool persistent;
 	}
 
+	/// <summary>
 	/// Lives in the current scene and drops the handlers that are not persistent when the scene goes.
+	/// </summary>
 	private class SceneWatcher : MonoBehaviour {
 		protected void OnDestroy() {
 			foreach (var list in handlers.Values) {

@@ -34,7 +34,9 @@ public class InterfaceScreen : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
 	/// Runs once, before the screen is first activated.
+	/// </summary>
 	protected virtual void Initialize() {
 	}
 

@@ -28,7 +28,9 @@ public class LevelInitialization : MonoBehaviour {
 		Finished = true;
 	}
 
+	/// <summary>
 	/// A coroutine that ends when every initializer has finished.
+	/// </summary>
 	public Coroutine WaitUntilReady() {
 		return StartCoroutine(WaitImpl());
 	}

@@ -85,7 +85,7 @@ public class LevelObjectiveCreator {
 			return null;
 		}
 
-		// NextFloat is assumed to lie in [0,1). For example, 0.7 with 3 entries gives index 2.
+		// NextSingle is assumed to lie in [0,1). For example, 0.7 with 3 entries gives index 2.
 		int index = Mathf.FloorToInt( random.NextSingle() * availableObjectives.Count);
 		return availableObjectives[index];
 	}

@@ -10,7 +10,9 @@ public static class Localization {
 
 	private static readonly Dictionary<string, Hashtable> sheets = new Dictionary<string, Hashtable>();
 
+	/// <summary>
 	/// True once a table has been read.
+	/// </summary>
 	public static bool loadingFinished { get; private set; }
 
 	private static Hashtable Sheet(string sheet) {

@@ -20,7 +20,9 @@ public class MazeRunnerCharacterAsset : CharacterAsset {
 		get { return canRenameCharacter; }
 	}
 
+	/// <summary>
 	/// The stats the config gives this runner; all zero before the config has been read.
+	/// </summary>
 	public CharacterStats Stats {
 		get { return CharacterStats.FromHashtable(CharacterAssetLibrary.stats[name] as Hashtable ?? new Hashtable()); }
 	}

@@ -21,8 +21,10 @@ public class Music : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
 	/// Fades the piece in to the volume and every other piece out, over the duration; a null piece
 	/// fades all music out.
+	/// </summary>
 	public static void CrossFadeMusic(AudioAsset asset, float volume, float duration) {
 		foreach (KeyValuePair<AudioAsset, AudioPlayer> p in Instance.players) {
 			if (p.Key != asset) {
@@ -34,7 +36,9 @@ public class Music : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
 	/// Fades one piece to the volume, starting it silent if it is not playing.
+	/// </summary>
 	public static void FadeAsset(AudioAsset asset, float volume, float duration) {
 		AudioPlayer player;
 		if (!Instance.players.TryGetValue(asset, out player)) {

@@ -14,7 +14,9 @@ public class NGUIFader : MonoBehaviour {
 
 	private Coroutine fade;
 
+	/// <summary>
 	/// The overlay's current alpha: 1 hides the screen, 0 shows it.
+	/// </summary>
 	public static float alpha { get { return Instance.color.a; } }
 
 	private static NGUIFader Instance {

@@ -5,7 +5,9 @@ using UnityEngine;
 /// </summary>
 public static class NGUIMath {
 
+	/// <summary>
 	/// Where the pivot sits in a box, from (0, 0) at its bottom-left to (1, 1) at its top-right.
+	/// </summary>
 	public static Vector2 GetPivotOffset(UIPivot pivot) {
 		Vector2 v = Vector2.zero;
 		if (pivot == UIPivot.Top || pivot == UIPivot.Center || pivot == UIPivot.Bottom) v.x = 0.5f;
@@ -15,12 +17,16 @@ public static class NGUIMath {
 		return v;
 	}
 
+	/// <summary>
 	/// The box around every widget at or below the transform, in the transform's own space.
+	/// </summary>
 	public static Bounds CalculateRelativeWidgetBounds(Transform trans) {
 		return CalculateBounds(trans, trans);
 	}
 
+	/// <summary>
 	/// The box around every widget at or below the transform, in world space.
+	/// </summary>
 	public static Bounds CalculateAbsoluteWidgetBounds(Transform trans) {
 		return CalculateBounds(trans, null);
 	}

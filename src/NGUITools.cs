@@ -5,7 +5,9 @@ using UnityEngine;
 /// </summary>
 public static class NGUITools {
 
+	/// <summary>
 	/// Shows or hides an object of the interface with everything below it.
+	/// </summary>
 	public static void SetActive(GameObject go, bool state) {
 		go.SetActive(state);
 	}

@@ -24,7 +24,9 @@ public static class Options {
 		}
 	}
 
+	/// <summary>
 	/// A notification the player may turn off; on by default.
+	/// </summary>
 	public abstract class Notification {
 		public bool Value {
 			get { return PlayerPrefs.GetInt("Options." + GetType().Name, 1) == 1; }

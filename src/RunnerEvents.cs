@@ -38,7 +38,9 @@ public class RunnerDiedEvent {
 
 	public readonly Reason reason;
 
+	/// <summary>
 	/// What killed the runner, by name.
+	/// </summary>
 	public string hazardName {
 		get { return reason.ToString(); }
 	}

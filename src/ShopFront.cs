@@ -46,7 +46,9 @@ public class ShopFront : MonoBehaviour
 		Initialized = true;
 	}
 
+	/// <summary>
 	/// Upgrades are sold a set a tile, the next upgrade of the set at a time.
+	/// </summary>
 	private IEnumerable<IShopItem> GetItems(Catalogue products)
 	{
 		if (products.Subject == Keys.SUBJECT_UPGRADES)

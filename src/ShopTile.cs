@@ -18,7 +18,9 @@ public class ShopTile : MonoBehaviour
 	[SerializeField]
 	private UIButton upgradeButton;
 
+	/// <summary>
 	/// Shown in the price label once the whole set is bought.
+	/// </summary>
 	[SerializeField]
 	private SerializedString maxedText;
 
@@ -27,8 +29,10 @@ public class ShopTile : MonoBehaviour
 	private UpgradeSet upgrades;
 	private PlayerData playerData;
 
+	/// <summary>
 	/// The first upgrade of the set whose requirements the wallet meets: the next level, or null
 	/// when every level is bought.
+	/// </summary>
 	private Upgrade NextUpgrade
 	{
 		get

@@ -18,7 +18,9 @@ public abstract class StringItem {
 		this.effect = effect;
 	}
 
+	/// <summary>
 	/// The text before parameters and effect.
+	/// </summary>
 	protected abstract string Text { get; }
 
 	public string Value {

@@ -18,14 +18,18 @@ public struct Timer {
 		start = timescaled ? Time.unscaledTime : Time.time;
 	}
 
+	/// <summary>
 	/// A game-time timer that has already run for the elapsed time.
+	/// </summary>
 	public Timer(float duration, float elapsed) : this(duration) {
 		start = Now - elapsed;
 	}
 
 	private float Now { get { return unscaled ? Time.unscaledTime : Time.time; } }
 
+	/// <summary>
 	/// Time since the start; it keeps counting past the duration.
+	/// </summary>
 	public float time { get { return Now - start; } }
 
 	public float remaining { get { return Mathf.Max(0, duration - time); } }

@@ -18,7 +18,9 @@ public class UIAnimationPlayer : MonoBehaviour {
 
 	private PlayDirection direction = PlayDirection.Forward;
 
+	/// <summary>
 	/// Where the animation stands, from 0 (its beginning) to 1 (its end).
+	/// </summary>
 	private float position;
 
 	public float duration { get { return clip.duration; } }

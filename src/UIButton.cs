@@ -10,11 +10,15 @@ public class UIButton : MonoBehaviour {
 
 	public event Action onClick = () => { };
 
+	/// <summary>
 	/// Raised with the new state when the first requester disables the button or the last one
 	/// releases it.
+	/// </summary>
 	public event Action<bool> onEnabledChanged = (enabled) => { };
 
+	/// <summary>
 	/// What analytics hears of a tap: the id (none for an untracked button) and its kind.
+	/// </summary>
 	[SerializeField] private string analyticsId;
 	[SerializeField] private GA_ButtonType analyticsType;
 
@@ -32,7 +36,9 @@ public class UIButton : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
 	/// Sent by the engine when the button is tapped.
+	/// </summary>
 	private void OnClick() {
 		if (disablers.Count == 0) {
 			GlobalEvents.Invoke(new UIButtonEvent(analyticsId, analyticsType));

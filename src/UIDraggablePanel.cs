@@ -11,12 +11,16 @@ public class UIDraggablePanel : MonoBehaviour {
 		startPosition = transform.localPosition;
 	}
 
+	/// <summary>
 	/// Scrolls back to the start of the content.
+	/// </summary>
 	public void ResetPosition() {
 		transform.localPosition = startPosition;
 	}
 
+	/// <summary>
 	/// Lays the content's grids out again and scrolls back to their start.
+	/// </summary>
 	public void HopefullyForceReposition() {
 		foreach (UIGrid grid in GetComponentsInChildren<UIGrid>()) {
 			grid.Reposition();

@@ -12,11 +12,15 @@ public class UIGrid : MonoBehaviour {
 	[SerializeField]
 	private float cellHeight = 200f;
 
+	/// <summary>
 	/// Cells in a row; 0 puts every child in one row.
+	/// </summary>
 	[SerializeField]
 	private int maxPerLine = 0;
 
+	/// <summary>
 	/// Whether the children are laid out in the order of their names rather than as they stand.
+	/// </summary>
 	public bool sorted;
 
 	public void Reposition() {

@@ -12,13 +12,17 @@ public class UILabel : UIWidget {
 
 	public UIFont font;
 
+	/// <summary>
 	/// The text shown; set in the scene, or by code as a string item.
+	/// </summary>
 	public StringItem text {
 		get { return item ?? (item = serializedText.value); }
 		set { item = value; }
 	}
 
+	/// <summary>
 	/// Fills in a {NAME} parameter of the text shown.
+	/// </summary>
 	public void SetParameter(string name, StringItem value) {
 		text.SetParameter(name, value);
 	}

@@ -15,12 +15,16 @@ public class UIWidget : UIElement {
 		set { color.a = value; }
 	}
 
+	/// <summary>
 	/// The panel this widget belongs to: the nearest one up its hierarchy.
+	/// </summary>
 	public UIPanel panel {
 		get { return cachedPanel ?? (cachedPanel = GetComponentInParent<UIPanel>()); }
 	}
 
+	/// <summary>
 	/// The widget's box in the space of the given transform.
+	/// </summary>
 	public Bounds CalculateBounds(Transform relativeTo) {
 		Vector3[] corners = WorldCorners;
 		Bounds b = new Bounds(relativeTo.InverseTransformPoint(corners[0]), Vector3.zero);

@@ -16,24 +16,32 @@ public static class Web {
 		POST
 	}
 
+	/// <summary>
 	/// The HTTP status of a call's answer; NO_CONNECTION when no answer came.
+	/// </summary>
 	public enum ResponseCode {
 		NO_CONNECTION = 0,
 		OK = 200,
 		SUCCESS = OK
 	}
 
+	/// <summary>
 	/// The game server's address, from the GAME_API_URL setting; this machine when it is not set.
+	/// </summary>
 	public static string ApiBaseUrl {
 		get { return Environment.GetEnvironmentVariable("GAME_API_URL") ?? "http://127.0.0.1:8080/"; }
 	}
 
+	/// <summary>
 	/// Sends the body (a JSON text, or the query of a GET) and hands the decoded answer on.
+	/// </summary>
 	public static void Invoke<T>(string service, string body, Action<ResponseCode, T> callback, RequestMethod method) {
 		Coroutines.Run(Call(Request(service, body, "application/json", method), callback));
 	}
 
+	/// <summary>
 	/// Sends the parameters as a form and hands the decoded answer on.
+	/// </summary>
 	public static void Invoke<T>(string service, Dictionary<string, string> parameters, Action<ResponseCode, T> callback, RequestMethod method) {
 		string form = string.Join("&", parameters.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value ?? "")).ToArray());
 		Coroutines.Run(Call(Request(service, form, "application/x-www-form-urlencoded", method), callback));
@@ -57,7 +65,9 @@ public static class Web {
 		return new WWW(url, Encoding.UTF8.GetBytes(body ?? ""), headers);
 	}
 
+	/// <summary>
 	/// An answer's JSON decodes into T only when the call succeeded; otherwise T is its default.
+	/// </summary>
 	private static IEnumerator Call<T>(WWW request, Action<ResponseCode, T> callback) {
 		yield return request;
 
@@ -72,7 +82,9 @@ public static class Web {
 		}
 	}
 
+	/// <summary>
 	/// A digest of the text: a SHA-1 hash in lower-case hex.
+	/// </summary>
 	public static string CalcSignature(string text) {
 		using (var sha = SHA1.Create()) {
 			var sb = new StringBuilder();

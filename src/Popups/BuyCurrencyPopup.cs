@@ -18,7 +18,9 @@ namespace Popups
 
 		private BuyCurrencyPopupRequest request;
 
+		/// <summary>
 		/// Sent by the popup manager as it makes the popup.
+		/// </summary>
 		private void OnShowPopup(BuyCurrencyPopupRequest request)
 		{
 			this.request = request;

@@ -18,7 +18,9 @@ namespace Popups
 		[SerializeField]
 		private UIButton confirmButton;
 
+		/// <summary>
 		/// A popup that only informs has no cancel button.
+		/// </summary>
 		[SerializeField]
 		private UIButton cancelButton;
 
@@ -38,7 +40,9 @@ namespace Popups
 			}
 		}
 
+		/// <summary>
 		/// Both buttons are disabled first, so a second tap during the fade-out answers nothing.
+		/// </summary>
 		private void Answer(bool result)
 		{
 			confirmButton.RequestDisable(this);

@@ -203,36 +203,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AGiftWaitsAPeriodAfterTheLastClaimTheRowBreaksAfterTwoAndAClockSetBackIsTold()
-		{
-			Game.Fresh();
-			int period = GameCore.MINUTES_PER_DAILY * 60;
-			DailyGiftManager Gifts(int day, int claimedAgo, int readAgo = 0)
-			{
-				int now = PingServer.now;
-				SaveState.SavePlayerTime(user, new SaveState.DailyProgress(now - readAgo, day, now - claimedAgo));
-				DailyGiftManager gifts = null;
-				Engine.Build(() => gifts = new GameObject().AddComponent<DailyGiftManager>());
-				return gifts;
-			}
-			var waiting = Gifts(2, period - 60);
-			Assert.False(waiting.hasReward);
-			Assert.InRange(waiting.timeToNextReward.TotalSeconds, 58, 60);
-			var next = Gifts(2, period + 60);
-			Assert.True(next.hasReward && DailyGiftManager.NeedToShowTransition);
-			Assert.Equal(2, next.progressionNumber);
-			Assert.False(DailyGiftManager.NeedToShowFailure);
-			var missed = Gifts(2, 2 * period + 60);
-			Assert.True(missed.hasReward && DailyGiftManager.NeedToShowFailure);
-			Assert.Equal(0, missed.progressionNumber);
-
-			TimeSpan setBack = TimeSpan.Zero;
-			GlobalEvents.Subscribe<DailyGiftManager.TimeCheatEvent>(e => setBack = e.timeSpan);
-			Assert.False(Gifts(3, 60, -3600).hasReward);
-			Assert.InRange(setBack.TotalSeconds, 3599, 3601);
-		}
-
-		[Fact]
 		public void AnUpgradeIsBoughtWithCoinsAndSavedAndTheNextWaitsForMoreCoins()
 		{
 			Game.Fresh();

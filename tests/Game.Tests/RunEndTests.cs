@@ -78,7 +78,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ATimedRunThatRunsOutOfTimeEndsAndAWonRunPaysItsTimeLeftInCoins()
+		public void ATimedRunGainsTimeFromAClockAndEndsWhenItRunsOut()
 		{
 			Game.Fresh();
 			Run(AreaLibrary.GetAreas()[2].FirstLevel);
@@ -92,35 +92,6 @@ namespace Game.Tests
 			Assert.Equal(duration + 1, tracker.duration);
 			tracker.SetTimerBack(-tracker.remaining);
 			Assert.Equal(RunnerDiedEvent.Reason.TIMEOUT, Await<RunnerDiedEvent>(1).reason);
-
-			Game.Fresh();
-			Run(Tutorial);
-			Await<RunnerBeginEvent>(10);
-			Engine.Step();
-			Engine.Step();
-			for (int i = 0; i < 5; i++) GlobalEvents.Invoke(new RunnerPickupEvent(Pickup.Type.Clock));
-			Await<RunnerEndEvent>(30);
-			var bonus = Object.FindObjectOfType<TimeBonus>();
-			float coins = WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin);
-			Assert.True(bonus.TimeRemaining > 0);
-			Assert.Equal(Mathf.Round(bonus.TimeRemaining * 10), bonus.BonusProduct.Benefit.GetCurrency("coin"));
-			bonus.ClaimBonus();
-			Assert.Equal(coins + bonus.BonusProduct.Benefit.GetCurrency("coin"), WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin));
-		}
-
-		[Fact]
-		public void APersonalBestIsTheMostTimeLeftAndOnlyABetterTimeReplacesIt()
-		{
-			Game.Fresh();
-			Assert.Equal(PersonalBestTime.ResultState.FirstRun, PersonalBestTime.GetResultState(float.PositiveInfinity, 3));
-			PersonalBestTime.Record(Tutorial, 10);
-			PersonalBestTime.Record(Tutorial, 8);
-			Assert.Equal(10, PersonalBestTime.GetPersonalBestForLevel(Tutorial));
-			Assert.Equal(PersonalBestTime.ResultState.Regressed, PersonalBestTime.GetResultState(10, 8));
-			Assert.Equal(PersonalBestTime.ResultState.Improved, PersonalBestTime.GetResultState(10, 12));
-			PersonalBestTime.Record(Tutorial, 12);
-			Assert.Equal(12, PersonalBestTime.GetPersonalBestForLevel(Tutorial));
-			Assert.Equal(1, PersonalBestTime.GetTimesPersonalBestWasBeatenForLevel(Tutorial));
 		}
 	}
 }

@@ -172,6 +172,8 @@ namespace Game.Tests
 			Assert.Equal(gems + (int)GameCore.PB_BEAT_BONUS_FIRST, Gems);
 			Assert.NotNull(GameObject.Find("NewRecord"));
 			Assert.Equal("50", GameObject.Find("BestTimeHundredths").GetComponent<UILabel>().text);
+			Assert.Equal(Shown<TimeBonus>().TimeRemaining, PersonalBestTime.GetPersonalBestForLevel(Level1));
+			Assert.Equal(1, PersonalBestTime.GetTimesPersonalBestWasBeatenForLevel(Level1));
 			Assert.True(Until(() => WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin) > coins, 5));
 			Assert.Equal(Shown<TimeBonus>().BonusProduct.Benefit.GetCurrency("coin"), WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin) - coins);
 

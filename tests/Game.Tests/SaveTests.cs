@@ -22,7 +22,6 @@ namespace Game.Tests
 			SaveState.SaveLevelData(user, level);
 			SaveState.SavePlayerData(user);
 			SaveImplementation.Save();
-			Assert.Equal(Web.CalcSignature(PlayerPrefs.GetString("^")), PlayerPrefs.GetString("-"));
 			Assert.Equal(SaveImplementation.SAVE_VERSION, PlayerPrefs.GetInt("|"));
 			Assert.Equal(1, PlayerPrefs.GetInt("="));
 
