@@ -47,6 +47,7 @@ namespace Player
 			Engine.Start(args.Length > 0 ? args[0] : null);
 			float fader = NGUIFader.alpha;
 			var shown = new Dictionary<UILabel, string>();
+			var drawn = new List<string>();
 			var clock = Stopwatch.StartNew();
 			bool idle = false;
 			while (!Engine.quit)
@@ -58,7 +59,7 @@ namespace Player
 					if (now != fader && (now == 0 || now == 1)) Console.WriteLine("  [{0:0.00}s] screen faded to alpha {1}", Time.time, now);
 					else if (now != fader && (fader == 0 || fader == 1)) Console.WriteLine("  [{0:0.00}s] screen fading from alpha {1}", Time.time, fader);
 					fader = now;
-					PrintLabels(shown);
+					PrintLabels(shown, drawn);
 					NextFrame();
 					string line;
 					while (typed.TryDequeue(out line)) Command(line.Trim());
@@ -98,9 +99,17 @@ namespace Player
 			inputOpen = false;
 		}
 
-		/// Prints the text of each label as it comes into view.
-		static void PrintLabels(Dictionary<UILabel, string> shown)
+		/// Prints the text of each label as it comes into view, and of each GUI label that is new in its
+		/// place since the last frame.
+		static void PrintLabels(Dictionary<UILabel, string> shown, List<string> drawn)
 		{
+			for (int i = 0; i < GUILayout.labels.Count; i++)
+			{
+				string text = GUILayout.labels[i];
+				if (text != "" && (i >= drawn.Count || drawn[i] != text)) Console.WriteLine("  [{0:0.00}s] GUI shows \"{1}\"", Time.time, text);
+			}
+			drawn.Clear();
+			drawn.AddRange(GUILayout.labels);
 			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
 			{
 				string text = label.text, before;
@@ -149,7 +158,7 @@ namespace Player
 		}
 
 		/// A tap on the screen; it lands on the named button, or on the one button there is, or where
-		/// the named thing is seen.
+		/// the named thing is seen, or else on the GUI button with that text.
 		static void Tap(string line)
 		{
 			if (line != "tap" && !line.StartsWith("tap ")) return;
@@ -159,7 +168,9 @@ namespace Player
 			var target = name != "" ? GameObject.Find(name) : buttons.Length == 1 ? buttons[0].gameObject : null;
 			var thing = target == null || target.GetComponent<UIButton>() != null ? null : target.GetComponentInChildren<Collider>();
 			Input.mousePosition = thing == null ? Vector3.zero : Camera.main.WorldToScreenPoint(thing.bounds.center);
-			Console.WriteLine("  [{0:0.00}s] tap{1}", Time.time, target == null ? "" : " on " + target.name);
+			bool gui = target == null && GUILayout.buttons.Contains(name);
+			if (gui) GUILayout.pressed = name;
+			Console.WriteLine("  [{0:0.00}s] tap{1}", Time.time, target != null ? " on " + target.name : gui ? " on GUI button " + name : "");
 			if (target != null) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 

@@ -114,15 +114,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheDebugOverlaysDrawEachFrameFromTheStartedRunnerAndSession()
+		public void TheDebugOverlaysShowTheSessionAndTheRunnersSegmentAndTheSessionsLoginIsRefused()
 		{
 			Glade(IS_GladeOverview.GladeStartLocation.None);
-			Assert.NotNull(UnityEngine.Object.FindObjectOfType<UserData.SocialDebugger>());
+			Assert.Equal(new[] { "Current Session:", "<<Not logged in>>", "", "Facebook Session:", "<<Not logged in>>" }, GUILayout.labels);
+			Program.Command("tap Login");
+			Run(1);
+			Assert.Contains("[FB] Login refused: sign-in is not available.", log);
 			LevelSelection.SelectLevel(Tutorial);
 			Application.LoadLevel("Runner");
 			Run(3);
 			var runner = UnityEngine.Object.FindObjectOfType<RunnerDebugGUI>();
-			Assert.NotNull(runner.GetComponent<MazeView>().currentSegment);
+			Assert.Equal(new[] { runner.GetComponent<MazeView>().currentSegment.ToString() }, GUILayout.labels);
 		}
 	}
 }

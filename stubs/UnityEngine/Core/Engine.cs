@@ -169,7 +169,7 @@ namespace UnityEngine
 			Call("Update");
 			Resume(false);
 			Call("LateUpdate");
-			Call("OnGUI", true);
+			GUILayout.Draw(() => Call("OnGUI", true));
 			Resume(true);
 			Animation.Advance();
 			Input.EndFrame();

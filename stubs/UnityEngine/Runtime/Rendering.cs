@@ -165,12 +165,27 @@ namespace UnityEngine
 		public static void EndGroup() { }
 	}
 
+	/// Keeps the labels and buttons that the behaviours' OnGUI drew in the last frame; a button is
+	/// pressed by its text on the frame after it is asked for.
 	public static class GUILayout
 	{
+		public static readonly List<string> labels = new List<string>(), buttons = new List<string>();
+		/// The text of the button to press on the next frame.
+		public static string pressed;
+
+		/// Runs a frame's OnGUI calls on a blank frame; the press they saw is spent.
+		internal static void Draw(Action onGUI)
+		{
+			labels.Clear();
+			buttons.Clear();
+			onGUI();
+			pressed = null;
+		}
+
 		public static void BeginArea(Rect screenRect) { }
 		public static void EndArea() { }
-		public static void Label(string text) { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		public static void Label(string text) { labels.Add(text); }
+		public static bool Button(string text, params GUILayoutOption[] options) { buttons.Add(text); return text == pressed; }
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 	}
