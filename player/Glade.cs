@@ -300,7 +300,7 @@ namespace Player
 		static GameObject MissionTile()
 		{
 			var go = Engine.Prefab("MissionTile");
-			go.AddComponent<UIToggle>();
+			go.AddComponent<UIToggle>().Set("group", 1);
 			go.AddComponent<UIAnimationPlayer>();
 			var clues = Engine.Prefab("ClueDisplay");
 			var pips = Enumerable.Range(0, 7).Select(i =>

@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A button that is checked or not; a tap flips it.
+/// A button that is checked or not; a tap flips it. Toggles of one group (other than 0) are
+/// checked one at a time: checking one unchecks the others, and a tap does not uncheck it.
 /// </summary>
 public class UIToggle : UIButton {
 
@@ -11,10 +12,18 @@ public class UIToggle : UIButton {
 	[SerializeField]
 	private bool isChecked;
 
+	[SerializeField]
+	private int group;
+
 	public bool value {
 		get { return isChecked; }
 		set {
 			if (isChecked != value) {
+				if (value && group != 0) {
+					foreach (UIToggle other in FindObjectsOfType(typeof(UIToggle))) {
+						if (other.group == group) other.value = false;
+					}
+				}
 				isChecked = value;
 				onCheckedChanged(value);
 			}
@@ -22,6 +31,6 @@ public class UIToggle : UIButton {
 	}
 
 	protected void Awake() {
-		onClick += () => value = !value;
+		onClick += () => value = group != 0 || !value;
 	}
 }

@@ -140,6 +140,7 @@ namespace Game.Tests
 			Type("swipe 900 300 300 300");
 			Assert.Equal("The Narrows", Shown("AreaTitle"));
 			Type("swipe 300 300 900 300");
+			Type("tap tile_000");
 			Type("tap tile_001");
 			Type("tap Run");
 			Assert.Equal("RunnerLoading", Application.loadedLevelName);
