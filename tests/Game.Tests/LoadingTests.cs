@@ -41,6 +41,7 @@ namespace Game.Tests
 			{
 				Assert.Equal("Runner", Game.RunScene("GladeLoading", 20));
 				Assert.Equal(300f, (float)GameCore.AD_COOLDOWN);
+				Assert.Equal(3f, ((MazeRunnerCharacterAsset)CharacterAssetAPI.GetCharacters()[1]).Stats.SpeedDisplay);
 				Level tutorial = AreaLibrary.GetAreas()[0].FirstLevel;
 
 				SaveState.LoadLevelData(SaveState.GetCurrentUserID(), tutorial).numberOfWins = 1;
