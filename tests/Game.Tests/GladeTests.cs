@@ -262,6 +262,7 @@ namespace Game.Tests
 			Type("tap UnlockArea");
 			Type("tap PopupOK");
 			Assert.Equal("Get gems to unlock the area", Shown("Message"));
+			Assert.Equal(new[] { "BAG OF GOODIES", "GEM PACK", "COIN PACK" }, Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(GoodyTile)), t => ((GoodyTile)t).TitleLabel.text.Value));
 			Type("tap BuyGoody");
 			Assert.Contains("Ooops... can't buy!", log);
 			Assert.Equal(100, Coins);
