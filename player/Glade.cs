@@ -36,6 +36,7 @@ namespace Player
 			Tagged<SwipeManager>("SwipeManager");
 			new GameObject("CrossPromotion").AddComponent<RunMelriLorOnStart>();
 			new GameObject("SocialDebugger").AddComponent<UserData.SocialDebugger>();
+			new GameObject("MusicReport").AddComponent<MusicReport>();
 
 			var ui = new GameObject("UI Root");
 			ui.AddComponent<UICamera>();
@@ -262,6 +263,21 @@ namespace Player
 				string state = shown == null ? "no" : shown.name;
 				if (state != last) System.Console.WriteLine("  [{0:0.00}s] leaderboard panel shows its {1} state", Time.time, state);
 				last = state;
+			}
+		}
+
+		/// Prints each piece of music as it comes to be heard.
+		class MusicReport : MonoBehaviour
+		{
+			readonly HashSet<AudioPlayer> heard = new HashSet<AudioPlayer>();
+
+			void Update()
+			{
+				foreach (var piece in FindObjectsOfType(typeof(AudioPlayer)).Cast<AudioPlayer>().Where(p => p.GetComponentInParent<Music>() != null))
+				{
+					if (piece.volume <= 0) heard.Remove(piece);
+					else if (heard.Add(piece)) System.Console.WriteLine("  [{0:0.00}s] music plays: {1}", Time.time, piece.name);
+				}
 			}
 		}
 
@@ -494,6 +510,7 @@ namespace Player
 				new LabelOnSoundToggle.SoundModeToString().Set("mode", Options.AudioMode.Mode.On).Set("labelText", Text("settings_sound_on")),
 				new LabelOnSoundToggle.SoundModeToString().Set("mode", Options.AudioMode.Mode.Off).Set("labelText", Text("settings_sound_off")),
 			}).Set("animationPlayer", sound.AddComponent<UIAnimationPlayer>()).Set("panel", sound.AddComponent<UIPanel>()).Set("label", Label(sound, "SoundMode"));
+			misc.Set("toggle_Sound", Button<UIToggle>(misc.gameObject, "Sound", "settings_sound"));
 			var language = Page<IS_SettingsLanguage>("SettingsLanguage", "settings_language");
 			Child(language.gameObject, "Languages").AddComponent<UIDraggablePanel>();
 			var credits = Page<IS_SettingsCredits>("SettingsCredits", "settings_credits");

@@ -13,12 +13,12 @@ public class AudioPlayer : MonoBehaviour {
 
 	public float volume { get; private set; }
 
-	/// Plays a one-shot sound on the shared effects player.
+	/// Plays a one-shot sound on the shared effects player, silent while the sound is off.
 	public static void Blast(AudioAsset sfx) {
 		if (blaster == null) {
 			blaster = new GameObject("AudioPlayer.Blast").AddComponent<AudioPlayer>();
 		}
-		blaster.SetVolume(1f);
+		blaster.SetVolume(Options.Manager.Get<Options.AudioMode>().Value == Options.AudioMode.Mode.On ? 1f : 0f);
 		blaster.PlayAsset(sfx);
 	}
 

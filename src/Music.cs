@@ -34,7 +34,8 @@ public class Music : MonoBehaviour {
 		}
 	}
 
-	/// Fades one piece to the volume, starting it silent if it is not playing.
+	/// Fades one piece to the volume, starting it silent if it is not playing; while the sound is off,
+	/// it stays silent.
 	public static void FadeAsset(AudioAsset asset, float volume, float duration) {
 		AudioPlayer player;
 		if (!Instance.players.TryGetValue(asset, out player)) {
@@ -44,7 +45,7 @@ public class Music : MonoBehaviour {
 			player.PlayAsset(asset);
 			Instance.players[asset] = player;
 		}
-		player.FadeVolume(volume, duration);
+		player.FadeVolume(Options.Manager.Get<Options.AudioMode>().Value == Options.AudioMode.Mode.On ? volume : 0f, duration);
 	}
 
 	public static void FadeOutAll(float duration) {

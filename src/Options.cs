@@ -46,6 +46,7 @@ public static class Options {
 
 		public Mode Value {
 			get { return (Mode)PlayerPrefs.GetInt("Options.AudioMode", (int)Mode.On); }
+			set { PlayerPrefs.SetInt("Options.AudioMode", (int)value); }
 		}
 	}
 }

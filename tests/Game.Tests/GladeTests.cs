@@ -285,8 +285,17 @@ namespace Game.Tests
 			Type("tap ToSettingsNotifications");
 			Type("tap NotifyGift");
 			Assert.False(Options.Manager.Get<Options.NotifyGiftAvailable>().Value || Options.Manager.Get<Options.NotifyGiftExpired>().Value);
+			Type("tap SettingsNotificationsBack");
+			Type("tap ToSettingsMisc");
+			Type("tap Sound");
+			Assert.Equal("Sound off", Shown("SoundMode"));
 			Type("tap OptionsBack");
 			Assert.True(Active<IS_GladeOverview>());
+
+			// The sound stays off after a restart: the hub's music starts silent.
+			Engine.Shutdown();
+			Start();
+			Assert.Equal(0f, GameObject.Find("glade_music").GetComponent<AudioPlayer>().volume);
 		}
 
 		[Fact]
