@@ -36,6 +36,7 @@ namespace Player
 			Tagged<SwipeManager>("SwipeManager");
 			new GameObject("CrossPromotion").AddComponent<RunMelriLorOnStart>();
 			new GameObject("SocialDebugger").AddComponent<UserData.SocialDebugger>();
+			new GameObject("MusicReport").AddComponent<MusicReport>();
 
 			var ui = new GameObject("UI Root");
 			ui.AddComponent<UICamera>();
@@ -265,6 +266,21 @@ namespace Player
 			}
 		}
 
+		/// Prints each piece of music as it comes to be heard.
+		class MusicReport : MonoBehaviour
+		{
+			readonly HashSet<AudioPlayer> heard = new HashSet<AudioPlayer>();
+
+			void Update()
+			{
+				foreach (var piece in FindObjectsOfType(typeof(AudioPlayer)).Cast<AudioPlayer>().Where(p => p.GetComponentInParent<Music>() != null))
+				{
+					if (piece.volume <= 0) heard.Remove(piece);
+					else if (heard.Add(piece)) System.Console.WriteLine("  [{0:0.00}s] music plays: {1}", Time.time, piece.name);
+				}
+			}
+		}
+
 		/// A leaderboard panel of the game's kind T: the logged-out state with the login and its bonus, the
 		/// scores (hidden until the panel shows them) with their rows, and the loading state.
 		static T Leaderboard<T>(GameObject board, out GameObject scores) where T : UILeaderboards
@@ -300,7 +316,7 @@ namespace Player
 		static GameObject MissionTile()
 		{
 			var go = Engine.Prefab("MissionTile");
-			go.AddComponent<UIToggle>();
+			go.AddComponent<UIToggle>().Set("group", 1);
 			go.AddComponent<UIAnimationPlayer>();
 			var clues = Engine.Prefab("ClueDisplay");
 			var pips = Enumerable.Range(0, 7).Select(i =>
@@ -494,6 +510,7 @@ namespace Player
 				new LabelOnSoundToggle.SoundModeToString().Set("mode", Options.AudioMode.Mode.On).Set("labelText", Text("settings_sound_on")),
 				new LabelOnSoundToggle.SoundModeToString().Set("mode", Options.AudioMode.Mode.Off).Set("labelText", Text("settings_sound_off")),
 			}).Set("animationPlayer", sound.AddComponent<UIAnimationPlayer>()).Set("panel", sound.AddComponent<UIPanel>()).Set("label", Label(sound, "SoundMode"));
+			misc.Set("toggle_Sound", Button<UIToggle>(misc.gameObject, "Sound", "settings_sound"));
 			var language = Page<IS_SettingsLanguage>("SettingsLanguage", "settings_language");
 			Child(language.gameObject, "Languages").AddComponent<UIDraggablePanel>();
 			var credits = Page<IS_SettingsCredits>("SettingsCredits", "settings_credits");

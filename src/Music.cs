@@ -37,7 +37,8 @@ public class Music : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Fades one piece to the volume, starting it silent if it is not playing.
+	/// Fades one piece to the volume, starting it silent if it is not playing; while the sound is off,
+	/// it stays silent.
 	/// </summary>
 	public static void FadeAsset(AudioAsset asset, float volume, float duration) {
 		AudioPlayer player;
@@ -48,7 +49,7 @@ public class Music : MonoBehaviour {
 			player.PlayAsset(asset);
 			Instance.players[asset] = player;
 		}
-		player.FadeVolume(volume, duration);
+		player.FadeVolume(Options.Manager.Get<Options.AudioMode>().Value == Options.AudioMode.Mode.On ? volume : 0f, duration);
 	}
 
 	public static void FadeOutAll(float duration) {

@@ -140,6 +140,7 @@ namespace Game.Tests
 			Type("swipe 900 300 300 300");
 			Assert.Equal("The Narrows", Shown("AreaTitle"));
 			Type("swipe 300 300 900 300");
+			Type("tap tile_000");
 			Type("tap tile_001");
 			Type("tap Run");
 			Assert.Equal("RunnerLoading", Application.loadedLevelName);
@@ -231,6 +232,7 @@ namespace Game.Tests
 			Type("tap UnlockArea");
 			Type("tap PopupOK");
 			Assert.Equal("Get gems to unlock the area", Shown("Message"));
+			Assert.Equal(new[] { "BAG OF GOODIES", "GEM PACK", "COIN PACK" }, Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(GoodyTile)), t => ((GoodyTile)t).TitleLabel.text.Value));
 			Type("tap BuyGoody");
 			Assert.Contains("Ooops... can't buy!", log);
 			Assert.Equal(100, Coins);
@@ -253,8 +255,17 @@ namespace Game.Tests
 			Type("tap ToSettingsNotifications");
 			Type("tap NotifyGift");
 			Assert.False(Options.Manager.Get<Options.NotifyGiftAvailable>().Value || Options.Manager.Get<Options.NotifyGiftExpired>().Value);
+			Type("tap SettingsNotificationsBack");
+			Type("tap ToSettingsMisc");
+			Type("tap Sound");
+			Assert.Equal("Sound off", Shown("SoundMode"));
 			Type("tap OptionsBack");
 			Assert.True(Active<IS_GladeOverview>());
+
+			// The sound stays off after a restart: the hub's music starts silent.
+			Engine.Shutdown();
+			Start();
+			Assert.Equal(0f, GameObject.Find("glade_music").GetComponent<AudioPlayer>().volume);
 		}
 
 		[Fact]
