@@ -276,7 +276,7 @@ namespace Player
 				.Set("lblTimeLeftSubsequent", TimeDisplay(again, "TimeLeft")).Set("lblBestTime", TimeDisplay(again, "BestTime"))
 				.Set("lblCoins", Label(time.gameObject, "TimeBonusCoins")).Set("lblGems", Label(time.gameObject, "TimeBonusGems"))
 				.Set("newRecord", Label(again, "NewRecord", "result_new_record").gameObject).Set("firstRunRoot", first).Set("subsequentRunRoot", again)
-				.Set("coinCountAudio", Audio("coin_count"));
+				.Set("coinCountAudio", Audio("coin_count")).Set("improvedColor", Color.green).Set("regressedColor", Color.red).Set("defaultColor", Color.white);
 
 			var clues = Child(panel, "CluesSlide").AddComponent<ResultScreenClues>();
 			var congrats = Child(clues.gameObject, "Congrats");

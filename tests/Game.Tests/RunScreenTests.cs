@@ -171,6 +171,7 @@ namespace Game.Tests
 			Assert.True(Until(() => Gems > gems, 15));
 			Assert.Equal(gems + (int)GameCore.PB_BEAT_BONUS_FIRST, Gems);
 			Assert.NotNull(GameObject.Find("NewRecord"));
+			Assert.Equal(Color.green, GameObject.Find("TimeLeftSeconds").GetComponent<UILabel>().color);
 			Assert.Equal("50", GameObject.Find("BestTimeHundredths").GetComponent<UILabel>().text);
 			Assert.True(Until(() => WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin) > coins, 5));
 			Assert.Equal(Shown<TimeBonus>().BonusProduct.Benefit.GetCurrency("coin"), WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin) - coins);
