@@ -23,9 +23,10 @@ public static class Web {
 		SUCCESS = OK
 	}
 
-	/// The game server's address, from the GAME_API_URL setting; this machine when it is not set.
+	/// The game server's address, from the GAME_API_URL setting (this machine when it is not set),
+	/// ending in "/" whether or not the setting does, so that a service's path joins it.
 	public static string ApiBaseUrl {
-		get { return Environment.GetEnvironmentVariable("GAME_API_URL") ?? "http://127.0.0.1:8080/"; }
+		get { return (Environment.GetEnvironmentVariable("GAME_API_URL") ?? "http://127.0.0.1:8080").TrimEnd('/') + "/"; }
 	}
 
 	/// Sends the body (a JSON text, or the query of a GET) and hands the decoded answer on.

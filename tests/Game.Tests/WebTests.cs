@@ -57,7 +57,7 @@ namespace Game.Tests
 			Game.Fresh();
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
-			Environment.SetEnvironmentVariable("GAME_API_URL", "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/");
+			Environment.SetEnvironmentVariable("GAME_API_URL", "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port);
 			probe.Stop();
 
 			Ping();
