@@ -108,9 +108,11 @@ namespace Game.Tests
 			Tap("ReviveButton");
 			Assert.Null(revived);
 			Assert.NotNull(Shown<Popups.BuyCurrencyPopup>());
+			Engine.Shutdown();
 
 			Game.Fresh();
 			Run(Tutorial);
+			GlobalEvents.Subscribe<RunnerReviveEvent>(e => revived = e);
 			Die();
 			Tap("ReviveButton");
 			Assert.Equal("tutorial", revived.method);

@@ -215,7 +215,11 @@ namespace UnityEngine
 		public static void Shutdown()
 		{
 			foreach (var b in Behaviours()) Messages.Call(b, "OnApplicationQuit");
-			foreach (var go in objects.Where(o => o.transform.parent == null).ToList()) DestroyNow(go);
+			var roots = objects.Where(o => o.transform.parent == null).ToList();
+			// As the engine quits: every object is disabled before any is destroyed, so that an OnDisable
+			// may still call on any other object.
+			foreach (var go in roots) go.SetActive(false);
+			foreach (var go in roots) DestroyNow(go);
 			PlayerPrefs.Save();
 		}
 
