@@ -54,15 +54,21 @@ namespace Player
 			var spinner = Child(loading.gameObject, "Spinner").AddComponent<UISprite>();
 			var hints = Child(loading.gameObject, "Hints");
 			var hintLabel = Child(hints, "HintLabel").AddComponent<UILabel>();
-			loading.Set("spinnerWidget", spinner).Set("hints", hints.AddComponent<LoadingScreenHints>()
-				.Set("hintLabel", hintLabel).Set("fadePlayer", hints.AddComponent<UIAnimationPlayer>())
-				.Set("hint_firstRun", Hint("hint_first_run")).Set("hint_login", Hint("hint_login")).Set("hint_goodiebag", Hint("hint_goodie_bag"))
-				.Set("hints_generic", new List<SerializedString> { Hint("hint_jump"), Hint("hint_slide"), Hint("hint_goodie_bag") })
-				.Set("hints_postrelease", new List<SerializedString> { Hint("hint_leaderboards") }));
+			loading.Set("spinnerWidget", spinner).Set("hints", Hints(hints.AddComponent<LoadingScreenHints>()
+				.Set("hintLabel", hintLabel).Set("fadePlayer", hints.AddComponent<UIAnimationPlayer>())));
 			ScreenTo(loading, false, "Next", toGlade);
 			ScreenTo(Child(ui, "WaitForInitialize").AddComponent<WaitForInitialize>(), true, "Next", loading);
 
 			Coroutines.Run(Report(updateSets, syncSaveGame, tutorial));
+		}
+
+		/// A loading screen's hints, the same on each: the first run's, the login's, the goodie bag's, the
+		/// generic ones and those for after the release.
+		static LoadingScreenHints Hints(LoadingScreenHints hints)
+		{
+			return hints.Set("hint_firstRun", Hint("hint_first_run")).Set("hint_login", Hint("hint_login")).Set("hint_goodiebag", Hint("hint_goodie_bag"))
+				.Set("hints_generic", new List<SerializedString> { Hint("hint_jump"), Hint("hint_slide"), Hint("hint_goodie_bag") })
+				.Set("hints_postrelease", new List<SerializedString> { Hint("hint_leaderboards") });
 		}
 
 		static SerializedString Hint(string key)

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Player
@@ -17,9 +16,7 @@ namespace Player
 			ui.AddComponent<UIPanel>();
 			var loading = Child(ui, "Loading").AddComponent<IS_LoadingScreen>();
 			var hint = Child(loading.gameObject, "HintLabel").AddComponent<UILabel>();
-			var hints = Child(loading.gameObject, "Hints").AddComponent<LoadingScreenHints>().Set("hintLabel", hint).Set("fadePlayer", hint.gameObject.AddComponent<UIAnimationPlayer>())
-				.Set("hint_firstRun", new SerializedString { key = "hint_first_run" }).Set("hint_login", new SerializedString { key = "hint_login" })
-				.Set("hint_goodiebag", new SerializedString { key = "hint_goodie_bag" }).Set("hints_generic", new List<SerializedString> { new SerializedString { key = "hint_jump" }, new SerializedString { key = "hint_slide" } });
+			var hints = Hints(Child(loading.gameObject, "Hints").AddComponent<LoadingScreenHints>().Set("hintLabel", hint).Set("fadePlayer", hint.gameObject.AddComponent<UIAnimationPlayer>()));
 			loading.Set("spinnerWidget", Child(loading.gameObject, "Spinner").AddComponent<UISprite>()).Set("hints", hints);
 			var toRunner = Child(ui, "ToRunner").AddComponent<IS_ToRunner>();
 			Screens(loading, true, ("Next", toRunner));

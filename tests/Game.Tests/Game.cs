@@ -21,6 +21,7 @@ namespace Game.Tests
 		static readonly (Type type, string field)[] caches =
 		{
 			(typeof(SaveImplementation), "hash"), (typeof(MazeRunner.AreaLibrary), "_instance"), (typeof(CoinLibrary), "_instance"),
+			(typeof(LoadingScreenHints), "_hintList"),
 		};
 
 		/// Starts the program again on the same preferences file.

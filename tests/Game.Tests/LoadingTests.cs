@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -64,6 +65,28 @@ namespace Game.Tests
 			WithServer(config, () => Restart());
 			WithServer("not a config", () => Assert.Equal("Runner", Restart()));
 			Assert.Equal(300f, (float)GameCore.AD_COOLDOWN);
+		}
+
+		[Fact]
+		public void TheRunsLoadingScreenShowsTheHintsOfTheStartButNoneForAfterTheRelease()
+		{
+			Game.Fresh();
+			Game.TutorialWon();
+			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+			Engine.Start("GladeLoading");
+			Engine.RunUntil(() => Application.loadedLevelName == "Glade", 20);
+			var shown = new HashSet<string>();
+			for (int i = 0; i < 3; i++)
+			{
+				Engine.Start("RunnerLoading");
+				Engine.RunUntil(() =>
+				{
+					var hint = GameObject.Find("HintLabel");
+					if (hint != null && hint.GetComponent<UILabel>().alpha > 0) shown.Add(hint.GetComponent<UILabel>().text);
+					return Application.loadedLevelName == "Runner";
+				}, 20);
+			}
+			Assert.Equal(new HashSet<string> { "Swipe up to jump over low walls.", "Swipe down to slide under beams.", "The bag of goodies holds coins and gems." }, shown);
 		}
 
 		[Fact]
