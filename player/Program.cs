@@ -138,6 +138,7 @@ namespace Player
 		{
 			Console.WriteLine("  [{0:0.00}s] swipe from ({1}, {2}) to ({3}, {4})", Time.time, from.x, from.y, to.x, to.y);
 			Input.mousePosition = from;
+			UICamera.hoveredObject = null;
 			Input.Press(KeyCode.Mouse0);
 			for (int i = 1; i <= 4; i++) drag.Enqueue(Vector3.Lerp(from, to, i / 4f));
 		}
@@ -159,6 +160,7 @@ namespace Player
 			var target = name != "" ? GameObject.Find(name) : buttons.Length == 1 ? buttons[0].gameObject : null;
 			var thing = target == null || target.GetComponent<UIButton>() != null ? null : target.GetComponentInChildren<Collider>();
 			Input.mousePosition = thing == null ? Vector3.zero : Camera.main.WorldToScreenPoint(thing.bounds.center);
+			UICamera.hoveredObject = target != null && target.GetComponent<UIButton>() != null ? target : null;
 			Console.WriteLine("  [{0:0.00}s] tap{1}", Time.time, target == null ? "" : " on " + target.name);
 			if (target != null) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}

@@ -23,7 +23,7 @@ public class SwipeManager : MonoBehaviour {
 	private SwipeHandle current;
 
 	protected void Update() {
-		if (Input.GetMouseButtonDown(0)) {
+		if (Input.GetMouseButtonDown(0) && UICamera.hoveredObject == null) {
 			current = new SwipeHandle { firstPosition = Input.mousePosition, lastPosition = Input.mousePosition, down = true };
 			onSwipeDetected(current);
 		} else if (current != null) {

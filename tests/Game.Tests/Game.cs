@@ -39,6 +39,7 @@ namespace Game.Tests
 			IS_GladeOverview.ReturnToGladeAfterRun = false;
 			typeof(IS_GladeNavigator).GetField("firstRun", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
 			DailyGiftManager.NeedToShowFailure = false;
+			UICamera.hoveredObject = null;
 			Player.Scenes.Install();
 		}
 

@@ -69,6 +69,8 @@ namespace Game.Tests
 		{
 			Game.Fresh();
 			Run(Tutorial);
+			bool sprinted = false;
+			Shown<MazeMovement.SprintInput>().onSprint += () => sprinted = true;
 			Tap("PauseButton");
 			float paused = Time.time;
 			Until(() => false, 2);
@@ -81,6 +83,7 @@ namespace Game.Tests
 			Assert.InRange(Time.time - paused, 0, Engine.frameDelta);
 			Assert.True(Until(() => Time.timeScale == 1, 2));
 			Assert.True(Time.time > paused);
+			Assert.False(sprinted);
 		}
 
 		[Fact]
