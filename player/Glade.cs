@@ -103,7 +103,7 @@ namespace Player
 				return new IS_GladeOverview.LocationInfo { button = button, eventName = p.Item1 };
 			}).ToArray());
 			overview.Set("areaLibrary", MazeRunner.AreaLibrary.Instance).Set("camera", cam).Set("cameraBehaviour", overviewView).Set("cameraLayer", layer)
-				.Set("overviewMusic", Audio("glade_music")).Set("messages", new MessageHook[0]);
+				.Set("overviewMusic", Audio("glade_music")).Set("messages", FirstVisit(overview, "message_glade"));
 
 			MapRoom(mapRoom, layer, mapRoomView, mapTableView, cam);
 			Missions(missions, mapRoom);
@@ -169,7 +169,7 @@ namespace Player
 				.Set("mapMarkerPrefab", label).Set("markerRoot", markerRoot.transform).Set("referenceCamera", cam).Set("areaLibrary", MazeRunner.AreaLibrary.Instance)
 				.Set("unlockSound", Audio("area_unlock")).Set("backButton", back).Set("unlockText", unlockText).Set("unlockAnimIn", new UIAnimation())
 				.Set("unlockAnimOut", new UIAnimation { alphaFrom = 1, alphaTo = 0 }).Set("unlockGlowAnim", unlockGlow).Set("titleBar", title)
-				.Set("areaLockedMessage", lockedMessage).Set("messages", new MessageHook[0]).Set("cameraBehaviour", mapRoomView).Set("cameraLayer", layer)
+				.Set("areaLockedMessage", lockedMessage).Set("messages", FirstVisit(mapRoom, "message_maproom")).Set("cameraBehaviour", mapRoomView).Set("cameraLayer", layer)
 				.Set("locationMusic", Audio("maproom_music"));
 		}
 
@@ -240,7 +240,7 @@ namespace Player
 
 			missions.Set("areaLibrary", MazeRunner.AreaLibrary.Instance).Set("button_back", Button(panel, "LevelsBack", "back"))
 				.Set("button_mapRoom", Button(panel, "LevelsMapRoom", "levels_map_room")).Set("button_run", Button(panel, "Run", "run"))
-				.Set("missionSelectMusic", Audio("levels_music")).Set("maproom", mapRoom).Set("uiLeaderboards", leaderboard).Set("messages", new MessageHook[0])
+				.Set("missionSelectMusic", Audio("levels_music")).Set("maproom", mapRoom).Set("uiLeaderboards", leaderboard).Set("messages", FirstVisit(missions, "message_levels"))
 				.Set("display", display);
 		}
 
@@ -369,7 +369,7 @@ namespace Player
 			box.Set("elevatorAnimation", lift).Set("crateAnimation", crate).Set("dailyButton", giftButton.gameObject).Set("dailyBackButton", back)
 				.Set("dailyWatchVideoButton", video).Set("dailyPanel", daily.GetComponent<UIPanel>()).Set("giftAvailable", Text("daily_gift_available"))
 				.Set("giftUnavailable", Text("daily_gift_unavailable")).Set("mainPanel", main.GetComponent<UIPanel>()).Set("goodyBagPanelPrefab", goodyBag.AddComponent<UIPanel>())
-				.Set("messages", new MessageHook[0]).Set("cameraBehaviour", boxView).Set("cameraLayer", layer).Set("locationMusic", Audio("box_music"));
+				.Set("messages", FirstVisit(box, "message_box")).Set("cameraBehaviour", boxView).Set("cameraLayer", layer).Set("locationMusic", Audio("box_music"));
 		}
 
 		/// A day on the daily panel: its day and gift, and the looks for a day to come, a day done
@@ -440,7 +440,7 @@ namespace Player
 				.Set("run_label_run", Text("run")).Set("button_rename", Button(info, "RenameRunner", "runner_rename")).Set("label_new_name", Label(rename, "NewName"))
 				.Set("button_rename_back", Button(rename, "RenameBack", "back")).Set("button_rename_ok", Button(rename, "RenameOK", "ok"))
 				.Set("statsSpecialRoot", Child(stats.gameObject, "Special")).Set("runnerObjects", new[] { info }).Set("renameObjects", new[] { rename })
-				.Set("anim_in", animIn).Set("anim_out", animOut).Set("messages", new MessageHook[0]).Set("statsUnit", stats)
+				.Set("anim_in", animIn).Set("anim_out", animOut).Set("messages", FirstVisit(runners, "message_runners")).Set("statsUnit", stats)
 				.Set("cameraBehaviour", runnersView).Set("cameraLayer", layer).Set("locationMusic", Audio("runners_music"));
 		}
 
@@ -660,6 +660,12 @@ namespace Player
 			message.playerPrefsKey = "Message." + key;
 			message.message = Text(key);
 			return message;
+		}
+
+		/// A screen's message for a first visit: shown once, through the tutorial popup.
+		static MessageHook[] FirstVisit(Component screen, string key)
+		{
+			return new[] { Child(screen.gameObject, "FirstVisitMessage").AddComponent<MessageHook>().Set("message", Message(key)) };
 		}
 
 		static void PrintWallet()

@@ -143,10 +143,13 @@ namespace Player
 			for (int i = 1; i <= 4; i++) drag.Enqueue(Vector3.Lerp(from, to, i / 4f));
 		}
 
-		/// The buttons shown but a leaderboard's login, which leads nowhere as nobody can sign in.
+		/// The buttons shown but a leaderboard's login, which leads nowhere as nobody can sign in; those of
+		/// the popups alone while a popup dims what lies behind it.
 		static UIButton[] Buttons()
 		{
-			return Array.FindAll(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(UIButton)), b => (UIButton)b), b => b.GetComponentInParent<UILeaderboards>() == null);
+			var shown = Array.FindAll(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(UIButton)), b => (UIButton)b), b => b.GetComponentInParent<UILeaderboards>() == null);
+			var popup = Array.FindAll(shown, b => b.GetComponentInParent<Popups.BasePopup>() != null);
+			return popup.Length > 0 ? popup : shown;
 		}
 
 		/// A tap on the screen; it lands on the named button, or on the one button there is, or where

@@ -62,7 +62,7 @@ namespace Player
 			var introAnimation = intro.AddComponent<Animation>();
 			introAnimation.clip = new AnimationClip { name = "runner_intro", length = 2.5f };
 			init.Set("uiAnimation", labels.gameObject.AddComponent<UIAnimationPlayer>()).Set("introCutscene", intro.AddComponent<GenericCutscene>().Set("animation", introAnimation).Set("cameraController", controller))
-				.Set("labelPanel", labels).Set("levelLabel", level).Set("sectionLabel", section).Set("messages", new MessageHook[0]);
+				.Set("labelPanel", labels).Set("levelLabel", level).Set("sectionLabel", section).Set("messages", FirstVisit(init, "message_run"));
 			var music = Child(ui, "StartMusic").AddComponent<RunnerGame.StartMusic>();
 			music.Set("music", music.gameObject.AddComponent<PlayMusic>().Set("music", Audio("runner_music")));
 			var game = Child(ui, "Game").AddComponent<RunnerGame.GameState>();
@@ -245,7 +245,7 @@ namespace Player
 			var timeUpPanel = Panel(timeUp.gameObject, "TimeUpPanel");
 			Label(timeUpPanel, "TimeUpTitle", "runner_time_up");
 			timeUp.Set("tryAgainButton", Button(timeUpPanel, "TimeUpTryAgain", "timeup_try_again")).Set("upgradeButton", Button(timeUpPanel, "TimeUpUpgrade", "timeup_upgrade"))
-				.Set("confirmButton", Button(timeUpPanel, "TimeUpConfirm", "runner_win_confirm")).Set("cutscene", Cutscene("DoorCutscene", "runner_doors_close", controller)).Set("messages", new MessageHook[0]);
+				.Set("confirmButton", Button(timeUpPanel, "TimeUpConfirm", "runner_win_confirm")).Set("cutscene", Cutscene("DoorCutscene", "runner_doors_close", controller)).Set("messages", FirstVisit(timeUp, "message_time_up"));
 
 			var toGlade = Child(ui, "LoadingToGlade").AddComponent<LoadingToGlade>().Set("pauseState", pause);
 			var toUpgrades = Child(ui, "LoadingToGladeUpgrade").AddComponent<LoadingToGladeUpgrade>().Set("pauseState", pause);
@@ -302,7 +302,7 @@ namespace Player
 				.Set("cluesRemainingMessage", remaining).Set("victorymessages", new List<SerializedString> { Text("result_victory_1"), Text("result_victory_2") })
 				.Set("myPanel", panel.GetComponent<UIPanel>()).Set("endCutscene", Cutscene("EndCutscene", "runner_end", controller))
 				.Set("uiLeaderboards", Leaderboard<UILeaderboardsResultScreen>(Child(topRunners.gameObject, "Leaderboard"), out _)).Set("titlelabel", Label(panel, "ResultTitle")).Set("labelLevelNumberLabel", Label(panel, "ResultLevel"))
-				.Set("labelLevelNum", Text("runner_level")).Set("labelTutorial", Text("result_tutorial")).Set("popupMessages", new MessageHook[0]);
+				.Set("labelLevelNum", Text("runner_level")).Set("labelTutorial", Text("result_tutorial")).Set("popupMessages", FirstVisit(results, "message_results"));
 			foreach (var button in panel.GetComponentsInChildren<UIButton>()) button.Set("analyticsId", "UI:Result:" + button.name).Set("analyticsType", GA_ButtonType.Result);
 			return results;
 		}

@@ -11,10 +11,16 @@ namespace Game.Tests
 {
 	static class Game
 	{
-		public static void Fresh()
+		/// A new profile; one whose screens' first-visit messages (the "message_" strings) were shown
+		/// before, unless the test is of the first visits.
+		public static void Fresh(bool firstVisits = false)
 		{
 			PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "game-tests-" + Path.GetRandomFileName(), "PlayerPrefs.json");
 			Restart();
+			if (firstVisits) return;
+			foreach (string key in ((System.Collections.Hashtable)JSON.JsonDecode(File.ReadAllText(Path.Combine(Engine.resourcesFolder, "Localization", "runner.json")))).Keys)
+				if (key.StartsWith("message_")) PlayerPrefs.SetInt("Message." + key, 1);
+			PlayerPrefs.Save();
 		}
 
 		/// The game's static caches of what it loaded, empty when the program starts.

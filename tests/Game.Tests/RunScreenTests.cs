@@ -187,6 +187,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFirstRunsMessageShowsInTheTutorialPopupWithTheGamesTimeStoppedAndNeverAgain()
+		{
+			Game.Fresh(true);
+			LevelSelection.SelectLevel(Tutorial);
+			Engine.Start("Runner");
+			Assert.True(Until(() => GameObject.Find("Message") != null, 5));
+			Assert.Equal("The doors are open. Run through the maze and find your way back to the Glade!", GameObject.Find("Message").GetComponent<UILabel>().text);
+			Assert.Equal(0, Time.timeScale);
+			Tap("PopupOK");
+			Assert.True(Until(Active<RunnerGame.GameState>, 10));
+
+			Engine.Shutdown();
+			Game.Restart();
+			Run(Tutorial);
+			Assert.Null(Shown<Popups.TutorialPopup>());
+		}
+
+		[Fact]
 		public void ARunShowsItsObjectiveInAPopupThatGoesAwayByItself()
 		{
 			Game.Fresh();
