@@ -147,14 +147,18 @@ namespace Player
 		{
 			Console.WriteLine("  [{0:0.00}s] swipe from ({1}, {2}) to ({3}, {4})", Time.time, from.x, from.y, to.x, to.y);
 			Input.mousePosition = from;
+			UICamera.hoveredObject = null;
 			Input.Press(KeyCode.Mouse0);
 			for (int i = 1; i <= 4; i++) drag.Enqueue(Vector3.Lerp(from, to, i / 4f));
 		}
 
-		/// The buttons shown but a leaderboard's login, which leads nowhere as nobody can sign in.
+		/// The buttons shown but a leaderboard's login, which leads nowhere as nobody can sign in; those of
+		/// the popups alone while a popup dims what lies behind it.
 		static UIButton[] Buttons()
 		{
-			return Array.FindAll(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(UIButton)), b => (UIButton)b), b => b.GetComponentInParent<UILeaderboards>() == null);
+			var shown = Array.FindAll(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(UIButton)), b => (UIButton)b), b => b.GetComponentInParent<UILeaderboards>() == null);
+			var popup = Array.FindAll(shown, b => b.GetComponentInParent<Popups.BasePopup>() != null);
+			return popup.Length > 0 ? popup : shown;
 		}
 
 		/// A tap on the screen; it lands on the named button, or on the one button there is, or where
@@ -168,6 +172,7 @@ namespace Player
 			var target = name != "" ? GameObject.Find(name) : buttons.Length == 1 ? buttons[0].gameObject : null;
 			var thing = target == null || target.GetComponent<UIButton>() != null ? null : target.GetComponentInChildren<Collider>();
 			Input.mousePosition = thing == null ? Vector3.zero : Camera.main.WorldToScreenPoint(thing.bounds.center);
+			UICamera.hoveredObject = target != null && target.GetComponent<UIButton>() != null ? target : null;
 			bool gui = target == null && GUILayout.buttons.Contains(name);
 			if (gui) GUILayout.pressed = name;
 			Console.WriteLine("  [{0:0.00}s] tap{1}", Time.time, target != null ? " on " + target.name : gui ? " on GUI button " + name : "");

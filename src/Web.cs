@@ -26,10 +26,11 @@ public static class Web {
 	}
 
 	/// <summary>
-	/// The game server's address, from the GAME_API_URL setting; this machine when it is not set.
+	/// The game server's address, from the GAME_API_URL setting (this machine when it is not set),
+	/// ending in "/" whether or not the setting does, so that a service's path joins it.
 	/// </summary>
 	public static string ApiBaseUrl {
-		get { return Environment.GetEnvironmentVariable("GAME_API_URL") ?? "http://127.0.0.1:8080/"; }
+		get { return (Environment.GetEnvironmentVariable("GAME_API_URL") ?? "http://127.0.0.1:8080").TrimEnd('/') + "/"; }
 	}
 
 	/// <summary>

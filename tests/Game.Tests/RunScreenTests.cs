@@ -69,6 +69,8 @@ namespace Game.Tests
 		{
 			Game.Fresh();
 			Run(Tutorial);
+			bool sprinted = false;
+			Shown<MazeMovement.SprintInput>().onSprint += () => sprinted = true;
 			Tap("PauseButton");
 			float paused = Time.time;
 			Until(() => false, 2);
@@ -81,6 +83,7 @@ namespace Game.Tests
 			Assert.InRange(Time.time - paused, 0, Engine.frameDelta);
 			Assert.True(Until(() => Time.timeScale == 1, 2));
 			Assert.True(Time.time > paused);
+			Assert.False(sprinted);
 		}
 
 		[Fact]
@@ -108,9 +111,11 @@ namespace Game.Tests
 			Tap("ReviveButton");
 			Assert.Null(revived);
 			Assert.NotNull(Shown<Popups.BuyCurrencyPopup>());
+			Engine.Shutdown();
 
 			Game.Fresh();
 			Run(Tutorial);
+			GlobalEvents.Subscribe<RunnerReviveEvent>(e => revived = e);
 			Die();
 			Tap("ReviveButton");
 			Assert.Equal("tutorial", revived.method);
@@ -171,6 +176,7 @@ namespace Game.Tests
 			Assert.True(Until(() => Gems > gems, 15));
 			Assert.Equal(gems + (int)GameCore.PB_BEAT_BONUS_FIRST, Gems);
 			Assert.NotNull(GameObject.Find("NewRecord"));
+			Assert.Equal(Color.green, GameObject.Find("TimeLeftSeconds").GetComponent<UILabel>().color);
 			Assert.Equal("50", GameObject.Find("BestTimeHundredths").GetComponent<UILabel>().text);
 			Assert.Equal(Shown<TimeBonus>().TimeRemaining, PersonalBestTime.GetPersonalBestForLevel(Level1));
 			Assert.Equal(1, PersonalBestTime.GetTimesPersonalBestWasBeatenForLevel(Level1));
@@ -180,6 +186,24 @@ namespace Game.Tests
 			Tap("ResultRetry");
 			Assert.True(Until(() => Application.loadedLevelName == "RunnerLoading", 2));
 			Assert.Same(Level1, LevelSelection.currentLevel);
+		}
+
+		[Fact]
+		public void AFirstRunsMessageShowsInTheTutorialPopupWithTheGamesTimeStoppedAndNeverAgain()
+		{
+			Game.Fresh(true);
+			LevelSelection.SelectLevel(Tutorial);
+			Engine.Start("Runner");
+			Assert.True(Until(() => GameObject.Find("Message") != null, 5));
+			Assert.Equal("The doors are open. Run through the maze and find your way back to the Glade!", GameObject.Find("Message").GetComponent<UILabel>().text);
+			Assert.Equal(0, Time.timeScale);
+			Tap("PopupOK");
+			Assert.True(Until(Active<RunnerGame.GameState>, 10));
+
+			Engine.Shutdown();
+			Game.Restart();
+			Run(Tutorial);
+			Assert.Null(Shown<Popups.TutorialPopup>());
 		}
 
 		[Fact]
