@@ -87,7 +87,8 @@ namespace Player
 			return go;
 		}
 
-		/// A 30 m straight of three lanes with a floor; a split one also turns off to the right halfway.
+		/// A 30 m straight of three lanes with a floor; a split one also turns off to the right halfway, over
+		/// a floor of its own.
 		static GameObject Segment(string name, bool split)
 		{
 			var go = Engine.Prefab(name);
@@ -101,6 +102,12 @@ namespace Player
 			var floor = Engine.Prefab("Floor", go.transform).AddComponent<BoxCollider>();
 			floor.center = new Vector3(0, -0.5f, 15);
 			floor.size = new Vector3(6, 1, 30);
+			if (split)
+			{
+				var turn = Engine.Prefab("TurnFloor", go.transform).AddComponent<BoxCollider>();
+				turn.center = new Vector3(6, -0.5f, 24);
+				turn.size = new Vector3(18, 1, 18);
+			}
 			return go;
 		}
 

@@ -57,6 +57,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARightSwipeOnTheSplitTakesItsSidePathAndRunsOnToTheEnd()
+		{
+			Game.Fresh();
+			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+			Engine.Start("Runner");
+			Vector3? end = null;
+			GlobalEvents.Subscribe<RunnerEndEvent>(e => end = Object.FindObjectOfType<MazeView>().transform.position);
+			Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<MazeView>() is MazeView view && view.currentSegment != null && view.currentSegment.name.StartsWith("SplitSegment"), 15));
+			Touch(200, 0);
+			Assert.True(Engine.RunUntil(() => end != null, 30));
+			// The side path turns off to the right, along x.
+			Assert.True(end.Value.x > 30);
+		}
+
+		[Fact]
 		public void SwipesMoveTheRunnerAcrossTheSegmentsLanesAndNoFurther()
 		{
 			var runner = Run();
