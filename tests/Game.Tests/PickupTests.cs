@@ -93,6 +93,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACoinMagnetTakenInLevelOnePullsInTheCoinOfAnotherLane()
+		{
+			Game.Fresh();
+			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+			Engine.Start("Runner");
+			bool magnet = false;
+			GlobalEvents.Subscribe<RunnerPickupEvent>(e => magnet |= e.PickupType == Pickup.Type.CoinMagnet);
+			Assert.True(Engine.RunUntil(() => magnet, 15));
+			var coin = Object.FindObjectsOfType(typeof(PickupCoin)).Cast<Pickup>().Single(c => c.transform.position.x < -1);
+			Wait(1);
+			Assert.True(coin.PickedUp);
+			Assert.Equal(0, Object.FindObjectOfType<MazeView>().currentLane.id);
+		}
+
+		[Fact]
 		public void GemsAreThinnedOutAlikeOnEveryRunBySegmentAndObstacle()
 		{
 			Game.Fresh();
