@@ -109,6 +109,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATimedLevelRunAroundItsCrateAndUnderItsBatsIsWonWithTimeLeft()
+		{
+			Game.Fresh();
+			Run(AreaLibrary.GetAreas()[2].FirstLevel);
+			Await<RunnerBeginEvent>(10);
+			var runner = Object.FindObjectOfType<MazeView>().transform;
+			foreach (var (z, dx, dy) in new[] { (10f, -200f, 0f), (22f, 200f, 0f), (119f, 0f, -200f) })
+			{
+				Assert.True(Engine.RunUntil(() => runner.position.z > z, 20));
+				RunnerTests.Touch(dx, dy);
+			}
+			Assert.Equal(RunnerEndEvent.RESULT.WIN, Await<RunnerEndEvent>(10).result);
+			Assert.True(Object.FindObjectOfType<TimeBonus>().TimeRemaining > 0);
+		}
+
+		[Fact]
 		public void APersonalBestIsTheMostTimeLeftAndOnlyABetterTimeReplacesIt()
 		{
 			Game.Fresh();

@@ -22,7 +22,7 @@ namespace Game.Tests
 		}
 
 		/// A finger down mid-screen, moved by (dx, dy) and lifted on the next frame; (0, 0) is a tap.
-		static void Touch(float dx, float dy)
+		internal static void Touch(float dx, float dy)
 		{
 			Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 			Input.Press(KeyCode.Mouse0);
