@@ -68,16 +68,17 @@ namespace Player
 			griever.AddComponent<GrieverAnimator>().Set("controller", controller).Set("animation", animation);
 			griever.AddComponent<GrieverMovement>().Set("controller", controller);
 			griever.AddComponent<GrieverIndicator>().Set("controller", controller).Set("material", new Material((Shader)null));
-			return new List<GameObject> { griever, ChaseTrigger<GrieverChaseBeginTrigger>("GrieverChaseBegin"), ChaseTrigger<GrieverChaseEndTrigger>("GrieverChaseEnd") };
+			var lanes = new Vector3(6, 2, 1);
+			return new List<GameObject> { griever, Trigger<GrieverChaseBeginTrigger>("GrieverChaseBegin", lanes), Trigger<GrieverChaseEndTrigger>("GrieverChaseEnd", lanes) };
 		}
 
-		/// A trigger across the three lanes that the runner runs through.
-		static GameObject ChaseTrigger<T>(string name) where T : ObstacleBehaviour
+		/// A trigger box of this size that the runner runs through, and what it does.
+		static GameObject Trigger<T>(string name, Vector3 size) where T : Component
 		{
 			var go = Engine.Prefab(name);
 			var box = go.AddComponent<BoxCollider>();
 			box.isTrigger = true;
-			box.size = new Vector3(6, 2, 1);
+			box.size = size;
 			go.AddComponent<T>();
 			return go;
 		}
@@ -210,7 +211,8 @@ namespace Player
 		}
 
 		/// The pickups a crate gives and the obstacles the hazards place: the crate, the bats that make the
-		/// runner stumble and the box that shows a tutorial message while the runner is in it.
+		/// runner stumble, the box that shows a tutorial message while the runner is in it and the one that
+		/// shows it when the runner sprints in it.
 		static IEnumerable<GameObject> Hazards()
 		{
 			yield return Pickup<PickupGem>("PickUp_Gem", global::Pickup.Type.Gem);
@@ -233,12 +235,9 @@ namespace Player
 			bats.AddComponent<StumbleObject>();
 			yield return bats;
 
-			var message = Engine.Prefab("TutorialMessage");
-			var box = message.AddComponent<BoxCollider>();
-			box.isTrigger = true;
-			box.size = new Vector3(6, 3, 8);
-			message.AddComponent<TutorialMessageBehaviour>();
-			yield return message;
+			var message = new Vector3(6, 3, 8);
+			yield return Trigger<TutorialMessageBehaviour>("TutorialMessage", message);
+			yield return Trigger<BoostTutorialMessageBehaviour>("BoostTutorialMessage", message);
 		}
 
 		static CompoundCurve Curve(string name, params Vector3[] points)

@@ -53,7 +53,7 @@ namespace Game.Tests
 			GameCore.CRATE_GEM_ODDS = 1;
 			GameCore.CRATE_MEGA_COIN_ODDS = 0;
 			float gems = WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Gem);
-			var crate = Object.FindObjectsOfType(typeof(Crate)).Cast<Crate>().Single();
+			var crate = Object.FindObjectsOfType(typeof(Crate)).Cast<Crate>().OrderBy(c => c.transform.position.z).First();
 			bool broken = false;
 			GlobalEvents.Subscribe<CrateBrokenEvent>(e => broken = true);
 			Assert.True(Engine.RunUntil(() => broken, 5));

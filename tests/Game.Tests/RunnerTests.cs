@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using MazeMovement;
 using MazeRunner;
 using UnityEngine;
@@ -115,6 +116,34 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => state.state == CharacterState.running, 1));
 			Assert.True(runner.transform.position.z > cover.center.z + 5);
 			Assert.True(controller.height > 1.5f);
+		}
+
+		[Fact]
+		public void TheTutorialPromptsEachMoveAndTheBoostOnASprintWhileLevelOnePromptsNone()
+		{
+			var runner = Run();
+			var shown = new List<string>();
+			GlobalEvents.Subscribe<TutorialMessageEvent>(e => shown.Add(e.message));
+			bool stumbled = false;
+			GlobalEvents.Subscribe<RunnerStumbledEvent>(e => stumbled |= runner.transform.position.z > 30);
+			// A move a moment after its prompt shows: a jump over the crates, a slide under the bats, a sprint.
+			foreach (var (prompt, dy) in new[] { ("tutorial_jump", 200f), ("tutorial_slide", -200f), ("tutorial_sprint", 0f) })
+			{
+				Assert.True(Engine.RunUntil(() => shown.Contains(prompt), 10));
+				Wait(0.3f);
+				Touch(0, dy);
+			}
+			Assert.Equal(new[] { "tutorial_crate", "tutorial_jump", "tutorial_slide", "tutorial_sprint", "tutorial_boost" }, shown);
+			Assert.False(stumbled);
+
+			Game.Fresh();
+			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+			Engine.Start("Runner");
+			bool prompted = false, ended = false;
+			GlobalEvents.Subscribe<TutorialMessageEvent>(e => prompted = true);
+			GlobalEvents.Subscribe<RunnerEndEvent>(e => ended = true);
+			Assert.True(Engine.RunUntil(() => ended, 30));
+			Assert.False(prompted);
 		}
 
 		[Fact]
