@@ -48,6 +48,7 @@ namespace Player
 				Pickup<PickupBoost>("ClueMagnet", global::Pickup.Type.ClueMagnet),
 				Pickup<PickupBoost>("PowerRevive", global::Pickup.Type.PowerRevive),
 				Pickup<PickupBoostClock>("Clock", global::Pickup.Type.Clock),
+				Pickup<PickupSupply>("Herb", global::Pickup.Type.Supply),
 				Segment("StraightSegment", false),
 				Segment("SplitSegment", true),
 				GladeEntrySegment(),

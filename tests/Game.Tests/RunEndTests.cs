@@ -43,6 +43,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheHerbsOnTheWayBackAreGatheredAndMeetTheHerbObjective()
+		{
+			Game.Fresh();
+			var level = AreaLibrary.GetAreas()[0].Levels[1];
+			var data = SaveState.LoadLevelData(SaveState.GetCurrentUserID(), level);
+			for (int i = 0; i < 3; i++) data.Pickup<PickupClue>(0, i);
+			data.SetObjectiveCompleted(typeof(GatherHerbsObjective).ToString(), false);
+			Run(level);
+			Assert.IsType<GatherHerbsObjective>(Await<ObjectiveStartedEvent>(1).Objective);
+			Assert.IsType<GatherHerbsObjective>(Await<ObjectiveCompletedEvent>(30).Objective);
+		}
+
+		[Fact]
 		public void ALevelOffersOnlyTheObjectivesItCanHoldAndAnUnfinishedOneFirst()
 		{
 			Game.Fresh();
