@@ -54,7 +54,7 @@ namespace Player
 				GladeEntrySegment(),
 				Runner(),
 				RunnerModel(),
-			}.Concat(Hazards()).Concat(GrieverChase()).ToList();
+			}.Concat(Hazards()).Concat(Obstacles()).Concat(GrieverChase()).ToList();
 		}
 
 		/// The griever chase: the griever that hangs back behind the runner and strikes at lanes, and the
@@ -239,6 +239,71 @@ namespace Player
 			var message = new Vector3(6, 3, 8);
 			yield return Trigger<TutorialMessageBehaviour>("TutorialMessage", message);
 			yield return Trigger<BoostTutorialMessageBehaviour>("BoostTutorialMessage", message);
+		}
+
+		/// The obstacles that the runner sets off as it comes: the switch in a lane and the gate it turns,
+		/// the slippery slope of a lane that slows the runner, the trap that springs as the runner runs into
+		/// its lane, the short and the long shake of the ground, the wall the runner may run along, and coins
+		/// laid out by the level editor's grid and sine patterns.
+		static IEnumerable<GameObject> Obstacles()
+		{
+			var lane = new Vector3(1.6f, 1, 1);
+			var lever = Trigger<SwitchBehaviour>("Switch", lane);
+			lever.GetComponent<SwitchBehaviour>().Set("state", TriggerState.red).Set("switchSound", Sound("switch"));
+			lever.AddComponent<Animation>().Set("clip", new AnimationClip { name = "switch_press" }).playAutomatically = false;
+			yield return lever;
+
+			var gate = Engine.Prefab("Gate");
+			gate.AddComponent<Animation>();
+			gate.AddComponent<TriggeredObstacleBehaviour>().Set("neutralClips", new[] { new AnimationClip { name = "gate_idle" } })
+				.Set("greenClips", new[] { new AnimationClip { name = "gate_open" } }).Set("redClips", new[] { new AnimationClip { name = "gate_close" } });
+			yield return gate;
+
+			var slope = Engine.Prefab("SlipperySlope");
+			slope.layer = LayerMask.NameToLayer("SlipperySlope");
+			var surface = slope.AddComponent<BoxCollider>();
+			surface.center = new Vector3(0, -0.5f, 0);
+			surface.size = new Vector3(2, 1, 16);
+			slope.AddComponent<SlipperySlopeBehaviour>();
+			yield return slope;
+
+			var trap = Engine.Prefab("Trap");
+			trap.AddComponent<Animation>().Set("clip", new AnimationClip { name = "trap_spring" }).playAutomatically = false;
+			var trigger = Trigger<AnimationOnTriggerBehaviour>("TrapTrigger", lane);
+			trigger.transform.parent = trap.transform;
+			trigger.transform.localPosition = new Vector3(0, 1, -4);
+			yield return trap;
+
+			yield return Engine.Prefab("Quake").AddComponent<CameraShakeBehaviour>().gameObject;
+			yield return Engine.Prefab("Rumble").AddComponent<CameraShakeLongBehaviour>().gameObject;
+
+			var wall = Trigger<WallrunArea>("WallrunArea", new Vector3(6, 2, 16));
+			wall.GetComponent<WallrunArea>().Set("allowJump", true);
+			wall.GetComponent<BoxCollider>().center = new Vector3(-3, 1, 0);
+			wall.AddComponent<WallrunAnimationTrigger>();
+			yield return wall;
+
+			var grid = ScriptableObject.CreateInstance<GridPattern>();
+			grid.width = 2f / 3;
+			yield return Pattern("CoinGrid", grid);
+			var sine = ScriptableObject.CreateInstance<SinePattern>();
+			sine.xSine = new SinePattern.SineSettings { amplitude = 1f / 3, frequency = 2 };
+			sine.ySine = new SinePattern.SineSettings { amplitude = 0 };
+			yield return Pattern("CoinSine", sine);
+		}
+
+		/// Coins where a pickup pattern puts them, as the level editor lays them out: the pattern's width
+		/// across the segment's 6 m and its length along 20 m.
+		static GameObject Pattern(string name, PickupPattern pattern)
+		{
+			var go = Engine.Prefab(name);
+			foreach (var point in pattern.GetSpawnPoints())
+			{
+				var coin = Pickup<PickupCoin>("Coin", global::Pickup.Type.Coin);
+				coin.transform.parent = go.transform;
+				coin.transform.localPosition = Vector3.Scale(point, new Vector3(6, 6, 20));
+			}
+			return go;
 		}
 
 		static CompoundCurve Curve(string name, params Vector3[] points)

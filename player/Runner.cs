@@ -118,12 +118,14 @@ namespace Player
 			new GameObject("PickupReport").AddComponent<PickupReport>().Set("tutorial", tutorial);
 		}
 
-		/// Prints what the runner picks up and hits, the wallet's coins as pickups are paid in, and the
-		/// tutorial prompts as they show and hide.
+		/// Prints what the runner picks up and hits, the wallet's coins as pickups are paid in, the tutorial
+		/// prompts as they show and hide, the switches thrown, the camera's shakes and the clips the obstacles
+		/// play.
 		class PickupReport : MonoBehaviour
 		{
 			[SerializeField] private GameObject tutorial;
 			bool prompt;
+			readonly Dictionary<Animation, string> clips = new Dictionary<Animation, string>();
 
 			static void Print(string text, params object[] args) { Console.WriteLine("  [{0:0.00}s] {1}", Time.time, string.Format(text, args)); }
 
@@ -133,12 +135,22 @@ namespace Player
 				GlobalEvents.Subscribe<Goods.TransactionEvent>(e => Print("wallet: {0} coins, {1} gems", WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin), WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Gem)));
 				GlobalEvents.Subscribe<CrateBrokenEvent>(e => Print("crate broken"));
 				GlobalEvents.Subscribe<TutorialMessageEvent>(e => Print("tutorial prompt shown: {0}, arrow {1}", e.message, e.arrow));
+				GlobalEvents.Subscribe<SwitchTriggeredEvent>(e => Print("switch thrown: what the runner meets within {0} s turns {1}", e.time, e.state));
+				GlobalEvents.Subscribe<CameraShakeEvent>(e => Print("camera shakes for {0} s", e.duration));
 			}
 
 			void Update()
 			{
 				if (prompt && !tutorial.activeSelf) Print("tutorial prompt hidden");
 				prompt = tutorial.activeSelf;
+				foreach (RuntimeObstacleData obstacle in FindObjectsOfType(typeof(RuntimeObstacleData)))
+				{
+					var animation = obstacle.GetComponent<Animation>();
+					if (animation == null) continue;
+					string playing = string.Join(", ", animation.Cast<AnimationState>().Where(s => s.enabled).Select(s => s.name)), before;
+					if (playing != "" && (!clips.TryGetValue(animation, out before) || before != playing)) Print("{0} plays {1}", obstacle.name.Replace("(Clone)", ""), playing);
+					clips[animation] = playing;
+				}
 			}
 		}
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using MazeMovement;
 using MazeRunner;
 using UnityEngine;
@@ -10,11 +11,11 @@ namespace Game.Tests
 	{
 		static Level Tutorial { get { return AreaLibrary.GetAreas()[0].FirstLevel; } }
 
-		/// Starts the run of the tutorial as the game opens it and runs to the start signal.
-		static GameObject Run()
+		/// Starts the run of the level (the tutorial by default) as the game opens it and runs to the start signal.
+		static GameObject Run(Level level = null)
 		{
 			Game.Fresh();
-			LevelSelection.SelectLevel(Tutorial);
+			LevelSelection.SelectLevel(level ?? Tutorial);
 			Engine.Start("Runner");
 			bool begun = false;
 			GlobalEvents.Subscribe<RunnerBeginEvent>(e => begun = true);
@@ -60,12 +61,10 @@ namespace Game.Tests
 		[Fact]
 		public void ARightSwipeOnTheSplitTakesItsSidePathAndRunsOnToTheEnd()
 		{
-			Game.Fresh();
-			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
-			Engine.Start("Runner");
+			var view = Run(AreaLibrary.GetAreas()[0].Levels[1]).GetComponent<MazeView>();
 			Vector3? end = null;
-			GlobalEvents.Subscribe<RunnerEndEvent>(e => end = Object.FindObjectOfType<MazeView>().transform.position);
-			Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<MazeView>() is MazeView view && view.currentSegment != null && view.currentSegment.name.StartsWith("SplitSegment"), 15));
+			GlobalEvents.Subscribe<RunnerEndEvent>(e => end = view.transform.position);
+			Assert.True(Engine.RunUntil(() => view.currentSegment.name.StartsWith("SplitSegment"), 15));
 			Touch(200, 0);
 			Assert.True(Engine.RunUntil(() => end != null, 30));
 			// The side path turns off to the right, along x.
@@ -136,14 +135,45 @@ namespace Game.Tests
 			Assert.Equal(new[] { "tutorial_crate", "tutorial_jump", "tutorial_slide", "tutorial_sprint", "tutorial_boost" }, shown);
 			Assert.False(stumbled);
 
-			Game.Fresh();
-			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
-			Engine.Start("Runner");
+			Run(AreaLibrary.GetAreas()[0].Levels[1]);
 			bool prompted = false, ended = false;
 			GlobalEvents.Subscribe<TutorialMessageEvent>(e => prompted = true);
 			GlobalEvents.Subscribe<RunnerEndEvent>(e => ended = true);
 			Assert.True(Engine.RunUntil(() => ended, 30));
 			Assert.False(prompted);
+		}
+
+		[Fact]
+		public void LevelFoursObstaclesGoOffAsTheRunnerMeetsThemInTheirLanesAndNotOtherwise()
+		{
+			foreach (bool meet in new[] { true, false })
+			{
+				var runner = Run(AreaLibrary.GetAreas()[2].Levels[1]).transform;
+				bool ended = false;
+				GlobalEvents.Subscribe<RunnerEndEvent>(e => ended = true);
+				var met = new HashSet<string>();
+				GlobalEvents.Subscribe<CameraShakeEvent>(e => met.Add("shake " + e.duration));
+				var state = runner.GetComponent<CharacterStateProvider>();
+				var gate = Object.FindObjectOfType<TriggeredObstacleBehaviour>().GetComponent<Animation>();
+				var trap = Object.FindObjectOfType<AnimationOnTriggerBehaviour>().transform.parent.GetComponent<Animation>();
+				bool Until(System.Func<bool> done) => Engine.RunUntil(() =>
+				{
+					if (gate.IsPlaying("gate_close")) met.Add("gate");
+					if (trap.IsPlaying("trap_spring")) met.Add("trap");
+					met.Add(state.state.ToString());
+					return done();
+				}, 30);
+				// Into the lane of the switch and the trap, over to the slope's, then a swipe towards the wall.
+				if (meet)
+					foreach (var (z, dx) in new[] { (10f, 200f), (68f, -200f), (69f, -200f), (94f, 200f) })
+					{
+						Assert.True(Until(() => runner.position.z > z));
+						Touch(dx, 0);
+					}
+				Assert.True(Until(() => ended));
+				Assert.Equal(meet ? 4 : 0, new[] { "gate", "trap", "slipperySlopeUp", "runningWallRight" }.Count(met.Contains));
+				Assert.Contains("shake 2", met);
+			}
 		}
 
 		[Fact]
