@@ -181,6 +181,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AWonLevelOffersTheNextOfItsAreaAndLeavingTheResultsOfLevelFiveAsksForARating()
+		{
+			Game.Fresh();
+			Game.TutorialWon();
+			var area = AreaLibrary.GetAreas()[2];
+			foreach (var a in AreaLibrary.GetAreas()) a.unlocked = true;
+			Run(area.Levels[1]);
+			Assert.True(Until(() => GameObject.Find("WinConfirm") != null, 60));
+			Tap("WinConfirm");
+			Assert.True(Until(() => GameObject.Find("ResultNextLevel") != null, 5));
+			Tap("ResultNextLevel");
+			Assert.True(Until(() => Application.loadedLevelName == "RunnerLoading", 2));
+			Assert.True(Until(() => Application.loadedLevelName == "Runner", 15));
+			Assert.Equal(5, ((Level)LevelSelection.currentLevel).sequenceNumber);
+
+			Assert.True(Until(() => GameObject.Find("WinConfirm") != null, 60));
+			Tap("WinConfirm");
+			Assert.True(Until(() => GameObject.Find("ResultToGlade") != null, 5));
+			Tap("ResultToGlade");
+			Until(() => false, 1);
+			Assert.Contains("[RateThisApp] \"Enjoying the maze?\": no prompt shown, answered Later.", log);
+		}
+
+		[Fact]
 		public void ARunShowsItsObjectiveInAPopupThatGoesAwayByItself()
 		{
 			Game.Fresh();
