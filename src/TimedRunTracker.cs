@@ -110,12 +110,9 @@ public class TimedRunTracker : MonoBehaviour
 
 	void OnRunnerEnd(RunnerEndEvent evt)
 	{
-		if (evt.result == RunnerEndEvent.RESULT.LOSE)
-		{
-			// Only a by-name stop matches StartCoroutine("TimeRun"); other end results leave it
-			// running.
-			StopCoroutine("TimeRun");
-		}
+		// Only a by-name stop matches StartCoroutine("TimeRun"). A won run's clock stops too, or
+		// its time runs out after the win.
+		StopCoroutine("TimeRun");
 	}
 
 	void OnRunnerStart(RunnerBeginEvent evt)

@@ -135,6 +135,11 @@ namespace Game.Tests
 			}
 			Assert.Equal(RunnerEndEvent.RESULT.WIN, Await<RunnerEndEvent>(10).result);
 			Assert.True(Object.FindObjectOfType<TimeBonus>().TimeRemaining > 0);
+			// The clock stops at the win: no time runs out after it.
+			bool died = false;
+			GlobalEvents.Subscribe<RunnerDiedEvent>(e => died = true);
+			Engine.RunUntil(() => died, 3);
+			Assert.False(died);
 		}
 
 		[Fact]
