@@ -44,12 +44,17 @@ namespace Player
 				coin, clue,
 				Pickup<PickupCoin>("Ruby", global::Pickup.Type.Coin_Red),
 				Pickup<PickupGem>("Gem", global::Pickup.Type.Gem),
+				Pickup<PickupBoost>("CoinMagnet", global::Pickup.Type.CoinMagnet),
+				Pickup<PickupBoost>("ClueMagnet", global::Pickup.Type.ClueMagnet),
+				Pickup<PickupBoost>("PowerRevive", global::Pickup.Type.PowerRevive),
+				Pickup<PickupBoostClock>("Clock", global::Pickup.Type.Clock),
+				Pickup<PickupSupply>("Herb", global::Pickup.Type.Supply),
 				Segment("StraightSegment", false),
 				Segment("SplitSegment", true),
 				GladeEntrySegment(),
 				Runner(),
 				RunnerModel(),
-			}.Concat(Hazards()).Concat(GrieverChase()).ToList();
+			}.Concat(Hazards()).Concat(Obstacles()).Concat(GrieverChase()).ToList();
 		}
 
 		/// The griever chase: the griever that hangs back behind the runner and strikes at lanes, and the
@@ -64,16 +69,17 @@ namespace Player
 			griever.AddComponent<GrieverAnimator>().Set("controller", controller).Set("animation", animation);
 			griever.AddComponent<GrieverMovement>().Set("controller", controller);
 			griever.AddComponent<GrieverIndicator>().Set("controller", controller).Set("material", new Material((Shader)null));
-			return new List<GameObject> { griever, ChaseTrigger<GrieverChaseBeginTrigger>("GrieverChaseBegin"), ChaseTrigger<GrieverChaseEndTrigger>("GrieverChaseEnd") };
+			var lanes = new Vector3(6, 2, 1);
+			return new List<GameObject> { griever, Trigger<GrieverChaseBeginTrigger>("GrieverChaseBegin", lanes), Trigger<GrieverChaseEndTrigger>("GrieverChaseEnd", lanes) };
 		}
 
-		/// A trigger across the three lanes that the runner runs through.
-		static GameObject ChaseTrigger<T>(string name) where T : ObstacleBehaviour
+		/// A trigger box of this size that the runner runs through, and what it does.
+		static GameObject Trigger<T>(string name, Vector3 size) where T : Component
 		{
 			var go = Engine.Prefab(name);
 			var box = go.AddComponent<BoxCollider>();
 			box.isTrigger = true;
-			box.size = new Vector3(6, 2, 1);
+			box.size = size;
 			go.AddComponent<T>();
 			return go;
 		}
@@ -87,7 +93,8 @@ namespace Player
 			return go;
 		}
 
-		/// A 30 m straight of three lanes with a floor; a split one also turns off to the right halfway.
+		/// A 30 m straight of three lanes with a floor; a split one also turns off to the right halfway, over
+		/// a floor of its own.
 		static GameObject Segment(string name, bool split)
 		{
 			var go = Engine.Prefab(name);
@@ -101,6 +108,12 @@ namespace Player
 			var floor = Engine.Prefab("Floor", go.transform).AddComponent<BoxCollider>();
 			floor.center = new Vector3(0, -0.5f, 15);
 			floor.size = new Vector3(6, 1, 30);
+			if (split)
+			{
+				var turn = Engine.Prefab("TurnFloor", go.transform).AddComponent<BoxCollider>();
+				turn.center = new Vector3(6, -0.5f, 24);
+				turn.size = new Vector3(18, 1, 18);
+			}
 			return go;
 		}
 
@@ -199,7 +212,8 @@ namespace Player
 		}
 
 		/// The pickups a crate gives and the obstacles the hazards place: the crate, the bats that make the
-		/// runner stumble and the box that shows a tutorial message while the runner is in it.
+		/// runner stumble, the box that shows a tutorial message while the runner is in it and the one that
+		/// shows it when the runner sprints in it.
 		static IEnumerable<GameObject> Hazards()
 		{
 			yield return Pickup<PickupGem>("PickUp_Gem", global::Pickup.Type.Gem);
@@ -222,12 +236,74 @@ namespace Player
 			bats.AddComponent<StumbleObject>();
 			yield return bats;
 
-			var message = Engine.Prefab("TutorialMessage");
-			var box = message.AddComponent<BoxCollider>();
-			box.isTrigger = true;
-			box.size = new Vector3(6, 3, 8);
-			message.AddComponent<TutorialMessageBehaviour>();
-			yield return message;
+			var message = new Vector3(6, 3, 8);
+			yield return Trigger<TutorialMessageBehaviour>("TutorialMessage", message);
+			yield return Trigger<BoostTutorialMessageBehaviour>("BoostTutorialMessage", message);
+		}
+
+		/// The obstacles that the runner sets off as it comes: the switch in a lane and the gate it turns,
+		/// the slippery slope of a lane that slows the runner, the trap that springs as the runner runs into
+		/// its lane, the short and the long shake of the ground, the wall the runner may run along, and coins
+		/// laid out by the level editor's grid and sine patterns.
+		static IEnumerable<GameObject> Obstacles()
+		{
+			var lane = new Vector3(1.6f, 1, 1);
+			var lever = Trigger<SwitchBehaviour>("Switch", lane);
+			lever.GetComponent<SwitchBehaviour>().Set("state", TriggerState.red).Set("switchSound", Sound("switch"));
+			lever.AddComponent<Animation>().Set("clip", new AnimationClip { name = "switch_press" }).playAutomatically = false;
+			yield return lever;
+
+			var gate = Engine.Prefab("Gate");
+			gate.AddComponent<Animation>();
+			gate.AddComponent<TriggeredObstacleBehaviour>().Set("neutralClips", new[] { new AnimationClip { name = "gate_idle" } })
+				.Set("greenClips", new[] { new AnimationClip { name = "gate_open" } }).Set("redClips", new[] { new AnimationClip { name = "gate_close" } });
+			yield return gate;
+
+			var slope = Engine.Prefab("SlipperySlope");
+			slope.layer = LayerMask.NameToLayer("SlipperySlope");
+			var surface = slope.AddComponent<BoxCollider>();
+			surface.center = new Vector3(0, -0.5f, 0);
+			surface.size = new Vector3(2, 1, 16);
+			slope.AddComponent<SlipperySlopeBehaviour>();
+			yield return slope;
+
+			var trap = Engine.Prefab("Trap");
+			trap.AddComponent<Animation>().Set("clip", new AnimationClip { name = "trap_spring" }).playAutomatically = false;
+			var trigger = Trigger<AnimationOnTriggerBehaviour>("TrapTrigger", lane);
+			trigger.transform.parent = trap.transform;
+			trigger.transform.localPosition = new Vector3(0, 1, -4);
+			yield return trap;
+
+			yield return Engine.Prefab("Quake").AddComponent<CameraShakeBehaviour>().gameObject;
+			yield return Engine.Prefab("Rumble").AddComponent<CameraShakeLongBehaviour>().gameObject;
+
+			var wall = Trigger<WallrunArea>("WallrunArea", new Vector3(6, 2, 16));
+			wall.GetComponent<WallrunArea>().Set("allowJump", true);
+			wall.GetComponent<BoxCollider>().center = new Vector3(-3, 1, 0);
+			wall.AddComponent<WallrunAnimationTrigger>();
+			yield return wall;
+
+			var grid = ScriptableObject.CreateInstance<GridPattern>();
+			grid.width = 2f / 3;
+			yield return Pattern("CoinGrid", grid);
+			var sine = ScriptableObject.CreateInstance<SinePattern>();
+			sine.xSine = new SinePattern.SineSettings { amplitude = 1f / 3, frequency = 2 };
+			sine.ySine = new SinePattern.SineSettings { amplitude = 0 };
+			yield return Pattern("CoinSine", sine);
+		}
+
+		/// Coins where a pickup pattern puts them, as the level editor lays them out: the pattern's width
+		/// across the segment's 6 m and its length along 20 m.
+		static GameObject Pattern(string name, PickupPattern pattern)
+		{
+			var go = Engine.Prefab(name);
+			foreach (var point in pattern.GetSpawnPoints())
+			{
+				var coin = Pickup<PickupCoin>("Coin", global::Pickup.Type.Coin);
+				coin.transform.parent = go.transform;
+				coin.transform.localPosition = Vector3.Scale(point, new Vector3(6, 6, 20));
+			}
+			return go;
 		}
 
 		static CompoundCurve Curve(string name, params Vector3[] points)

@@ -53,7 +53,7 @@ namespace Game.Tests
 			GameCore.CRATE_GEM_ODDS = 1;
 			GameCore.CRATE_MEGA_COIN_ODDS = 0;
 			float gems = WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Gem);
-			var crate = Object.FindObjectsOfType(typeof(Crate)).Cast<Crate>().Single();
+			var crate = Object.FindObjectsOfType(typeof(Crate)).Cast<Crate>().OrderBy(c => c.transform.position.z).First();
 			bool broken = false;
 			GlobalEvents.Subscribe<CrateBrokenEvent>(e => broken = true);
 			Assert.True(Engine.RunUntil(() => broken, 5));
@@ -90,6 +90,21 @@ namespace Game.Tests
 			Wait(1);
 			Assert.True(near.PickedUp);
 			Assert.False(far.PickedUp);
+		}
+
+		[Fact]
+		public void ACoinMagnetTakenInLevelOnePullsInTheCoinOfAnotherLane()
+		{
+			Game.Fresh();
+			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+			Engine.Start("Runner");
+			bool magnet = false;
+			GlobalEvents.Subscribe<RunnerPickupEvent>(e => magnet |= e.PickupType == Pickup.Type.CoinMagnet);
+			Assert.True(Engine.RunUntil(() => magnet, 15));
+			var coin = Object.FindObjectsOfType(typeof(PickupCoin)).Cast<Pickup>().Single(c => c.transform.position.x < -1);
+			Wait(1);
+			Assert.True(coin.PickedUp);
+			Assert.Equal(0, Object.FindObjectOfType<MazeView>().currentLane.id);
 		}
 
 		[Fact]

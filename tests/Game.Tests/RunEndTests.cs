@@ -43,6 +43,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheHerbsOnTheWayBackAreGatheredAndMeetTheHerbObjective()
+		{
+			Game.Fresh();
+			var level = AreaLibrary.GetAreas()[0].Levels[1];
+			var data = SaveState.LoadLevelData(SaveState.GetCurrentUserID(), level);
+			for (int i = 0; i < 3; i++) data.Pickup<PickupClue>(0, i);
+			data.SetObjectiveCompleted(typeof(GatherHerbsObjective).ToString(), false);
+			Run(level);
+			Assert.IsType<GatherHerbsObjective>(Await<ObjectiveStartedEvent>(1).Objective);
+			Assert.IsType<GatherHerbsObjective>(Await<ObjectiveCompletedEvent>(30).Objective);
+		}
+
+		[Fact]
 		public void ALevelOffersOnlyTheObjectivesItCanHoldAndAnUnfinishedOneFirst()
 		{
 			Game.Fresh();
@@ -92,6 +105,27 @@ namespace Game.Tests
 			Assert.Equal(duration + 1, tracker.duration);
 			tracker.SetTimerBack(-tracker.remaining);
 			Assert.Equal(RunnerDiedEvent.Reason.TIMEOUT, Await<RunnerDiedEvent>(1).reason);
+		}
+
+		[Fact]
+		public void ATimedLevelRunAroundItsCrateAndUnderItsBatsIsWonWithTimeLeft()
+		{
+			Game.Fresh();
+			Run(AreaLibrary.GetAreas()[2].FirstLevel);
+			Await<RunnerBeginEvent>(10);
+			var runner = Object.FindObjectOfType<MazeView>().transform;
+			foreach (var (z, dx, dy) in new[] { (10f, -200f, 0f), (22f, 200f, 0f), (119f, 0f, -200f) })
+			{
+				Assert.True(Engine.RunUntil(() => runner.position.z > z, 20));
+				RunnerTests.Touch(dx, dy);
+			}
+			Assert.Equal(RunnerEndEvent.RESULT.WIN, Await<RunnerEndEvent>(10).result);
+			Assert.True(Object.FindObjectOfType<TimeBonus>().TimeRemaining > 0);
+			// The clock stops at the win: no time runs out after it.
+			bool died = false;
+			GlobalEvents.Subscribe<RunnerDiedEvent>(e => died = true);
+			Engine.RunUntil(() => died, 3);
+			Assert.False(died);
 		}
 	}
 }

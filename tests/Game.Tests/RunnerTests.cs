@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using MazeMovement;
 using MazeRunner;
 using UnityEngine;
@@ -9,11 +11,11 @@ namespace Game.Tests
 	{
 		static Level Tutorial { get { return AreaLibrary.GetAreas()[0].FirstLevel; } }
 
-		/// Starts the run of the tutorial as the game opens it and runs to the start signal.
-		static GameObject Run()
+		/// Starts the run of the level (the tutorial by default) as the game opens it and runs to the start signal.
+		static GameObject Run(Level level = null)
 		{
 			Game.Fresh();
-			LevelSelection.SelectLevel(Tutorial);
+			LevelSelection.SelectLevel(level ?? Tutorial);
 			Engine.Start("Runner");
 			bool begun = false;
 			GlobalEvents.Subscribe<RunnerBeginEvent>(e => begun = true);
@@ -22,7 +24,7 @@ namespace Game.Tests
 		}
 
 		/// A finger down mid-screen, moved by (dx, dy) and lifted on the next frame; (0, 0) is a tap.
-		static void Touch(float dx, float dy)
+		internal static void Touch(float dx, float dy)
 		{
 			Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 			Input.Press(KeyCode.Mouse0);
@@ -54,6 +56,19 @@ namespace Game.Tests
 			var data = SaveState.LoadLevelData(SaveState.GetCurrentUserID(), Tutorial);
 			Assert.Equal(1, data.numberOfTries);
 			Assert.Equal(1, data.numberOfWins);
+		}
+
+		[Fact]
+		public void ARightSwipeOnTheSplitTakesItsSidePathAndRunsOnToTheEnd()
+		{
+			var view = Run(AreaLibrary.GetAreas()[0].Levels[1]).GetComponent<MazeView>();
+			Vector3? end = null;
+			GlobalEvents.Subscribe<RunnerEndEvent>(e => end = view.transform.position);
+			Assert.True(Engine.RunUntil(() => view.currentSegment.name.StartsWith("SplitSegment"), 15));
+			Touch(200, 0);
+			Assert.True(Engine.RunUntil(() => end != null, 30));
+			// The side path turns off to the right, along x.
+			Assert.True(end.Value.x > 30);
 		}
 
 		[Fact]
@@ -100,6 +115,65 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => state.state == CharacterState.running, 1));
 			Assert.True(runner.transform.position.z > cover.center.z + 5);
 			Assert.True(controller.height > 1.5f);
+		}
+
+		[Fact]
+		public void TheTutorialPromptsEachMoveAndTheBoostOnASprintWhileLevelOnePromptsNone()
+		{
+			var runner = Run();
+			var shown = new List<string>();
+			GlobalEvents.Subscribe<TutorialMessageEvent>(e => shown.Add(e.message));
+			bool stumbled = false;
+			GlobalEvents.Subscribe<RunnerStumbledEvent>(e => stumbled |= runner.transform.position.z > 30);
+			// A move a moment after its prompt shows: a jump over the crates, a slide under the bats, a sprint.
+			foreach (var (prompt, dy) in new[] { ("tutorial_jump", 200f), ("tutorial_slide", -200f), ("tutorial_sprint", 0f) })
+			{
+				Assert.True(Engine.RunUntil(() => shown.Contains(prompt), 10));
+				Wait(0.3f);
+				Touch(0, dy);
+			}
+			Assert.Equal(new[] { "tutorial_crate", "tutorial_jump", "tutorial_slide", "tutorial_sprint", "tutorial_boost" }, shown);
+			Assert.False(stumbled);
+
+			Run(AreaLibrary.GetAreas()[0].Levels[1]);
+			bool prompted = false, ended = false;
+			GlobalEvents.Subscribe<TutorialMessageEvent>(e => prompted = true);
+			GlobalEvents.Subscribe<RunnerEndEvent>(e => ended = true);
+			Assert.True(Engine.RunUntil(() => ended, 30));
+			Assert.False(prompted);
+		}
+
+		[Fact]
+		public void LevelFoursObstaclesGoOffAsTheRunnerMeetsThemInTheirLanesAndNotOtherwise()
+		{
+			foreach (bool meet in new[] { true, false })
+			{
+				var runner = Run(AreaLibrary.GetAreas()[2].Levels[1]).transform;
+				bool ended = false;
+				GlobalEvents.Subscribe<RunnerEndEvent>(e => ended = true);
+				var met = new HashSet<string>();
+				GlobalEvents.Subscribe<CameraShakeEvent>(e => met.Add("shake " + e.duration));
+				var state = runner.GetComponent<CharacterStateProvider>();
+				var gate = Object.FindObjectOfType<TriggeredObstacleBehaviour>().GetComponent<Animation>();
+				var trap = Object.FindObjectOfType<AnimationOnTriggerBehaviour>().transform.parent.GetComponent<Animation>();
+				bool Until(System.Func<bool> done) => Engine.RunUntil(() =>
+				{
+					if (gate.IsPlaying("gate_close")) met.Add("gate");
+					if (trap.IsPlaying("trap_spring")) met.Add("trap");
+					met.Add(state.state.ToString());
+					return done();
+				}, 30);
+				// Into the lane of the switch and the trap, over to the slope's, then a swipe towards the wall.
+				if (meet)
+					foreach (var (z, dx) in new[] { (10f, 200f), (68f, -200f), (69f, -200f), (94f, 200f) })
+					{
+						Assert.True(Until(() => runner.position.z > z));
+						Touch(dx, 0);
+					}
+				Assert.True(Until(() => ended));
+				Assert.Equal(meet ? 4 : 0, new[] { "gate", "trap", "slipperySlopeUp", "runningWallRight" }.Count(met.Contains));
+				Assert.Contains("shake 2", met);
+			}
 		}
 
 		[Fact]
