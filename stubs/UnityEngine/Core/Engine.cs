@@ -118,7 +118,8 @@ namespace UnityEngine
 				objects.Remove(go);
 				return;
 			}
-			var comp = (Component)obj;
+			var comp = obj as Component;
+			if (comp == null) { obj.destroyed = true; return; }
 			if (awake.Contains(comp) && comp.gameObject.activeInHierarchy && (!(comp is Behaviour) || ((Behaviour)comp).enabled))
 				Messages.Call(comp, "OnDisable");
 			if (comp is MonoBehaviour) ((MonoBehaviour)comp).StopAllCoroutines();
