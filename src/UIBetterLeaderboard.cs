@@ -107,7 +107,7 @@ public class UIBetterLeaderboard : MonoBehaviour
     {
         // Polls once per frame while the leaderboard is loading; any status other than Error ends
         // as Visible.
-        while (CurrentLeaderboard.status == Leaderboard.Status.Loading)
+        while (CurrentLeaderboard == null || CurrentLeaderboard.status == Leaderboard.Status.Loading)
         {
             CurrentDisplayState = DisplayState.Loading;
             yield return null;

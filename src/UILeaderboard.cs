@@ -23,12 +23,7 @@ public class UILeaderboard : MonoBehaviour
 
     public event Action<bool> LeaderboardLoaded = (success) => { };
 
-    private ObjectLoader loader;
-
-    protected void Awake()
-    {
-        loader = new ObjectLoader(CACHE_SIZE, LoadLeaderboards);
-    }
+    private readonly ObjectLoader loader = new ObjectLoader(CACHE_SIZE, LoadLeaderboards);
 
     /// <summary>
     /// Shows the level's boards, loading them unless cached; a set that failed to load is dropped
@@ -66,7 +61,7 @@ public class UILeaderboard : MonoBehaviour
     /// <summary>
     /// Loads the global board, then the friends board, with the session's token.
     /// </summary>
-    private void LoadLeaderboards(string levelName, Action<CachedLeaderboardSet> callback)
+    private static void LoadLeaderboards(string levelName, Action<CachedLeaderboardSet> callback)
     {
         var set = new CachedLeaderboardSet
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using MazeMovement;
 using MazeRunner;
@@ -16,15 +17,22 @@ namespace Game.Tests
 
 		/// What the game logs while a test runs.
 		readonly List<string> log = new List<string>();
+		/// The server stand-in the test reaches, and the GAME_API_URL setting to put back after it.
+		readonly GameServer server = new GameServer(Path.Combine(Engine.resourcesFolder, "game_config.json"));
+		readonly string apiUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
 
 		public ServicesTests()
 		{
 			Debug.logged += log.Add;
+			server.Start();
+			Environment.SetEnvironmentVariable("GAME_API_URL", server.Url);
 		}
 
 		public void Dispose()
 		{
 			Debug.logged -= log.Add;
+			server.Stop();
+			Environment.SetEnvironmentVariable("GAME_API_URL", apiUrl);
 			Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
 		}
 
@@ -75,6 +83,46 @@ namespace Game.Tests
 			Assert.Equal(new[] { false, false }, loaded);
 			Assert.Equal(Sticky.GameServices.Leaderboard.Status.Error, display.CurrentLeaderboard.status);
 			Assert.NotSame(first, display.CurrentLeaderboard);
+		}
+
+		/// The name on the first row of the leaderboard shown.
+		static string FirstRow()
+		{
+			return GameObject.Find("LeaderboardRow0").GetComponentsInChildren<UILabel>().Single(l => l.name == "Name").text;
+		}
+
+		[Fact]
+		public void SignedInALevelsResultsAndTheLevelSelectionShowTheServersBoards()
+		{
+			Game.Fresh();
+			Game.TutorialWon();
+			FB.account = new FB.Account { id = "7", firstName = "Ann" };
+			try
+			{
+				UserData.SocialWrapper.Login(null);
+				Run(1);
+				Assert.True(UserData.SocialWrapper.IsLoggedIn);
+				foreach (Level level in AreaLibrary.GetAreas()[0].Levels) server.Scores[level.name] = new Dictionary<string, float> { { "7", 12.5f } };
+				LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+				Engine.Start("Runner");
+				Assert.True(Engine.RunUntil(() => Shows("WinConfirm"), 60));
+				Program.Command("tap WinConfirm");
+				Assert.True(Engine.RunUntil(() => Shows("LeaderboardRow0"), 15));
+				Assert.Equal("Ann", FirstRow());
+
+				Program.Command("tap ResultLevelSelect");
+				Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Glade" && Shows("LeaderboardRow0"), 30));
+				Assert.Equal("Ann", FirstRow());
+				// The rows' pictures go once their players are collected.
+				GC.Collect();
+				GC.WaitForPendingFinalizers();
+				Run(1);
+			}
+			finally
+			{
+				UserData.SocialWrapper.Logout();
+				FB.account = null;
+			}
 		}
 
 		[Fact]
