@@ -8,8 +8,16 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class LoadingTests
+	public class LoadingTests : IDisposable
 	{
+		/// The GAME_API_URL setting as it was before the test, put back after it.
+		readonly string apiUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("GAME_API_URL", apiUrl);
+		}
+
 		static readonly string config = File.ReadAllText(Path.Combine(Engine.resourcesFolder, "game_config.json"));
 
 		/// Runs the action with the server stand-in serving the config text.

@@ -9,8 +9,16 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class WebTests
+	public class WebTests : IDisposable
 	{
+		/// The GAME_API_URL setting as it was before the test, put back after it.
+		readonly string apiUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("GAME_API_URL", apiUrl);
+		}
+
 		static int DeviceNow { get { return (int)DateTimeExtensions.DateTimeToUnixTimeStamp(DateTime.UtcNow); } }
 
 		/// Runs the start-up ping as the loading scene does, on an object of its own.
