@@ -7,7 +7,9 @@ namespace Player
 		static void Splash()
 		{
 			new GameObject("Fader").AddComponent<NGUIFader>();
-			new GameObject("Analytics").AddComponent<GameAnalyticsEventSender>();
+			var analytics = new GameObject("Analytics");
+			analytics.AddComponent<GameAnalyticsEventSender>();
+			analytics.AddComponent<VirtualCurrencyTotalsTracker>();
 			new GameObject("SplashScreen").AddComponent<SplashScreen>();
 		}
 	}

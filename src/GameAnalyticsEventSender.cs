@@ -395,6 +395,10 @@ public class GameAnalyticsEventSender : MonoBehaviour
 
 	void MonetizationCostEvent(Goods.TransactionEvent evt, string EventString)
 	{
+		foreach (DictionaryEntry entry in evt.Product.Cost.Currency)
+		{
+			GA.API.Business.NewEvent(EventString, entry.Key.ToString(), int.Parse(entry.Value.ToString()));
+		}
 	}
 
 	void OnRunnerEnd(RunnerEndEvent evt)

@@ -129,6 +129,8 @@ namespace Game.Tests
 		public void ARunsStartPickupsAndEndAreSentToAnalytics()
 		{
 			Game.Fresh();
+			// Coins from before the game's start are in none of the save's totals.
+			WalletHelper.AddCurrency(WalletHelper.CurrencyTypes.Coin, "test", 500);
 			Engine.Start("Splash");
 			Engine.Step();
 			GA.Sent.Clear();
@@ -137,7 +139,7 @@ namespace Game.Tests
 			RunnerEndEvent end = null;
 			GlobalEvents.Subscribe<RunnerEndEvent>(e => end = e, true);
 			Assert.True(Engine.RunUntil(() => end != null, 30));
-			double coins = WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin);
+			double coins = WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin) - 500;
 
 			Func<string, double?> sent = id => GA.Sent.First(e => e.Id == id).Value;
 			Assert.Null(sent("Gameplay:Start:area0:tutorial:Attempt_1"));
@@ -145,6 +147,20 @@ namespace Game.Tests
 			Assert.True(coins > 0);
 			Assert.Equal(coins, sent("Gameplay:Win:area0:tutorial:CoinsCollected"));
 			Assert.Equal(coins, sent("Monetization:TotalCoinsCollected"));
+
+			// A purchase sends what it spends; what is paid in and spent counts once in the save's totals, across
+			// scenes, and the next level's start sends the total spent and its ratio to what was paid in.
+			Assert.True(WalletHelper.Wallet.Buy(new Goods.Catalogue(Resources.Load<TextAsset>("Goods/upgrades")).Get("speedup_1")));
+			Assert.Equal(500.0, sent("Monetization:PlayerSpend:Upgrades:speedup_1"));
+			var player = SaveState.LoadPlayerData(SaveState.GetCurrentUserID());
+			Assert.Equal(coins, player.TotalCoinGot);
+			Assert.Equal(500, player.TotalCoinSpend);
+			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+			Application.LoadLevel("Runner");
+			Func<string, double?> inCoins = id => GA.Sent.FirstOrDefault(e => e.Id == id && e.Arguments == "currency=Coin")?.Value;
+			Assert.True(Engine.RunUntil(() => inCoins("Monetization:BurnRatio:area0:level_1:") != null, 10));
+			Assert.Equal(500.0, inCoins("Monetization:TotalSpent:area0:level_1:"));
+			Assert.Equal(500 / (int)coins, inCoins("Monetization:BurnRatio:area0:level_1:"));
 		}
 
 		[Fact]
