@@ -156,7 +156,7 @@ public class GrieverChaseController:MonoBehaviour {
 		StopCoroutine("ControlGriever");
 		DestroyGriever();
 
-		GlobalEvents.Invoke(new RunnerDiedEvent(RunnerDiedEvent.Reason.GRIEVER_HIT));
+		GlobalEvents.Invoke(new RunnerDiedEvent(RunnerDiedEvent.Reason.GRIEVER_HIT, runnerView.currentSegment.runtimeHazardIdentifier));
 
 		if(loseCutscene != null) {
 			loseCutscene.transform.position = runnerView.data.position;

@@ -28,7 +28,7 @@ public class RunnerBeginEvent {
 }
 
 /// <summary>
-/// Sent when the runner dies, with what killed it.
+/// Sent when the runner dies, with what killed it and where.
 /// </summary>
 public class RunnerDiedEvent {
 	public enum Reason {
@@ -38,13 +38,12 @@ public class RunnerDiedEvent {
 
 	public readonly Reason reason;
 
-	/// What killed the runner, by name.
-	public string hazardName {
-		get { return reason.ToString(); }
-	}
+	/// The hazard of the segment where the runner died.
+	public readonly string hazardName;
 
-	public RunnerDiedEvent(Reason reason) {
+	public RunnerDiedEvent(Reason reason, string hazardName) {
 		this.reason = reason;
+		this.hazardName = hazardName;
 	}
 }
 

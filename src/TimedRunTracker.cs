@@ -94,7 +94,7 @@ public class TimedRunTracker : MonoBehaviour
 		// A timeout death fires only if a player is still present a frame after expiry.
 		if (spawner.currentPlayer != null)
 		{
-			GlobalEvents.Invoke(new RunnerDiedEvent(RunnerDiedEvent.Reason.TIMEOUT));
+			GlobalEvents.Invoke(new RunnerDiedEvent(RunnerDiedEvent.Reason.TIMEOUT, spawner.currentPlayer.GetComponent<MazeMovement.MazeView>().currentSegment.runtimeHazardIdentifier));
 		}
 	}
 

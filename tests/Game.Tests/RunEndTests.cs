@@ -70,7 +70,9 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => chase.Griever != null, 30));
 			var view = chase.Griever.PlayerView;
 			Assert.Equal(1, (int)view.GrieverChaseLives);
-			Assert.Equal(RunnerDiedEvent.Reason.GRIEVER_HIT, Await<RunnerDiedEvent>(20).reason);
+			var died = Await<RunnerDiedEvent>(20);
+			Assert.Equal(RunnerDiedEvent.Reason.GRIEVER_HIT, died.reason);
+			Assert.Equal("narrows_griever", died.hazardName);
 			Assert.Equal(0, (int)view.GrieverChaseLives);
 			Engine.Step();
 			Assert.Null(Object.FindObjectOfType<GrieverController>());

@@ -60,7 +60,7 @@ namespace Game.Tests
 		/// The runner dies as the griever's sting kills it, and the revive offer shows.
 		static void Die()
 		{
-			GlobalEvents.Invoke(new RunnerDiedEvent(RunnerDiedEvent.Reason.GRIEVER_HIT));
+			GlobalEvents.Invoke(new RunnerDiedEvent(RunnerDiedEvent.Reason.GRIEVER_HIT, Shown<MazeMovement.MazeView>().currentSegment.runtimeHazardIdentifier));
 			Assert.True(Until(() => GameObject.Find("ReviveButton") != null, 5));
 		}
 
