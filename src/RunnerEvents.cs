@@ -28,7 +28,7 @@ public class RunnerBeginEvent {
 }
 
 /// <summary>
-/// Sent when the runner dies, with what killed it.
+/// Sent when the runner dies, with what killed it and where.
 /// </summary>
 public class RunnerDiedEvent {
 	public enum Reason {
@@ -39,14 +39,13 @@ public class RunnerDiedEvent {
 	public readonly Reason reason;
 
 	/// <summary>
-	/// What killed the runner, by name.
+	/// The hazard of the segment where the runner died.
 	/// </summary>
-	public string hazardName {
-		get { return reason.ToString(); }
-	}
+	public readonly string hazardName;
 
-	public RunnerDiedEvent(Reason reason) {
+	public RunnerDiedEvent(Reason reason, string hazardName) {
 		this.reason = reason;
+		this.hazardName = hazardName;
 	}
 }
 

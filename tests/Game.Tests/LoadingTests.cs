@@ -9,8 +9,16 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class LoadingTests
+	public class LoadingTests : IDisposable
 	{
+		/// The GAME_API_URL setting as it was before the test, put back after it.
+		readonly string apiUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("GAME_API_URL", apiUrl);
+		}
+
 		static readonly string config = File.ReadAllText(Path.Combine(Engine.resourcesFolder, "game_config.json"));
 
 		/// Runs the action with the server stand-in serving the config text.
@@ -36,11 +44,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StartUpAppliesTheServersSettingsAndOpensTheTutorialRunUntilTheTutorialIsWon()
+		public void StartUpTakesTheServersTimeAppliesItsSettingsAndOpensTheTutorialRunUntilTheTutorialIsWon()
 		{
 			WithServer(config, () =>
 			{
+				int before = (int)Ext.Utils.DateTimeExtensions.DateTimeToUnixTimeStamp(DateTime.UtcNow);
 				Assert.Equal("Runner", Game.RunScene("GladeLoading", 20));
+				Assert.True(PingServer.hasConnection);
+				Assert.InRange(PingServer.now, before, before + 20);
 				Assert.Equal(300f, (float)GameCore.AD_COOLDOWN);
 				Assert.Equal(3f, ((MazeRunnerCharacterAsset)CharacterAssetAPI.GetCharacters()[1]).Stats.SpeedDisplay);
 				Level tutorial = AreaLibrary.GetAreas()[0].FirstLevel;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using MazeMovement;
 using MazeRunner;
@@ -16,15 +17,22 @@ namespace Game.Tests
 
 		/// What the game logs while a test runs.
 		readonly List<string> log = new List<string>();
+		/// The server stand-in the test reaches, and the GAME_API_URL setting to put back after it.
+		readonly GameServer server = new GameServer(Path.Combine(Engine.resourcesFolder, "game_config.json"));
+		readonly string apiUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
 
 		public ServicesTests()
 		{
 			Debug.logged += log.Add;
+			server.Start();
+			Environment.SetEnvironmentVariable("GAME_API_URL", server.Url);
 		}
 
 		public void Dispose()
 		{
 			Debug.logged -= log.Add;
+			server.Stop();
+			Environment.SetEnvironmentVariable("GAME_API_URL", apiUrl);
 			Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
 		}
 
@@ -77,10 +85,52 @@ namespace Game.Tests
 			Assert.NotSame(first, display.CurrentLeaderboard);
 		}
 
+		/// The name on the first row of the leaderboard shown.
+		static string FirstRow()
+		{
+			return GameObject.Find("LeaderboardRow0").GetComponentsInChildren<UILabel>().Single(l => l.name == "Name").text;
+		}
+
+		[Fact]
+		public void SignedInALevelsResultsAndTheLevelSelectionShowTheServersBoards()
+		{
+			Game.Fresh();
+			Game.TutorialWon();
+			FB.account = new FB.Account { id = "7", firstName = "Ann" };
+			try
+			{
+				UserData.SocialWrapper.Login(null);
+				Run(1);
+				Assert.True(UserData.SocialWrapper.IsLoggedIn);
+				foreach (Level level in AreaLibrary.GetAreas()[0].Levels) server.Scores[level.name] = new Dictionary<string, float> { { "7", 12.5f } };
+				LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+				Engine.Start("Runner");
+				Assert.True(Engine.RunUntil(() => Shows("WinConfirm"), 60));
+				Program.Command("tap WinConfirm");
+				Assert.True(Engine.RunUntil(() => Shows("LeaderboardRow0"), 15));
+				Assert.Equal("Ann", FirstRow());
+
+				Program.Command("tap ResultLevelSelect");
+				Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Glade" && Shows("LeaderboardRow0"), 30));
+				Assert.Equal("Ann", FirstRow());
+				// The rows' pictures go once their players are collected.
+				GC.Collect();
+				GC.WaitForPendingFinalizers();
+				Run(1);
+			}
+			finally
+			{
+				UserData.SocialWrapper.Logout();
+				FB.account = null;
+			}
+		}
+
 		[Fact]
 		public void ARunsStartPickupsAndEndAreSentToAnalytics()
 		{
 			Game.Fresh();
+			// Coins from before the game's start are in none of the save's totals.
+			WalletHelper.AddCurrency(WalletHelper.CurrencyTypes.Coin, "test", 500);
 			Engine.Start("Splash");
 			Engine.Step();
 			GA.Sent.Clear();
@@ -89,7 +139,7 @@ namespace Game.Tests
 			RunnerEndEvent end = null;
 			GlobalEvents.Subscribe<RunnerEndEvent>(e => end = e, true);
 			Assert.True(Engine.RunUntil(() => end != null, 30));
-			double coins = WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin);
+			double coins = WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Coin) - 500;
 
 			Func<string, double?> sent = id => GA.Sent.First(e => e.Id == id).Value;
 			Assert.Null(sent("Gameplay:Start:area0:tutorial:Attempt_1"));
@@ -97,6 +147,20 @@ namespace Game.Tests
 			Assert.True(coins > 0);
 			Assert.Equal(coins, sent("Gameplay:Win:area0:tutorial:CoinsCollected"));
 			Assert.Equal(coins, sent("Monetization:TotalCoinsCollected"));
+
+			// A purchase sends what it spends; what is paid in and spent counts once in the save's totals, across
+			// scenes, and the next level's start sends the total spent and its ratio to what was paid in.
+			Assert.True(WalletHelper.Wallet.Buy(new Goods.Catalogue(Resources.Load<TextAsset>("Goods/upgrades")).Get("speedup_1")));
+			Assert.Equal(500.0, sent("Monetization:PlayerSpend:Upgrades:speedup_1"));
+			var player = SaveState.LoadPlayerData(SaveState.GetCurrentUserID());
+			Assert.Equal(coins, player.TotalCoinGot);
+			Assert.Equal(500, player.TotalCoinSpend);
+			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+			Application.LoadLevel("Runner");
+			Func<string, double?> inCoins = id => GA.Sent.FirstOrDefault(e => e.Id == id && e.Arguments == "currency=Coin")?.Value;
+			Assert.True(Engine.RunUntil(() => inCoins("Monetization:BurnRatio:area0:level_1:") != null, 10));
+			Assert.Equal(500.0, inCoins("Monetization:TotalSpent:area0:level_1:"));
+			Assert.Equal(500 / (int)coins, inCoins("Monetization:BurnRatio:area0:level_1:"));
 		}
 
 		[Fact]
