@@ -29,7 +29,7 @@ namespace Player
 			var upgradesView = View("UpgradesView", new Vector3(50, 3, -6), 10);
 			layer.Set("behaviour", overviewView);
 
-			var catalogues = Tagged<Goods.Catalogues>("Catalogues").Set("inventories", Assets.Catalogues());
+			var catalogues = Hierarchy.GetComponentWithTag<Goods.Catalogues>("Catalogues") ?? Tagged<Goods.Catalogues>("Catalogues").Set("inventories", Assets.Catalogues());
 			var store = new GameObject("WaitForInitIAP").AddComponent<WaitForInitIAP>();
 			Tagged<LevelInitialization>("LevelInitialization").Set("initializers", new List<Initializer> { catalogues, store });
 			Tagged<DailyGiftManager>("Dailies");

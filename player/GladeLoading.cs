@@ -29,10 +29,12 @@ namespace Player
 			Child(update, "UpdateLabel").AddComponent<UILabel>().Set("serializedText", new SerializedString { key = "store_redirect_button" });
 			storeRedirect.SetActive(false);
 
-			var tutorial = AreaLibrary.GetAreas()[0].FirstLevel;
+			var tutorial = Resources.Load<Level>("Levels/tutorial");
 			var init = new GameObject("LevelInitialization") { tag = "LevelInitialization" };
-			var catalogues = Child(init, "Catalogues").AddComponent<Goods.Catalogues>().Set("inventories", Assets.Catalogues());
-			catalogues.gameObject.tag = "Catalogues";
+			// The catalogues that UpdateSets fills live on into the hub and the run; each start-up brings new ones.
+			UnityEngine.Object.DestroyImmediate(GameObject.FindGameObjectWithTag("Catalogues"));
+			var catalogues = Tagged<Goods.Catalogues>("Catalogues").Set("inventories", Assets.Catalogues());
+			UnityEngine.Object.DontDestroyOnLoad(catalogues);
 			var levelSelection = Child(init, "LevelSelection").AddComponent<LevelSelection>();
 			levelSelection.editorPlayLevel = tutorial;
 			var updateSets = Child(init, "UpdateSets").AddComponent<UpdateSets>().Set("catalogues", catalogues).Set("storeRedirect", storeRedirect);

@@ -138,6 +138,7 @@ namespace Player
 			float d = Screen.height * 0.2f;
 			if (direction >= 0) Swipe(middle, middle + new Vector3(direction == 0 ? -d : direction == 1 ? d : 0, direction == 2 ? d : direction == 3 ? -d : 0, 0));
 			else if (words[0] == "swipe" && words.Length == 5) Swipe(new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0), new Vector3(float.Parse(words[3]), float.Parse(words[4]), 0));
+			else if (words[0] == "type" && (TouchScreenKeyboard.current == null || !TouchScreenKeyboard.current.active)) Console.WriteLine("  [{0:0.00}s] no keyboard is open to take \"{1}\"", Time.time, line.Substring(4).Trim());
 			else if (words[0] == "type") TouchScreenKeyboard.Type(line.Substring(4).Trim(), true);
 			else Tap(line);
 		}

@@ -86,8 +86,7 @@ namespace Player
 		static void RunnerPickups(GameObject ui, GameObject maze, Camera mainCamera, RunnerGame.GameState game)
 		{
 			var init = new GameObject("LevelInitialization") { tag = "LevelInitialization" };
-			var catalogues = Child(init, "Catalogues").AddComponent<Goods.Catalogues>().Set("inventories", Assets.Catalogues());
-			catalogues.gameObject.tag = "Catalogues";
+			var catalogues = Hierarchy.GetComponentWithTag<Goods.Catalogues>("Catalogues") ?? Tagged<Goods.Catalogues>("Catalogues").Set("inventories", Assets.Catalogues());
 			init.AddComponent<LevelInitialization>().Set("initializers", new List<Initializer> { catalogues, Child(init, "SyncSaveGame").AddComponent<SyncSaveGame>() });
 
 			var counters = Child(game.gameObject, "Counters");

@@ -21,6 +21,10 @@ public class GrieverChaseController:MonoBehaviour {
 	private CharacterStateProvider runnerState;
 	private GrieverController griever;
 	private bool grieverChaseActive;
+	/// <summary>
+	/// The hazard of the segment where the killing sting landed, as the runner runs on during it.
+	/// </summary>
+	private string stungHazard;
 
 	#endregion
 
@@ -105,6 +109,7 @@ public class GrieverChaseController:MonoBehaviour {
 		// Reads the chase data back from the view rather than from the event, so both use what
 		// BeginGrieverChase stored.
 		griever.Initialize(runnerView.CurrentGrieverChase, runnerView, runnerState, OnRunnerStung);
+		griever.StingKill += lane => { stungHazard = runnerView.currentSegment.runtimeHazardIdentifier; return null; };
 
 		// Started by name so OnRunnerStung can stop it with StopCoroutine using the same string.
 		StartCoroutine("ControlGriever", runnerView.CurrentGrieverChase);
@@ -156,7 +161,7 @@ public class GrieverChaseController:MonoBehaviour {
 		StopCoroutine("ControlGriever");
 		DestroyGriever();
 
-		GlobalEvents.Invoke(new RunnerDiedEvent(RunnerDiedEvent.Reason.GRIEVER_HIT, runnerView.currentSegment.runtimeHazardIdentifier));
+		GlobalEvents.Invoke(new RunnerDiedEvent(RunnerDiedEvent.Reason.GRIEVER_HIT, stungHazard));
 
 		if(loseCutscene != null) {
 			loseCutscene.transform.position = runnerView.data.position;

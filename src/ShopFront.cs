@@ -47,6 +47,14 @@ public class ShopFront : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Each time the shop is shown, its tiles show what the wallet can afford now.
+	/// </summary>
+	private void OnEnable()
+	{
+		OnBuy(null);
+	}
+
+	/// <summary>
 	/// Upgrades are sold a set a tile, the next upgrade of the set at a time.
 	/// </summary>
 	private IEnumerable<IShopItem> GetItems(Catalogue products)

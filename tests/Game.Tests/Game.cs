@@ -53,7 +53,7 @@ namespace Game.Tests
 		/// and clue in the wallet.
 		public static void TutorialWon(int coins = 100)
 		{
-			var tutorial = MazeRunner.AreaLibrary.GetAreas()[0].Levels[0];
+			var tutorial = Resources.Load<MazeRunner.Level>("Levels/tutorial");
 			var data = SaveState.LoadLevelData(SaveState.GetCurrentUserID(), tutorial);
 			data.numberOfTries = data.numberOfWins = 1;
 			data.Pickup<PickupClue>(0, 0);

@@ -74,6 +74,9 @@ namespace Game.Tests
 			// After a run the map room is not where the hub opens; a gift of a row that goes on is.
 			Start(IS_GladeOverview.GladeStartLocation.MapRoom, true);
 			Assert.True(Active<IS_GladeOverview>());
+			// The entrance runs the first level, the tutorial being no level of an area.
+			Type("tap EntranceButton");
+			Assert.Equal(AreaLibrary.GetAreas()[0].FirstLevel, LevelSelection.currentLevel);
 			SaveState.SavePlayerTime(user, new SaveState.DailyProgress(PingServer.now, 1, PingServer.now - GameCore.MINUTES_PER_DAILY * 60));
 			SaveImplementation.Save();
 			Start();
@@ -111,16 +114,16 @@ namespace Game.Tests
 			Game.Restart();
 			Assert.True(AreaLibrary.GetAreas()[1].unlocked);
 
-			// With a clue of the eight, seven are paid in gems; the map room opens the area.
+			// With a clue of the four, three are paid in gems; the map room opens the area.
 			Game.Fresh();
 			Game.TutorialWon();
 			WalletHelper.AddCurrency(WalletHelper.CurrencyTypes.Gem, "test", 160);
 			SaveImplementation.Save();
 			Start(IS_GladeOverview.GladeStartLocation.MissionSelect);
 			Type("tap UnlockArea");
-			Assert.Equal("Unlock The Narrows now for 175 gems?", Shown("Message"));
+			Assert.Equal("Unlock The Narrows now for 75 gems?", Shown("Message"));
 			Type("tap PopupOK", 4);
-			Assert.Equal(5f, WalletHelper.Wallet.GetCurrency("gem"));
+			Assert.Equal(105f, WalletHelper.Wallet.GetCurrency("gem"));
 			Assert.True(Active<IS_MapRoomLocation>());
 			Game.Restart();
 			Assert.True(AreaLibrary.GetAreas()[1].unlocked);
@@ -137,21 +140,24 @@ namespace Game.Tests
 			Assert.Equal("CLUES FOUND: 1", Shown("TotalClues"));
 			Type("swipe 300 300 900 300");
 			Assert.Equal("The Glade", Shown("AreaTitle"));
+			// The tutorial is no level of an area, so no tile offers it.
+			Assert.Null(GameObject.Find("tile_000"));
 			Type("swipe 900 300 300 300");
 			Assert.Equal("The Narrows", Shown("AreaTitle"));
 			Type("swipe 300 300 900 300");
-			Type("tap tile_000");
 			Type("tap tile_001");
 			Type("tap Run");
 			Assert.Equal("RunnerLoading", Application.loadedLevelName);
-			Assert.Equal(AreaLibrary.GetAreas()[0].Levels[1], LevelSelection.currentLevel);
+			Assert.Equal(AreaLibrary.GetAreas()[0].FirstLevel, LevelSelection.currentLevel);
 
-			// Without the tutorial won, its next level stays locked.
+			// Without the level before it won, a level stays locked.
 			Game.Fresh();
+			Game.TutorialWon();
+			AreaLibrary.GetAreas()[2].unlocked = true;
 			Start(IS_GladeOverview.GladeStartLocation.MissionSelect);
-			Type("tap tile_001");
+			Type("tap tile_004");
 			Type("tap Run");
-			Assert.Equal(AreaLibrary.GetAreas()[0].Levels[0], LevelSelection.currentLevel);
+			Assert.Equal(AreaLibrary.GetAreas()[2].FirstLevel, LevelSelection.currentLevel);
 		}
 
 		[Fact]
@@ -165,6 +171,8 @@ namespace Game.Tests
 			Assert.Equal("Rowan", Shown("RunnerName"));
 			Assert.Null(GameObject.Find("RunnerRun"));
 			Type("tap PreviousRunner");
+			// With no keyboard open, typed text goes nowhere.
+			Type("type hello");
 			Type("tap RenameRunner");
 			Type("type Crap runner, no scrap");
 			Assert.Equal("**** runner, no scrap", Shown("RunnerName"));
@@ -216,9 +224,15 @@ namespace Game.Tests
 			Assert.Equal("Speed up, level 2", Shown("UpgradeName"));
 			Type("tap BuyUpgrade");
 			Assert.Equal(100, Coins);
+			// Coins come in elsewhere; the shop shown again sells the next.
+			WalletHelper.AddCurrency(WalletHelper.CurrencyTypes.Coin, "test", 1500);
+			Type("tap UpgradesBack");
+			Type("tap RunnerUpgradesButton");
+			Type("tap BuyUpgrade");
+			Assert.Equal(100, Coins);
 			Game.Restart();
 			Assert.Equal(100, Coins);
-			Assert.Equal(1, WalletHelper.Wallet.GetAchievement("level_speedup"));
+			Assert.Equal(2, WalletHelper.Wallet.GetAchievement("level_speedup"));
 		}
 
 		[Fact]

@@ -11,12 +11,11 @@ namespace Game.Tests
 		public void ALevelConvertsToItsSegmentTreeWithPickupsTrimmedToItsTargets()
 		{
 			Game.Fresh();
-			var area = AreaLibrary.GetAreas()[0];
-			LevelSelection.SelectLevel(area.FirstLevel);
+			LevelSelection.SelectLevel(Resources.Load<Level>("Levels/tutorial"));
 			Assert.True(LevelSelection.IsTutorial);
 
 			// Three hazards; the middle one splits into two branches that both lead to the last.
-			var level = area.Levels[1];
+			var level = AreaLibrary.GetAreas()[0].FirstLevel;
 			var segments = level.GetAllSegments();
 			Assert.Equal(5, segments.Count);
 			var end = segments.Single(s => s.hazardName == "narrows_to_glade");
@@ -33,15 +32,15 @@ namespace Game.Tests
 			Game.Fresh();
 			var library = AreaLibrary.Instance;
 			var areas = library.areas;
-			// 4 of the 7 clues of each level in the areas before: 2 levels, then 3.
-			Assert.Equal(8, library.CluesToArea(areas[1]));
-			Assert.Equal(12, library.CluesToArea(areas[2]));
+			// 4 of the 7 clues of each level in the areas before: 1 level, then 2.
+			Assert.Equal(4, library.CluesToArea(areas[1]));
+			Assert.Equal(8, library.CluesToArea(areas[2]));
 			Assert.True(areas[0].unlocked);
 			Assert.False(library.CanUnlockArea(areas[1]));
-			Assert.Equal(8 * 25, library.GemsToUnlock(areas[1]));
+			Assert.Equal(4 * 25, library.GemsToUnlock(areas[1]));
 
 			var clues = new Goods.Product("test");
-			clues.Benefit.Achievements["clue"] = 8f;
+			clues.Benefit.Achievements["clue"] = 4f;
 			WalletHelper.Wallet.Gift(clues);
 			Assert.Equal(new[] { areas[1] }, library.AreasToUnlock());
 			areas[1].unlocked = true;

@@ -46,7 +46,8 @@ namespace Game.Tests
 		[Fact]
 		public void StartUpTakesTheServersTimeAppliesItsSettingsAndOpensTheTutorialRunUntilTheTutorialIsWon()
 		{
-			WithServer(config, () =>
+			// The server's price for the first upgrade, where the bundled one is 500.
+			WithServer(config.Replace("\"coin\": 500", "\"coin\": 3"), () =>
 			{
 				int before = (int)Ext.Utils.DateTimeExtensions.DateTimeToUnixTimeStamp(DateTime.UtcNow);
 				Assert.Equal("Runner", Game.RunScene("GladeLoading", 20));
@@ -54,12 +55,13 @@ namespace Game.Tests
 				Assert.InRange(PingServer.now, before, before + 20);
 				Assert.Equal(300f, (float)GameCore.AD_COOLDOWN);
 				Assert.Equal(3f, ((MazeRunnerCharacterAsset)CharacterAssetAPI.GetCharacters()[1]).Stats.SpeedDisplay);
-				Level tutorial = AreaLibrary.GetAreas()[0].FirstLevel;
+				Level tutorial = Resources.Load<Level>("Levels/tutorial");
 
 				SaveState.LoadLevelData(SaveState.GetCurrentUserID(), tutorial).numberOfWins = 1;
 				SaveState.SaveLevelData(SaveState.GetCurrentUserID(), tutorial);
 				SaveImplementation.Save();
 				Assert.Equal("Glade", Restart());
+				Assert.Equal(3f, UnityEngine.Object.FindObjectOfType<Popups.PopupManager>().Catalogues.GetCatalogue("upgrades").Get("speedup_1").Cost.Currency["coin"]);
 			});
 		}
 
@@ -84,7 +86,7 @@ namespace Game.Tests
 		{
 			Game.Fresh();
 			Game.TutorialWon();
-			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].FirstLevel);
 			Engine.Start("GladeLoading");
 			Engine.RunUntil(() => Application.loadedLevelName == "Glade", 20);
 			var shown = new HashSet<string>();

@@ -16,7 +16,7 @@ namespace Game.Tests
 		static GameObject Run(bool hold)
 		{
 			Game.Fresh();
-			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].FirstLevel);
+			LevelSelection.SelectLevel(Resources.Load<Level>("Levels/tutorial"));
 			Engine.Start("Runner");
 			bool begun = false;
 			GlobalEvents.Subscribe<RunnerBeginEvent>(e => begun = true);
@@ -96,7 +96,7 @@ namespace Game.Tests
 		public void ACoinMagnetTakenInLevelOnePullsInTheCoinOfAnotherLane()
 		{
 			Game.Fresh();
-			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].FirstLevel);
 			Engine.Start("Runner");
 			bool magnet = false;
 			GlobalEvents.Subscribe<RunnerPickupEvent>(e => magnet |= e.PickupType == Pickup.Type.CoinMagnet);

@@ -8,7 +8,7 @@ namespace Game.Tests
 {
 	public class RunEndTests
 	{
-		static Level Tutorial { get { return AreaLibrary.GetAreas()[0].FirstLevel; } }
+		static Level Tutorial { get { return Resources.Load<Level>("Levels/tutorial"); } }
 
 		/// Starts the run of a level as the game opens it.
 		static void Run(Level level)
@@ -46,7 +46,7 @@ namespace Game.Tests
 		public void TheHerbsOnTheWayBackAreGatheredAndMeetTheHerbObjective()
 		{
 			Game.Fresh();
-			var level = AreaLibrary.GetAreas()[0].Levels[1];
+			var level = AreaLibrary.GetAreas()[0].FirstLevel;
 			var data = SaveState.LoadLevelData(SaveState.GetCurrentUserID(), level);
 			for (int i = 0; i < 3; i++) data.Pickup<PickupClue>(0, i);
 			data.SetObjectiveCompleted(typeof(GatherHerbsObjective).ToString(), false);

@@ -11,8 +11,8 @@ namespace Game.Tests
 	/// results and the run's popups.
 	public class RunScreenTests : IDisposable
 	{
-		static Level Tutorial { get { return AreaLibrary.GetAreas()[0].Levels[0]; } }
-		static Level Level1 { get { return AreaLibrary.GetAreas()[0].Levels[1]; } }
+		static Level Tutorial { get { return Resources.Load<Level>("Levels/tutorial"); } }
+		static Level Level1 { get { return AreaLibrary.GetAreas()[0].FirstLevel; } }
 		static float Gems { get { return WalletHelper.GetCurrency(WalletHelper.CurrencyTypes.Gem); } }
 
 		/// What the game logs while a test runs; a fault in it fails the test.

@@ -9,7 +9,7 @@ namespace Game.Tests
 {
 	public class RunnerTests
 	{
-		static Level Tutorial { get { return AreaLibrary.GetAreas()[0].FirstLevel; } }
+		static Level Tutorial { get { return Resources.Load<Level>("Levels/tutorial"); } }
 
 		/// Starts the run of the level (the tutorial by default) as the game opens it and runs to the start signal.
 		static GameObject Run(Level level = null)
@@ -61,7 +61,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARightSwipeOnTheSplitTakesItsSidePathAndRunsOnToTheEnd()
 		{
-			var view = Run(AreaLibrary.GetAreas()[0].Levels[1]).GetComponent<MazeView>();
+			var view = Run(AreaLibrary.GetAreas()[0].FirstLevel).GetComponent<MazeView>();
 			Vector3? end = null;
 			GlobalEvents.Subscribe<RunnerEndEvent>(e => end = view.transform.position);
 			Assert.True(Engine.RunUntil(() => view.currentSegment.name.StartsWith("SplitSegment"), 15));
@@ -123,6 +123,7 @@ namespace Game.Tests
 			var runner = Run();
 			var shown = new List<string>();
 			GlobalEvents.Subscribe<TutorialMessageEvent>(e => shown.Add(e.message));
+			GlobalEvents.Subscribe<StopTutorialMessageEvent>(e => shown.Add("-" + e.evt.message));
 			bool stumbled = false;
 			GlobalEvents.Subscribe<RunnerStumbledEvent>(e => stumbled |= runner.transform.position.z > 30);
 			// A move a moment after its prompt shows: a jump over the crates, a slide under the bats, a sprint.
@@ -132,10 +133,11 @@ namespace Game.Tests
 				Wait(0.3f);
 				Touch(0, dy);
 			}
-			Assert.Equal(new[] { "tutorial_crate", "tutorial_jump", "tutorial_slide", "tutorial_sprint", "tutorial_boost" }, shown);
+			// Each move's prompt has stopped before the next shows, so no stop hides the next prompt.
+			Assert.Equal(new[] { "tutorial_crate", "-tutorial_crate", "tutorial_jump", "-tutorial_jump", "tutorial_slide", "-tutorial_slide", "tutorial_sprint", "tutorial_boost" }, shown);
 			Assert.False(stumbled);
 
-			Run(AreaLibrary.GetAreas()[0].Levels[1]);
+			Run(AreaLibrary.GetAreas()[0].FirstLevel);
 			bool prompted = false, ended = false;
 			GlobalEvents.Subscribe<TutorialMessageEvent>(e => prompted = true);
 			GlobalEvents.Subscribe<RunnerEndEvent>(e => ended = true);

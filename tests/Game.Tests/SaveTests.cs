@@ -12,7 +12,7 @@ namespace Game.Tests
 		public void PlayerAndLevelDataGoIntoOneSignedTableThatTheNextRunReadsBack()
 		{
 			Game.Fresh();
-			var level = AreaLibrary.GetAreas()[0].Levels[1];
+			var level = AreaLibrary.GetAreas()[0].FirstLevel;
 			var player = SaveState.LoadPlayerData(user);
 			player.SetPersonalBestForLevel(level, 42.5f);
 			player.TotalCoinGot = 7;
@@ -26,7 +26,7 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerPrefs.GetInt("="));
 
 			Game.Restart();
-			level = AreaLibrary.GetAreas()[0].Levels[1];
+			level = AreaLibrary.GetAreas()[0].FirstLevel;
 			player = SaveState.LoadPlayerData(user);
 			Assert.Equal(42.5f, player.GetPersonalBestForLevel(level));
 			Assert.Equal(7, player.TotalCoinGot);

@@ -13,7 +13,7 @@ namespace Game.Tests
 	/// Sign-in and leaderboards, analytics, the publisher's offers and the debug overlays.
 	public class ServicesTests : IDisposable
 	{
-		static Level Tutorial { get { return AreaLibrary.GetAreas()[0].FirstLevel; } }
+		static Level Tutorial { get { return Resources.Load<Level>("Levels/tutorial"); } }
 
 		/// What the game logs while a test runs.
 		readonly List<string> log = new List<string>();
@@ -103,7 +103,7 @@ namespace Game.Tests
 				Run(1);
 				Assert.True(UserData.SocialWrapper.IsLoggedIn);
 				foreach (Level level in AreaLibrary.GetAreas()[0].Levels) server.Scores[level.name] = new Dictionary<string, float> { { "7", 12.5f } };
-				LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+				LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].FirstLevel);
 				Engine.Start("Runner");
 				Assert.True(Engine.RunUntil(() => Shows("WinConfirm"), 60));
 				Program.Command("tap WinConfirm");
@@ -155,7 +155,7 @@ namespace Game.Tests
 			var player = SaveState.LoadPlayerData(SaveState.GetCurrentUserID());
 			Assert.Equal(coins, player.TotalCoinGot);
 			Assert.Equal(500, player.TotalCoinSpend);
-			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].Levels[1]);
+			LevelSelection.SelectLevel(AreaLibrary.GetAreas()[0].FirstLevel);
 			Application.LoadLevel("Runner");
 			Func<string, double?> inCoins = id => GA.Sent.FirstOrDefault(e => e.Id == id && e.Arguments == "currency=Coin")?.Value;
 			Assert.True(Engine.RunUntil(() => inCoins("Monetization:BurnRatio:area0:level_1:") != null, 10));
