@@ -29,7 +29,7 @@ namespace Player
 			var upgradesView = View("UpgradesView", new Vector3(50, 3, -6), 10);
 			layer.Set("behaviour", overviewView);
 
-			var catalogues = Hierarchy.GetComponentWithTag<Goods.Catalogues>("Catalogues") ?? Tagged<Goods.Catalogues>("Catalogues").Set("inventories", Assets.Catalogues());
+			var catalogues = Catalogues();
 			var store = new GameObject("WaitForInitIAP").AddComponent<WaitForInitIAP>();
 			Tagged<LevelInitialization>("LevelInitialization").Set("initializers", new List<Initializer> { catalogues, store });
 			Tagged<DailyGiftManager>("Dailies");
@@ -593,6 +593,13 @@ namespace Player
 			go.transform.position = position;
 			go.transform.rotation = Quaternion.Euler(pitch, 0, 0);
 			return go.AddComponent<CameraBehaviour>();
+		}
+
+		/// The catalogues that the loading scene filled, which live on across scenes; where there are none (a
+		/// scene started by name, or a start-up that dropped the last ones), new ones from the bundled files.
+		static Goods.Catalogues Catalogues()
+		{
+			return Hierarchy.GetComponentWithTag<Goods.Catalogues>("Catalogues") ?? Tagged<Goods.Catalogues>("Catalogues").Set("inventories", Assets.Catalogues());
 		}
 
 		static T Tagged<T>(string tag) where T : Component

@@ -33,7 +33,7 @@ namespace Player
 			var init = new GameObject("LevelInitialization") { tag = "LevelInitialization" };
 			// The catalogues that UpdateSets fills live on into the hub and the run; each start-up brings new ones.
 			UnityEngine.Object.DestroyImmediate(GameObject.FindGameObjectWithTag("Catalogues"));
-			var catalogues = Tagged<Goods.Catalogues>("Catalogues").Set("inventories", Assets.Catalogues());
+			var catalogues = Catalogues();
 			UnityEngine.Object.DontDestroyOnLoad(catalogues);
 			var levelSelection = Child(init, "LevelSelection").AddComponent<LevelSelection>();
 			levelSelection.editorPlayLevel = tutorial;

@@ -86,7 +86,7 @@ namespace Player
 		static void RunnerPickups(GameObject ui, GameObject maze, Camera mainCamera, RunnerGame.GameState game)
 		{
 			var init = new GameObject("LevelInitialization") { tag = "LevelInitialization" };
-			var catalogues = Hierarchy.GetComponentWithTag<Goods.Catalogues>("Catalogues") ?? Tagged<Goods.Catalogues>("Catalogues").Set("inventories", Assets.Catalogues());
+			var catalogues = Catalogues();
 			init.AddComponent<LevelInitialization>().Set("initializers", new List<Initializer> { catalogues, Child(init, "SyncSaveGame").AddComponent<SyncSaveGame>() });
 
 			var counters = Child(game.gameObject, "Counters");
