@@ -138,8 +138,11 @@ namespace UnityEngine
 		{
 			pendingScene = null;
 			Action build = sceneBuilder(name);
-			// A scene that is not known ends the game in the scene that asked for it.
-			if (build != null) foreach (var go in objects.Where(o => o.transform.parent == null && !o.keepOnLoad).ToList()) DestroyNow(go);
+			// A scene that is not known ends the game in the scene that asked for it. The scene left behind is
+			// disabled whole before any of it is destroyed, as at quit.
+			var left = build == null ? new List<GameObject>() : objects.Where(o => o.transform.parent == null && !o.keepOnLoad).ToList();
+			foreach (var go in left) go.SetActive(false);
+			foreach (var go in left) DestroyNow(go);
 			Application.loadedLevel = Array.IndexOf(scenes, name);
 			Application.loadedLevelName = name;
 			if (build == null) { quit = true; return; }
