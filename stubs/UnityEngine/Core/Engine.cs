@@ -128,6 +128,14 @@ namespace UnityEngine
 			comp.gameObject.components.Remove(comp);
 		}
 
+		/// As a scene is left or the engine quits: every object is disabled before any is destroyed, so that an
+		/// OnDisable may still call on any other object.
+		static void DestroyWhole(List<GameObject> roots)
+		{
+			foreach (var go in roots) go.SetActive(false);
+			foreach (var go in roots) DestroyNow(go);
+		}
+
 		internal static void RequestScene(string name, AsyncOperation operation)
 		{
 			pendingScene = name;
@@ -138,11 +146,8 @@ namespace UnityEngine
 		{
 			pendingScene = null;
 			Action build = sceneBuilder(name);
-			// A scene that is not known ends the game in the scene that asked for it. The scene left behind is
-			// disabled whole before any of it is destroyed, as at quit.
-			var left = build == null ? new List<GameObject>() : objects.Where(o => o.transform.parent == null && !o.keepOnLoad).ToList();
-			foreach (var go in left) go.SetActive(false);
-			foreach (var go in left) DestroyNow(go);
+			// A scene that is not known ends the game in the scene that asked for it.
+			if (build != null) DestroyWhole(objects.Where(o => o.transform.parent == null && !o.keepOnLoad).ToList());
 			Application.loadedLevel = Array.IndexOf(scenes, name);
 			Application.loadedLevelName = name;
 			if (build == null) { quit = true; return; }
@@ -219,11 +224,7 @@ namespace UnityEngine
 		public static void Shutdown()
 		{
 			foreach (var b in Behaviours()) Messages.Call(b, "OnApplicationQuit");
-			var roots = objects.Where(o => o.transform.parent == null).ToList();
-			// As the engine quits: every object is disabled before any is destroyed, so that an OnDisable
-			// may still call on any other object.
-			foreach (var go in roots) go.SetActive(false);
-			foreach (var go in roots) DestroyNow(go);
+			DestroyWhole(objects.Where(o => o.transform.parent == null).ToList());
 			PlayerPrefs.Save();
 		}
 
