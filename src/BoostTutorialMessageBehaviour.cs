@@ -54,10 +54,12 @@ public class BoostTutorialMessageBehaviour : ObstacleBehaviour {
 	void OnTriggerExit(Collider c) {
 		// No stop event is sent when leaving without having sprinted, since msg is still null
 		// then.
-		if (msg != null && c.gameObject.layer == LayerMask.NameToLayer("Player")) {
+		if (c.gameObject.layer == LayerMask.NameToLayer("Player")) {
 			playerInside = false;
-			GlobalEvents.Invoke(new StopTutorialMessageEvent(msg));
-			msg = null;
+			if (msg != null) {
+				GlobalEvents.Invoke(new StopTutorialMessageEvent(msg));
+				msg = null;
+			}
 		}
 	}
 	

@@ -19,6 +19,7 @@ public class TutorialMessageState : GUIInterfaceScreen
 	private float fadeTime = .4f;
 
 	private HashSet<TutorialMessageEvent> stopList = new HashSet<TutorialMessageEvent>();
+	private TutorialMessageEvent current;
 
 	protected override void Awake()
 	{
@@ -46,6 +47,7 @@ public class TutorialMessageState : GUIInterfaceScreen
 		// Stop the fade out if in progress
 		StopCoroutine("FadeOut");
 		gameObject.SetActive(true);
+		current = evt;
 		StartCoroutine(DoTutorialMessage(evt));
 	}
 
@@ -66,7 +68,11 @@ public class TutorialMessageState : GUIInterfaceScreen
 		}
 		// The entry is removed so the set does not grow when stop events arrive.
 		stopList.Remove(evt);
-		StartCoroutine("FadeOut");
+		// A newer message shown meanwhile stays up; only the one shown last fades out.
+		if(current == evt)
+		{
+			StartCoroutine("FadeOut");
+		}
 	}
 
 	/// <summary>
@@ -78,8 +84,8 @@ public class TutorialMessageState : GUIInterfaceScreen
 		ArrowParticle.gameObject.SetActive(true);
 		// Rotations are reset before applying the offset so rotations from earlier messages do not
 		// accumulate.
-		ArrowParticle.rotation = new Quaternion(0,0,0,0);
-		SingleArrowScale.transform.rotation = new Quaternion(0,0,0,0);
+		ArrowParticle.rotation = Quaternion.identity;
+		SingleArrowScale.transform.rotation = Quaternion.identity;
 		Vector3 offset = Vector3.zero;
 		if(direction == 0) // Hide Arrows
 		{

@@ -126,16 +126,34 @@ namespace Game.Tests
 			GlobalEvents.Subscribe<StopTutorialMessageEvent>(e => shown.Add("-" + e.evt.message));
 			bool stumbled = false;
 			GlobalEvents.Subscribe<RunnerStumbledEvent>(e => stumbled |= runner.transform.position.z > 30);
-			// A move a moment after its prompt shows: a jump over the crates, a slide under the bats, a sprint.
-			foreach (var (prompt, dy) in new[] { ("tutorial_jump", 200f), ("tutorial_slide", -200f), ("tutorial_sprint", 0f) })
+			// A move a moment after its prompt shows: a jump over the crates, a slide under the bats, a sprint;
+			// the prompt's arrow points up or down the screen as the move goes (the sprint's, hidden, stands up).
+			foreach (var (prompt, dy, up) in new[] { ("tutorial_jump", 200f, 1f), ("tutorial_slide", -200f, -1f), ("tutorial_sprint", 0f, 1f) })
 			{
 				Assert.True(Engine.RunUntil(() => shown.Contains(prompt), 10));
+				Assert.Equal(up, (Object.FindObjectOfType<TutorialMessageState>().ArrowParticle.rotation * Vector3.up).y, 3);
 				Wait(0.3f);
 				Touch(0, dy);
 			}
 			// Each move's prompt has stopped before the next shows, so no stop hides the next prompt.
 			Assert.Equal(new[] { "tutorial_crate", "-tutorial_crate", "tutorial_jump", "-tutorial_jump", "tutorial_slide", "-tutorial_slide", "tutorial_sprint", "tutorial_boost" }, shown);
 			Assert.False(stumbled);
+			// The sprint's prompt stops while the boost's shows, which stays in full until its own stop.
+			var label = Object.FindObjectOfType<TutorialMessageState>().label;
+			float alpha = 0;
+			GlobalEvents.Subscribe<StopTutorialMessageEvent>(e => alpha = e.evt.message == "tutorial_boost" ? label.alpha : alpha);
+			Assert.True(Engine.RunUntil(() => shown.Contains("-tutorial_boost"), 5));
+			Assert.Equal("-tutorial_sprint", shown[8]);
+			Assert.True(alpha >= 1);
+
+			// Run through the boost's box (it ends at 60 m) without a sprint, a sprint past it prompts nothing.
+			runner = Run();
+			shown.Clear();
+			var state = runner.GetComponent<CharacterStateProvider>();
+			Assert.True(Engine.RunUntil(() => runner.transform.position.z > 61 && state.state == CharacterState.running, 20));
+			Touch(0, 0);
+			Wait(0.5f);
+			Assert.DoesNotContain("tutorial_boost", shown);
 
 			Run(AreaLibrary.GetAreas()[0].FirstLevel);
 			bool prompted = false, ended = false;
