@@ -145,11 +145,11 @@ public class CurrencyCounter : MonoBehaviour {
 		float delta = Mathf.Abs(target - current);
 		float duration = delta / maxDelta;
 		float minAudioInterval = 0.1f;
+		float speed = maxDelta;
 		
 		if (duration > maxDuration) {
-			// Raising maxDelta here is permanent, so later counts keep the higher speed even when
-			// the change is small.
-			maxDelta = delta / maxDuration;
+			// Only this count goes faster, so later small changes count at maxDelta again.
+			speed = delta / maxDuration;
 		}
 		
 		float lastAudioTime = 0;
@@ -161,12 +161,12 @@ public class CurrencyCounter : MonoBehaviour {
 				}
 				lastAudioTime = Time.unscaledTime;
 			}
-			current = Mathf.MoveTowards(current, target, maxDelta * Time.unscaledDeltaTime);
+			current = Mathf.MoveTowards(current, target, speed * Time.unscaledDeltaTime);
 			yield return new WaitForEndOfFrame();
 			label.text = GetText(current);
+			// Kept at the amount shown, so a count stopped midway hands on from there.
+			currentCurrency = current;
 		}
-		// currentCurrency is updated only when a count finishes, so a count that is stopped midway
-		// leaves it at the last finished value.
 		targetCurrency = target;
 		currentCurrency = current;
 		yield return new WaitForEndOfFrame();
