@@ -46,6 +46,17 @@ public class FootStepSoundManager : MonoBehaviour
     }
 
 
+    private void OnEnable()
+    {
+        // Start makes the first subscription, once the character sits under its provider; this
+        // renews it after OnDisable, for a provider already found.
+        if (!ReferenceEquals(_characterStateProvider, null))
+        {
+            _characterStateProvider.onStateChanged += OnCharacterStateChanged;
+        }
+    }
+
+
     private void OnDisable()
     {
         if (characterStateProvider != null)
