@@ -116,5 +116,8 @@ public class GrieverChaseHealthBar : MonoBehaviour {
 	#endregion
 	protected void OnDestroy() {
 		GlobalEvents.Unsubscribe<RunnerSpawnedEvent>(OnPlayerSpawn);
+		if(runnerView != null) {
+			runnerView.GrieverLifeLost -= FlashInactiveBlocks;
+		}
 	}
 }

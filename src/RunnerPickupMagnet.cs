@@ -66,6 +66,7 @@ public abstract class RunnerPickupMagnet<T> : RunnerPickupImplementation where T
     protected override void OnDestroy()
     {
         base.OnDestroy();
+        Destroy(magnetObject);
         objectsAttracting.Clear();
         objectsAttracting.TrimExcess();
     }

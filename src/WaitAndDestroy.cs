@@ -43,5 +43,10 @@ public class WaitAndDestroy : MonoBehaviour {
 		}
 		Destroy(gameObject);
 	}
+
+	void OnDestroy() {
+		// The copy belongs to this object alone and goes with it.
+		Destroy(fadeMaterialInstance);
+	}
 	
 }
