@@ -163,7 +163,8 @@ public class DailyScreenVisualOld : MonoBehaviour {
 				}
 			}
 
-			// Common setup
+			// Common setup; a reused visual first takes back its prefab's font, which only today changes
+			cl.font = e.entryPrefab.GetComponentInChildren<DailyScreenEntry>().currencyLabel.GetComponent<UILabel>().font;
 			if (pnum > i) {
 				// yesterday
 				entries[i].done.SetActive(true);
@@ -316,13 +317,16 @@ public class DailyScreenVisualOld : MonoBehaviour {
 		UILabel coinsLabel = null;
 		UILabel gemsLabel = null;
 		
-		elements_grandPrize.SetActive(false);
+		elements_grandPrize.SetActive(IsTimeForGrandPrize);
 		if (IsTimeForGrandPrize) {
 			this.timeRemaining.gameObject.SetActive(false);
 			elements_normal.SetActive(false);
+			coinsLabel = labelTotalCoins_GrandPrize;
+			gemsLabel = labelTotalGems_GrandPrize;
+		} else {
+			coinsLabel = labelTotalCoins;
+			gemsLabel = labelTotalGems;
 		}
-		coinsLabel = labelTotalCoins;
-		gemsLabel = labelTotalGems;
 
 		coinsLabel.text = new UnlocalizedStringItem(totalCoins.ToString(), StringItem.Effect.NoEffect);
 		gemsLabel.text = new UnlocalizedStringItem(totalGems.ToString(), StringItem.Effect.NoEffect);

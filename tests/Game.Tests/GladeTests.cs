@@ -209,6 +209,14 @@ namespace Game.Tests
 			Game.Restart();
 			Assert.Equal(1, SaveState.LoadPlayerTime(user).progress);
 			Assert.Equal(600, Coins);
+
+			// On the row's last day, the grand prize's day, the totals of the whole row show.
+			SaveState.SavePlayerTime(user, new SaveState.DailyProgress(PingServer.now, 6, PingServer.now - GameCore.MINUTES_PER_DAILY * 60));
+			SaveImplementation.Save();
+			Start();
+			Type("tap DailyGift", 1);
+			Assert.Equal("8750", Shown("GrandPrizeTotalCoins"));
+			Assert.Equal("40", Shown("GrandPrizeTotalGems"));
 		}
 
 		[Fact]
