@@ -47,15 +47,15 @@ public class ResultScreenObjectives : ResultScreenSlide {
 	}
 
 		protected override IEnumerator DoDisplay() {
-		// Unlike InitializeSlide, no null check on level data here.
-		int cluesAtFinish = LevelSelection.currentLevelData.GetNumberOfObjectsPickedup<PickupClue>();
+		// As in InitializeSlide, without level data the count stays where it started.
+		int cluesAtFinish = LevelSelection.currentLevelData != null ? LevelSelection.currentLevelData.GetNumberOfObjectsPickedup<PickupClue>() : cluesAtStart;
 		yield return clueDisplay.AnimateFromTo(cluesAtStart,cluesAtFinish);
 		yield return new WaitForSeconds(0.5f);
 	}
 
 	public override void SampleDisplayEnd() {
 		base.SampleDisplayEnd();
-		int cluesAtFinish = LevelSelection.currentLevelData.GetNumberOfObjectsPickedup<PickupClue>();
+		int cluesAtFinish = LevelSelection.currentLevelData != null ? LevelSelection.currentLevelData.GetNumberOfObjectsPickedup<PickupClue>() : cluesAtStart;
 		SetCluesLabel(cluesAtFinish);
 		lblCluesFound.alpha = 1f;
 		clueDisplay.ForceDisplayValue(cluesAtFinish);

@@ -242,5 +242,26 @@ namespace Game.Tests
 			Assert.Equal(objective.story.Value, Shown<Popups.ObjectivePopup>().GetComponentInChildren<UILabel>().text);
 			Assert.True(Until(() => Shown<Popups.ObjectivePopup>() == null, 6));
 		}
+
+		[Fact]
+		public void AResultsCluesSlideWithNoLevelDataShowsTheCountItStartedWithThroughItsDisplayAndItsEnd()
+		{
+			Game.Fresh();
+			typeof(LevelSelection).GetProperty("currentLevelData").SetValue(null, null);
+			ResultScreenObjectives slide = null;
+			UILabel found = null;
+			Engine.Build(() =>
+			{
+				found = new GameObject("CluesFound").AddComponent<UILabel>();
+				var display = new GameObject("ClueDisplay").AddComponent<ResultScreenCluesDisplay>().Set("clueCountLabel", new GameObject("ClueCount").AddComponent<UILabel>());
+				slide = new GameObject("CluesSlide").AddComponent<ResultScreenObjectives>().Set("clueDisplay", display).Set("lblCluesFound", found);
+			});
+			slide.InitializeSlide();
+			slide.Display();
+			Until(() => false, 1);
+			slide.SampleDisplayEnd();
+			Assert.Equal(1f, found.alpha);
+			Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
+		}
 	}
 }
