@@ -7,8 +7,15 @@ public class OptionsState : GUIInterfaceScreen
   protected override void Activate()
   {
     base.Activate();
-    // A new handler is added on each activation and never removed, so repeat visits add more
-    // handlers.
-    backButton.onClick += () => { SendEvent("Previous"); };
+    // Added on each activation and removed on deactivation, so one press sends one event.
+    backButton.onClick += OnBack;
   }
+
+  protected override void Deactivate()
+  {
+    backButton.onClick -= OnBack;
+    base.Deactivate();
+  }
+
+  private void OnBack() { SendEvent("Previous"); }
 }
