@@ -22,6 +22,7 @@ public class CinematicFlow : MonoBehaviour
         NGUIFader.FadeAlpha(1f, 0f, true);
         GlobalEvents.Invoke<NUFEvent>(new NUFEvent(NUFState.INTRO_START));
 		disableAllScenes();
+		SceneNum = 0;
 		// Scene 0 starts even when the intro is off, and Finish then loads NEXT_SCENE straight
 		// away.
 		StartCurrentScene();
@@ -29,7 +30,6 @@ public class CinematicFlow : MonoBehaviour
         {
             Finish();
         }
-		SceneNum = 0;
 
 	}
 	

@@ -51,6 +51,7 @@ public class Cinematic_FadeIn : MonoBehaviour
                 t = Mathf.Clamp01(t + Time.deltaTime / FadeTime);
             }
         }
+        text.renderer.material.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, fadeOut ? 1f : 0f));
         yield return null;
     }
 }

@@ -27,6 +27,7 @@ public class ScrnFade : MonoBehaviour
 		GL.End();
  
 		GL.PopMatrix();
+		Destroy(lMaterial);
 	}
 	
 	IEnumerator FadeIn(float FadeInTime)
