@@ -483,6 +483,7 @@ public class IS_ResultScreen : GUIInterfaceScreen
       // Cleared by the ad callback; the loop also ends when ManageTimeOut sets timeOut.
       continue_ = false;
 
+      timeOut = false;
       StartCoroutine("ManageTimeOut");
       AdManager.PlayReward((bool r, string currencyType, int amount) => 
       {
@@ -510,7 +511,7 @@ public class IS_ResultScreen : GUIInterfaceScreen
   IEnumerator ManageTimeOut()
   {
     // After 1.5 seconds the wait for the reward ends even if the callback has not come; timeOut is
-    // never reset in the code shown.
+    // cleared again before each reward starts.
     var t = new Timer(1.5f, true);
     while (t)
     {

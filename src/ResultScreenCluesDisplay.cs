@@ -118,9 +118,10 @@ public class ResultScreenCluesDisplay : MonoBehaviour {
 								displayVal++;
 
 								int index = cluesAtStart + i;
-								// Clues beyond the last slice are counted but have no slice to
-								// animate and add no delay.
+								// Clues beyond the last slice are counted in the label but have no
+								// slice to animate and add no delay.
 								if (index >= clueSlices.Count) {
+								SetCluesLabel (displayVal, clueSlices.Count);
 								continue;
 							}
 
