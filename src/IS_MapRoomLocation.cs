@@ -427,7 +427,7 @@ public class IS_MapRoomLocation : IS_GladeLocation {
 		
 		mapDest = Vector3.ClampMagnitude(mapDest, ScrollBoundsH);
 		float sqrDelta = (mapDest-mapStart).sqrMagnitude;
-		// Changes at or below the threshold never set animTimer or move the map.
+		// Changes at or below the threshold never set animTimer; the map is set at its place at once.
 		if(sqrDelta > PAN_TRESHOLD_SQR) { //if it's a tiny change, just change instantly on next frame
 			animTimer = new Timer(CAM_PAN_DURATION);
 			while(animTimer) {
@@ -435,8 +435,8 @@ public class IS_MapRoomLocation : IS_GladeLocation {
 				mapModel.localPosition = Vector3.Lerp(mapStart, mapDest, frac);
 				yield return null;
 			}
-			mapModel.localPosition = mapDest;
 		}
+		mapModel.localPosition = mapDest;
 	}
 
 	void OnMapMarkerToggled(AreaMapMarker mapMarker) {

@@ -134,8 +134,8 @@ public class MissionSelectionAreaDisplay : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks the first available level with no wins; when none is found it falls back to the first
-    /// level.
+    /// Picks the first available level with no wins; when none is found it falls back to the last
+    /// available level.
     /// </summary>
     private MazeRunner.Level PreselectLevel(MazeRunner.Area area)
     {
@@ -146,12 +146,11 @@ public class MissionSelectionAreaDisplay : MonoBehaviour
         {
             if (IsLevelAvailable(area, lvl))
             {
-
+                level = lvl;
                 LevelData data = SaveState.LoadLevelData(SaveState.GetCurrentUserID(), lvl);
 
                 if (data.numberOfWins == 0)
                 {
-                    level = lvl;
                     break;
                 }
 

@@ -117,20 +117,19 @@ public class MissionTile : MonoBehaviour
         background_unlocked.alpha = 0;
     }
     /// <summary>
-    /// The clue display is shown again on every call, even when other disablers are still
-    /// registered or this requester was never added.
+    /// The clue display is shown again once the last disabler is released.
     /// </summary>
     public void ReleaseDisable(object requester) {
 		foreach (UIButton button in GetComponentsInChildren<UIButton>())
 		{
 			button.ReleaseDisable(requester);
 		}
-		ClueDisplay.Show();
 		if (!disablers.Contains(requester)) {
             return;
         }
         disablers.Remove(requester);
         if (disablers.Count == 0) {
+            ClueDisplay.Show();
             numLabel.gameObject.SetActive(true);
             lockSprite.gameObject.SetActive(false);
         }

@@ -22,9 +22,9 @@ public class UILeaderboardsMaproom : UILeaderboards
 	{
         if (success)
         {
-            // Checked before base changes State, so the reset only runs if the panel was already
-            // Visible.
-            if (State == LeaderboardState.Visible) panel.ResetPosition();
+            // Checked before base changes State, so the reset runs for the load that set the panel
+            // Loading.
+            if (State == LeaderboardState.Loading) panel.ResetPosition();
         }
         base.OnLeaderboardLoaded(success);
 	}
