@@ -487,6 +487,9 @@ public class IS_RunnerSelection : IS_GladeLocation {
             label_new_name.text = DisplayedCharacter.Name;
             StartCoroutine("UpdateRename");
         }
+        else {
+            TouchScreenKeyboard.hideInput = false;
+        }
         
         foreach(GameObject go  in renameObjects) {
             go.SetActive(renameVisible);

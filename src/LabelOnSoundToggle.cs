@@ -29,6 +29,7 @@ public class LabelOnSoundToggle : MonoBehaviour
   protected void OnEnable()
   {
     panel.alpha = 0.0f;
+    cachedMode = CurrentAudioMode;
   }
 
   void Update()

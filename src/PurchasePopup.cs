@@ -81,7 +81,7 @@ public class PurchasePopup : ShoppingPopup
 		GameObject gameObject = UnityEngine.Object.Instantiate(original.gameObject) as GameObject;
 		gameObject.transform.parent = this.contentRoot;
 		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.position = Vector3.zero;
+		gameObject.transform.localPosition = Vector3.zero;
 		base.StartCoroutine(this.InitializeWhenReady(gameObject, productType));
 	}
 	/// <summary>
