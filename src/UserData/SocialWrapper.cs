@@ -190,11 +190,12 @@ namespace UserData
             // The friend permission is what lets SyncConnections read the friends list.
             FB.Login(DEFAULT_PERMISSIONS, delegate(FBResult fbResult)
             {
-                if (string.IsNullOrEmpty(fbResult.Error))
+                // A cancelled login dialog reports no error but names no user, and fails like one.
+                var socialUser = string.IsNullOrEmpty(fbResult.Error) ? GetUserFromLoginResult(fbResult) : null;
+                if (socialUser != null)
                 {
                     // The callback receives the result of the whole profile, server and friends
                     // chain, not just the Facebook login.
-                    var socialUser = GetUserFromLoginResult(fbResult);
                     socialUser.LoadUser(callback);
 
                 }
@@ -442,11 +443,12 @@ namespace UserData
         }
 
         /// <summary>
-        /// Expects the login response JSON to contain "user_id".
+        /// Null when the login response JSON holds no "user_id".
         /// </summary>
         private static SocialUser GetUserFromLoginResult(FBResult result)
         {
             var dataHash = (Hashtable)JSON.JsonDecode(result.Text);
+            if (dataHash == null || dataHash["user_id"] == null) { return null; }
 
             var userId = dataHash["user_id"].ToString();
             var user = new SocialUser {socialId = userId, socialPlatform = SocialPlatformId.facebook};

@@ -70,6 +70,18 @@ namespace Game.Tests
 			Assert.True(Shows("LeaderboardLoggedOut"));
 			Assert.Equal(gems, WalletHelper.Wallet.GetCurrency("gem"));
 
+			// A login whose answer names no user, as after a cancelled dialog, fails and blocks no later login.
+			int logged = log.Count;
+			FB.account = new FB.Account { id = null };
+			try
+			{
+				Program.Command("tap LeaderboardLogin");
+				Run(1);
+			}
+			finally { FB.account = null; }
+			Assert.Contains(log.Skip(logged), line => line.StartsWith("Error: [Social] Unable to login"));
+			Assert.False(UserData.SocialWrapper.IsAuthenticating || UserData.SocialWrapper.IsLoggedIn || FB.IsLoggedIn);
+
 			// Without a session the server answers no board; the failed set is not kept.
 			var boards = UnityEngine.Object.FindObjectOfType<UILeaderboard>();
 			var display = boards.transform.Cast<Transform>().Single(t => t.name == "Scores").GetComponent<UIBetterLeaderboard>();
