@@ -22,7 +22,7 @@ namespace Goods {
 
       Hashtable achievs = tempBenefit.Achievements;
       // Hashtable order is unspecified, so with several "level_" keys the chosen category is
-      // arbitrary. With none, Category stays null.
+      // arbitrary. With none, Category stays empty.
       foreach (DictionaryEntry a in achievs) {
         if (a.Key.ToString().Contains("level_")) {
           category = a.Key.ToString();
@@ -52,6 +52,6 @@ namespace Goods {
       return UnitType.PERCENTUAL;
     }
 
-    private string category;
+    private string category = string.Empty;
   }
 }

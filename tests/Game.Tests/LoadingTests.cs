@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -63,6 +64,12 @@ namespace Game.Tests
 				Assert.Equal("Glade", Restart());
 				Assert.Equal(3f, UnityEngine.Object.FindObjectOfType<Popups.PopupManager>().Catalogues.GetCatalogue("upgrades").Get("speedup_1").Cost.Currency["coin"]);
 			});
+
+			// An upgrade that raises no level stops no start.
+			var table = (Hashtable)JSON.JsonDecode(config);
+			var benefit = new Hashtable { { "achievements", new Hashtable { { "headstart", 1f } } } };
+			((ArrayList)((Hashtable)table["upgrades"])["data"]).Add(new Hashtable { { "name", "headstart" }, { "benefit", benefit } });
+			WithServer(JSON.JsonEncode(table), () => Assert.Equal("Glade", Restart()));
 		}
 
 		[Fact]
