@@ -61,7 +61,7 @@ namespace Goods {
     /// Returns null, and logs an error, for an unknown subject or if called before any build.
     /// </summary>
     public Catalogue GetCatalogue(string subject) {
-      if (catalogues.ContainsKey(subject)) {
+      if (catalogues != null && catalogues.ContainsKey(subject)) {
         return catalogues[subject];
       } else {
         Debug.LogError("Catalogue " + subject + " not found!");

@@ -20,6 +20,8 @@ namespace Game.Tests
 				go.AddComponent<VirtualCurrencyTotalsTracker>();
 			});
 			Engine.Step();
+			// Asked before they are built, the catalogues have none.
+			Assert.Null(catalogues.GetCatalogue(Keys.SUBJECT_UPGRADES));
 			catalogues.Initialize();
 			WalletHelper.AddCurrency(WalletHelper.CurrencyTypes.Coin, "test", 800);
 
