@@ -47,6 +47,7 @@ public class LevelData
     public LevelData(Level level)
     {
         this.level = level;
+        this.objectives = new List<ObjectiveData>();
     }
 
     /// <summary>

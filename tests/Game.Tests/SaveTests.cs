@@ -33,6 +33,11 @@ namespace Game.Tests
 			levelData = SaveState.LoadLevelData(user, level);
 			Assert.Equal(2, levelData.numberOfTries);
 			Assert.Equal(1, levelData.GetNumberOfObjectsPickedup<PickupClue>());
+
+			// New level data, not yet saved, has no objectives and no clues.
+			levelData = LevelData.Create(level);
+			Assert.Equal(0, levelData.GetTotalNumberOfCluesAwarded());
+			Assert.Null(levelData.GetUnfinishedObjective());
 		}
 
 		[Fact]
