@@ -270,11 +270,10 @@ namespace MazeRunner
                 // The cast throws InvalidCastException if an entry value is not a Hashtable, and
                 // fields already assigned above stay applied.
                 var table = (Hashtable) entry.Value;
-                // A missing key gives a cost of 4, the default for most areas. Values are parsed
-                // from their string form, so "4.5" and 4.5 both give 4.5. float.Parse follows the
-                // current culture, and bool.Parse accepts only "true" or "false" in any letter
-                // case.
-                var cost = table.ContainsKey("perLevelClueCost") ? float.Parse(table["perLevelClueCost"].ToString()) : 4;
+                // A missing key gives a cost of 4, the default for most areas. Costs are read in
+                // the invariant culture, so "4.5" and 4.5 both give 4.5 whatever the device's
+                // locale, and bool.Parse accepts only "true" or "false" in any letter case.
+                var cost = table.ContainsKey("perLevelClueCost") ? System.Convert.ToSingle(table["perLevelClueCost"], System.Globalization.CultureInfo.InvariantCulture) : 4;
                 var includeChildren = table.ContainsKey("includeChildAreas") ? bool.Parse(table["includeChildAreas"].ToString()) : false;
                 var v = new AreaClueCost(cost, includeChildren);
                 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using MazeRunner;
 using UnityEngine;
@@ -45,6 +46,18 @@ namespace Game.Tests
 			Assert.Equal(new[] { areas[1] }, library.AreasToUnlock());
 			areas[1].unlocked = true;
 			Assert.Equal(areas[1], library.HighestUnlockedArea());
+
+			// Downloaded costs read the same on a device whose locale writes decimals with a comma.
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				var download = "{\"clueCostTable\": {\"area16\": {\"perLevelClueCost\": \"4.5\", \"includeChildAreas\": true}, \"area19\": {\"perLevelClueCost\": 6.5, \"includeChildAreas\": true}}}";
+				GameCore.Set(JSON.JSONToObject<GameCore.SerializedCore>(JSON.JsonDecode(download)));
+			}
+			finally { CultureInfo.CurrentCulture = culture; }
+			Assert.Equal(4.5f, GameCore.CLUE_COST_TABLE["area16"].perLevelClueCost);
+			Assert.Equal(6.5f, GameCore.CLUE_COST_TABLE["area19"].perLevelClueCost);
 		}
 
 		[Fact]
