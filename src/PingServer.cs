@@ -42,6 +42,8 @@ public class PingServer : Initializer
 
     public Coroutine Ping()
     {
+        // A timeout of an earlier ping is no timeout of this one.
+        timeOut = false;
         WWW req = new WWW(Web.ApiBaseUrl + "status.php");
         StartCoroutine("TimeOut", req);
         return StartCoroutine("PingImpl", req);
