@@ -33,7 +33,8 @@ namespace UserData {
 		Texture2D _picture;
 
 		/// <summary>
-		/// Setting a different URL starts a new download into the shared picture texture.
+		/// Setting a different URL starts a new download into the user's picture texture once it
+		/// exists; until then the first read of the picture downloads it.
 		/// </summary>
 		public string pictureUrl {
 			get { return _pictureUrl; }
@@ -41,7 +42,9 @@ namespace UserData {
 				if (_pictureUrl != value) {
 					_pictureUrl = value;
 
-					DownloadPicture(value);
+					if (_picture != null) {
+						DownloadPicture(value);
+					}
 				}
 			}
 		}
@@ -140,7 +143,8 @@ namespace UserData {
 
 		/// <summary>
 		/// Unsupported URLs and failed downloads both reset the picture to the default icon's
-		/// pixels.
+		/// pixels. It goes into the user's own texture, never the shared default icon shown while
+		/// public user content is disabled.
 		/// </summary>
 		System.Collections.IEnumerator Download(string url) {
 			if (IsSupportedImage(url)) {
@@ -148,15 +152,15 @@ namespace UserData {
 				yield return download;
 			
 				if (string.IsNullOrEmpty(download.error)) {
-					download.LoadImageIntoTexture(picture);
+					download.LoadImageIntoTexture(_picture);
 					yield break;
 				}
 
 				Debug.LogError(string.Format("[SocialUser] Error downloading picture for user '{0}' ({1}).", name, url));
 			}
 		
-			picture.SetPixels32(defaultIcon.GetPixels32());
-			picture.Apply();
+			_picture.SetPixels32(defaultIcon.GetPixels32());
+			_picture.Apply();
 		}
 
 		public override string ToString ()
