@@ -93,9 +93,8 @@ public class GameAnalyticsEventSender : MonoBehaviour
 	{
 		StringBuilder builder = new StringBuilder();
 		builder.Append("Gameplay:Death:");
-		// Uses the highest area reached, not the area being played, unlike the win and quit
-		// events.
-		builder.Append(playerData.HighestArea.name);
+		// The area being played, as in the start, win and quit events.
+		builder.Append(LevelSelection.CurrentlySelectedArea.name);
 		builder.Append(":");
 		builder.Append(LevelSelection.currentLevelData.level.name);
 		string eventID = builder.ToString();
@@ -114,7 +113,7 @@ public class GameAnalyticsEventSender : MonoBehaviour
 
 		//revive success
 		builder.Append("Gameplay:Quit:ReviveSuccess:");
-		builder.Append(playerData.HighestArea.name);
+		builder.Append(LevelSelection.CurrentlySelectedArea.name);
 		builder.Append(":");
 		builder.Append(LevelSelection.currentLevelData.level.name);
 		string eventID = builder.ToString();

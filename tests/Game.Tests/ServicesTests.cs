@@ -176,6 +176,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ADeathAndAReviveAreSentUnderTheAreaOfTheLevelPlayedThoughAHigherOneIsOpen()
+		{
+			Game.Fresh();
+			Engine.Start("Splash");
+			Engine.Step();
+			GA.Sent.Clear();
+			var areas = AreaLibrary.GetAreas();
+			areas[2].unlocked = true;
+			LevelSelection.CurrentlySelectedArea = areas[1];
+			LevelSelection.SelectLevel(areas[1].FirstLevel);
+			Application.LoadLevel("Runner");
+			string level = "area1:" + areas[1].FirstLevel.name;
+			Assert.True(Engine.RunUntil(() => GameObject.Find("ReviveButton") != null, 60));
+			Assert.Contains(GA.Sent, e => e.Id == "Gameplay:Death:" + level);
+			Program.Command("tap ReviveButton");
+			Run(1);
+			Assert.Contains(GA.Sent, e => e.Id == "Gameplay:Quit:ReviveSuccess:" + level);
+		}
+
+		[Fact]
 		public void TheGladeRunsTheCrossPromotionAndTheMoreGamesButtonOpensThePublishersPage()
 		{
 			Glade(IS_GladeOverview.GladeStartLocation.None);
