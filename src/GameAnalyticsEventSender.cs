@@ -219,20 +219,20 @@ public class GameAnalyticsEventSender : MonoBehaviour
 		builder.Append(evt.levelData.level.name);
 		builder.Append(":");
 		string eventID = builder.ToString();
-		// Integer division: spending 150 out of 200 earned reports 0, and 450 out of 200 reports
-		// 2. A zero earned total is skipped and reports 0.
+		// In percent, as a business event's amount is whole: spending 150 out of 200 earned
+		// reports 75, and 450 out of 200 reports 225. A zero earned total is skipped and reports 0.
 		int count = 0;
 		if (currencyType == WalletHelper.CurrencyTypes.Clue && playerData.TotalClueGot != 0)
 		{
-			count = playerData.TotalClueSpend / playerData.TotalClueGot;
+			count = (int)(100f * playerData.TotalClueSpend / playerData.TotalClueGot);
 		}
 		if (currencyType == WalletHelper.CurrencyTypes.Coin && playerData.TotalCoinGot != 0)
 		{
-			count = playerData.TotalCoinSpend / playerData.TotalCoinGot;
+			count = (int)(100f * playerData.TotalCoinSpend / playerData.TotalCoinGot);
 		}
 		if (currencyType == WalletHelper.CurrencyTypes.Gem && playerData.TotalGemGot != 0)
 		{
-			count = playerData.TotalGemSpend / playerData.TotalGemGot;
+			count = (int)(100f * playerData.TotalGemSpend / playerData.TotalGemGot);
 		}
 		GA.API.Business.NewEvent(eventID, currencyType.ToString(), count);
 

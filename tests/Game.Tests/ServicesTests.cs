@@ -161,7 +161,7 @@ namespace Game.Tests
 			Assert.Equal(coins, sent("Monetization:TotalCoinsCollected"));
 
 			// A purchase sends what it spends; what is paid in and spent counts once in the save's totals, across
-			// scenes, and the next level's start sends the total spent and its ratio to what was paid in.
+			// scenes, and the next level's start sends the total spent and its ratio in percent to what was paid in.
 			Assert.True(WalletHelper.Wallet.Buy(new Goods.Catalogue(Resources.Load<TextAsset>("Goods/upgrades")).Get("speedup_1")));
 			Assert.Equal(500.0, sent("Monetization:PlayerSpend:Upgrades:speedup_1"));
 			var player = SaveState.LoadPlayerData(SaveState.GetCurrentUserID());
@@ -172,7 +172,7 @@ namespace Game.Tests
 			Func<string, double?> inCoins = id => GA.Sent.FirstOrDefault(e => e.Id == id && e.Arguments == "currency=Coin")?.Value;
 			Assert.True(Engine.RunUntil(() => inCoins("Monetization:BurnRatio:area0:level_1:") != null, 10));
 			Assert.Equal(500.0, inCoins("Monetization:TotalSpent:area0:level_1:"));
-			Assert.Equal(500 / (int)coins, inCoins("Monetization:BurnRatio:area0:level_1:"));
+			Assert.Equal(100 * 500 / (int)coins, inCoins("Monetization:BurnRatio:area0:level_1:"));
 		}
 
 		[Fact]
