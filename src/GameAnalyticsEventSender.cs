@@ -152,11 +152,11 @@ public class GameAnalyticsEventSender : MonoBehaviour
 			BurnRatioEvent(evt, WalletHelper.CurrencyTypes.Coin);
 			builder.Append("Attempt_1");
 		}
-		else if (attempt > 0 && attempt <= 5)
+		else if (attempt > 0 && attempt < 5)
 		{
 			builder.Append("Attempt_2_to_5");
 		}
-		else if (attempt > 5 && attempt <= 20)
+		else if (attempt >= 5 && attempt < 20)
 		{
 			builder.Append("Attempt_6_to_20");
 		}
@@ -437,8 +437,8 @@ public class GameAnalyticsEventSender : MonoBehaviour
 
 		// Sent for every result, not just win and quit, and before the totals are reset.
 		GA.API.Business.NewEvent("Monetization:TotalCoinsCollected", "coin", coins_collected_total);
-		GA.API.Business.NewEvent("Monetization::TotalCluesCollected", "clue", clues_collected_total);
-		GA.API.Business.NewEvent("Monetization::TotalGemsCollected", "gem", gems_collected_total);
+		GA.API.Business.NewEvent("Monetization:TotalCluesCollected", "clue", clues_collected_total);
+		GA.API.Business.NewEvent("Monetization:TotalGemsCollected", "gem", gems_collected_total);
 
 		// Resetting here makes the totals per run; a run with no end event carries its pickups
 		// into the next run.
