@@ -83,6 +83,7 @@ public class PingServer : Initializer
             serverTime = time;
         }
 
+        req.Dispose();
         done = true;
     }
 }

@@ -527,6 +527,7 @@ namespace UserData
             var www = new WWW(url);
             yield return www;
             callback(new FBResult(www));
+            www.Dispose();
         }
 
 
