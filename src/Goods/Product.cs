@@ -109,12 +109,13 @@ namespace Goods {
     }
 
     /// <summary>
-    /// Cost and Benefit are deep enough copies to edit independently. The image path and name key
-    /// are not copied, so Image relies on the texture copied here.
+    /// Cost and Benefit are deep enough copies to edit independently. The image path is not
+    /// copied, so Image relies on the texture copied here.
     /// </summary>
     public Product(Product original) {
       identifier = original.Identifier;
       nameSheet = original.NameSheet;
+      nameKey = original.NameKey;
       consumable = original.consumable;
       image = original.Image;
       description = original.Description;
