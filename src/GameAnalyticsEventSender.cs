@@ -93,9 +93,8 @@ public class GameAnalyticsEventSender : MonoBehaviour
 	{
 		StringBuilder builder = new StringBuilder();
 		builder.Append("Gameplay:Death:");
-		// Uses the highest area reached, not the area being played, unlike the win and quit
-		// events.
-		builder.Append(playerData.HighestArea.name);
+		// The area being played, as in the start, win and quit events.
+		builder.Append(LevelSelection.CurrentlySelectedArea.name);
 		builder.Append(":");
 		builder.Append(LevelSelection.currentLevelData.level.name);
 		string eventID = builder.ToString();
@@ -114,7 +113,7 @@ public class GameAnalyticsEventSender : MonoBehaviour
 
 		//revive success
 		builder.Append("Gameplay:Quit:ReviveSuccess:");
-		builder.Append(playerData.HighestArea.name);
+		builder.Append(LevelSelection.CurrentlySelectedArea.name);
 		builder.Append(":");
 		builder.Append(LevelSelection.currentLevelData.level.name);
 		string eventID = builder.ToString();
@@ -153,11 +152,11 @@ public class GameAnalyticsEventSender : MonoBehaviour
 			BurnRatioEvent(evt, WalletHelper.CurrencyTypes.Coin);
 			builder.Append("Attempt_1");
 		}
-		else if (attempt > 0 && attempt <= 5)
+		else if (attempt > 0 && attempt < 5)
 		{
 			builder.Append("Attempt_2_to_5");
 		}
-		else if (attempt > 5 && attempt <= 20)
+		else if (attempt >= 5 && attempt < 20)
 		{
 			builder.Append("Attempt_6_to_20");
 		}
@@ -220,20 +219,20 @@ public class GameAnalyticsEventSender : MonoBehaviour
 		builder.Append(evt.levelData.level.name);
 		builder.Append(":");
 		string eventID = builder.ToString();
-		// Integer division: spending 150 out of 200 earned reports 0, and 450 out of 200 reports
-		// 2. A zero earned total is skipped and reports 0.
+		// In percent, as a business event's amount is whole: spending 150 out of 200 earned
+		// reports 75, and 450 out of 200 reports 225. A zero earned total is skipped and reports 0.
 		int count = 0;
 		if (currencyType == WalletHelper.CurrencyTypes.Clue && playerData.TotalClueGot != 0)
 		{
-			count = playerData.TotalClueSpend / playerData.TotalClueGot;
+			count = (int)(100f * playerData.TotalClueSpend / playerData.TotalClueGot);
 		}
 		if (currencyType == WalletHelper.CurrencyTypes.Coin && playerData.TotalCoinGot != 0)
 		{
-			count = playerData.TotalCoinSpend / playerData.TotalCoinGot;
+			count = (int)(100f * playerData.TotalCoinSpend / playerData.TotalCoinGot);
 		}
 		if (currencyType == WalletHelper.CurrencyTypes.Gem && playerData.TotalGemGot != 0)
 		{
-			count = playerData.TotalGemSpend / playerData.TotalGemGot;
+			count = (int)(100f * playerData.TotalGemSpend / playerData.TotalGemGot);
 		}
 		GA.API.Business.NewEvent(eventID, currencyType.ToString(), count);
 
@@ -438,8 +437,8 @@ public class GameAnalyticsEventSender : MonoBehaviour
 
 		// Sent for every result, not just win and quit, and before the totals are reset.
 		GA.API.Business.NewEvent("Monetization:TotalCoinsCollected", "coin", coins_collected_total);
-		GA.API.Business.NewEvent("Monetization::TotalCluesCollected", "clue", clues_collected_total);
-		GA.API.Business.NewEvent("Monetization::TotalGemsCollected", "gem", gems_collected_total);
+		GA.API.Business.NewEvent("Monetization:TotalCluesCollected", "clue", clues_collected_total);
+		GA.API.Business.NewEvent("Monetization:TotalGemsCollected", "gem", gems_collected_total);
 
 		// Resetting here makes the totals per run; a run with no end event carries its pickups
 		// into the next run.

@@ -70,6 +70,18 @@ namespace Game.Tests
 			Assert.True(Shows("LeaderboardLoggedOut"));
 			Assert.Equal(gems, WalletHelper.Wallet.GetCurrency("gem"));
 
+			// A login whose answer names no user, as after a cancelled dialog, fails and blocks no later login.
+			int logged = log.Count;
+			FB.account = new FB.Account { id = null };
+			try
+			{
+				Program.Command("tap LeaderboardLogin");
+				Run(1);
+			}
+			finally { FB.account = null; }
+			Assert.Contains(log.Skip(logged), line => line.StartsWith("Error: [Social] Unable to login"));
+			Assert.False(UserData.SocialWrapper.IsAuthenticating || UserData.SocialWrapper.IsLoggedIn || FB.IsLoggedIn);
+
 			// Without a session the server answers no board; the failed set is not kept.
 			var boards = UnityEngine.Object.FindObjectOfType<UILeaderboard>();
 			var display = boards.transform.Cast<Transform>().Single(t => t.name == "Scores").GetComponent<UIBetterLeaderboard>();
@@ -149,7 +161,7 @@ namespace Game.Tests
 			Assert.Equal(coins, sent("Monetization:TotalCoinsCollected"));
 
 			// A purchase sends what it spends; what is paid in and spent counts once in the save's totals, across
-			// scenes, and the next level's start sends the total spent and its ratio to what was paid in.
+			// scenes, and the next level's start sends the total spent and its ratio in percent to what was paid in.
 			Assert.True(WalletHelper.Wallet.Buy(new Goods.Catalogue(Resources.Load<TextAsset>("Goods/upgrades")).Get("speedup_1")));
 			Assert.Equal(500.0, sent("Monetization:PlayerSpend:Upgrades:speedup_1"));
 			var player = SaveState.LoadPlayerData(SaveState.GetCurrentUserID());
@@ -160,7 +172,27 @@ namespace Game.Tests
 			Func<string, double?> inCoins = id => GA.Sent.FirstOrDefault(e => e.Id == id && e.Arguments == "currency=Coin")?.Value;
 			Assert.True(Engine.RunUntil(() => inCoins("Monetization:BurnRatio:area0:level_1:") != null, 10));
 			Assert.Equal(500.0, inCoins("Monetization:TotalSpent:area0:level_1:"));
-			Assert.Equal(500 / (int)coins, inCoins("Monetization:BurnRatio:area0:level_1:"));
+			Assert.Equal(100 * 500 / (int)coins, inCoins("Monetization:BurnRatio:area0:level_1:"));
+		}
+
+		[Fact]
+		public void ADeathAndAReviveAreSentUnderTheAreaOfTheLevelPlayedThoughAHigherOneIsOpen()
+		{
+			Game.Fresh();
+			Engine.Start("Splash");
+			Engine.Step();
+			GA.Sent.Clear();
+			var areas = AreaLibrary.GetAreas();
+			areas[2].unlocked = true;
+			LevelSelection.CurrentlySelectedArea = areas[1];
+			LevelSelection.SelectLevel(areas[1].FirstLevel);
+			Application.LoadLevel("Runner");
+			string level = "area1:" + areas[1].FirstLevel.name;
+			Assert.True(Engine.RunUntil(() => GameObject.Find("ReviveButton") != null, 60));
+			Assert.Contains(GA.Sent, e => e.Id == "Gameplay:Death:" + level);
+			Program.Command("tap ReviveButton");
+			Run(1);
+			Assert.Contains(GA.Sent, e => e.Id == "Gameplay:Quit:ReviveSuccess:" + level);
 		}
 
 		[Fact]
