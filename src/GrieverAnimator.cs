@@ -16,6 +16,11 @@ public class GrieverAnimator:MonoBehaviour {
 	#endregion
 
 	#region Internal Variables
+
+	// True while a one-shot clip plays up to its fade-out (a sting's until the next clip), which the
+	// mode loop must not cut short.
+	private bool playingOneShot;
+
 	#endregion
 	
 	#region Entry Points
@@ -93,9 +98,12 @@ public class GrieverAnimator:MonoBehaviour {
 
 	/// <summary>
 	/// Runs every frame, so the mode loop keeps cross-fading back in once a one-shot clip has
-	/// ended.
+	/// ended; while one plays, the loop waits for its fade-out.
 	/// </summary>
 	protected void Update() {
+		if(playingOneShot) {
+			return;
+		}
 		switch(controller.Mode) {
 			case GrieverController.GrieverMode.HangBack:
 				animation.CrossFade("Run_InBack_Loop", 0.5f);
@@ -116,6 +124,7 @@ public class GrieverAnimator:MonoBehaviour {
 	/// once.
 	/// </summary>
 	private IEnumerator DoPlayAnimation(string animName, float fadeInTime, float fadeOutTime, bool doFadeOut) {
+		playingOneShot = true;
 		animation.Rewind(animName);
 		animation.CrossFade(animName, fadeInTime);
 		// Waits until fadeOutTime before the clip's end, so the blend-out ends with the clip; with
@@ -124,6 +133,7 @@ public class GrieverAnimator:MonoBehaviour {
 			yield return null;
 		}
 		if(doFadeOut) {
+			playingOneShot = false;
 			animation.Blend(animName, 0f, fadeOutTime);
 			if(fadeOutTime > 0) {
 				yield return new WaitForSeconds(fadeOutTime);
