@@ -462,7 +462,7 @@ namespace MazeMovement
             if (Vector3.Dot(lastForward, currentForward) < TURNSTATE_DOT)
             {
                 // The sign of the cross product's y component tells which way the runner turned.
-                var turnLeft = Vector3.Cross(currentForward, lastForward).y < 0;
+                var turnLeft = Vector3.Cross(lastForward, currentForward).y < 0;
                 lastForward = currentForward;
                 return turnLeft ? CharacterState.corneringLeft : CharacterState.corneringRight;
             }

@@ -11,7 +11,7 @@ namespace MazeMovement
         Transform transform;
         RunnerConfiguration config;
 
-        Vector3 lastPosition;
+        Vector3? lastPosition;
         public SecureFloat distanceTravelled { get; private set; }
 
         public MovePhysics(CharacterStateProvider stateProvider, PositionProvider positionProvider, CharacterController ctrl, RunnerConfiguration config)
@@ -41,7 +41,7 @@ namespace MazeMovement
             delta = Vector3.ClampMagnitude(delta, (float)config.runningAndSprintSpeed * (float)config.maxPhysicsSpeedScale * (float)config.maxPhysicsSpeedScaleMultiplier * Time.deltaTime);
             transform.forward = data.forward;
 
-            distanceTravelled = distanceTravelled + (transform.position - lastPosition).magnitude;
+            distanceTravelled = distanceTravelled + (transform.position - (lastPosition ?? transform.position)).magnitude;
             lastPosition = transform.position;
 
             //extra ground velocity vector

@@ -14,7 +14,7 @@ namespace MazeMovement
         RunnerConfiguration config;
         HorizontalAnalogInput input;
 
-        Vector3 lastPosition;
+        Vector3? lastPosition;
         public SecureFloat distanceTravelled { get; private set; }
 
         public TubeSlidePhysics(HorizontalAnalogInput input, PositionProvider positionProvider, CharacterController ctrl, RunnerConfiguration config)
@@ -39,7 +39,7 @@ namespace MazeMovement
             delta.y = 0f;
             delta = Vector3.ClampMagnitude(delta, (float)config.runningAndSprintSpeed * (float)config.maxPhysicsSpeedScale * Time.deltaTime);
 
-            distanceTravelled = distanceTravelled + (transform.position - lastPosition).magnitude;
+            distanceTravelled = distanceTravelled + (transform.position - (lastPosition ?? transform.position)).magnitude;
             lastPosition = transform.position;
 
             var flags = controller.Move(delta);
