@@ -42,7 +42,7 @@ public class CameraFollowPlayer : CameraBehaviour {
         GlobalEvents.Subscribe<RunnerSpawnedEvent>(HandleOnSpawn);
     }
 
-    private void OnDisable() {
+    private void OnDestroy() {
         GlobalEvents.Unsubscribe<RunnerSpawnedEvent>(HandleOnSpawn);
     }
 

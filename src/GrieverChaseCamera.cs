@@ -43,6 +43,9 @@ public class GrieverChaseCamera : CameraBehaviour
 
     private void OnDisable() {
         reset = true;
+    }
+
+    private void OnDestroy() {
         GlobalEvents.Unsubscribe<RunnerSpawnedEvent>(HandleOnSpawn);
     }
 
