@@ -300,21 +300,21 @@ public class RandomLevelCreator : MonoBehaviour
 			HazardHandle hazard = candidates[i];
 			// Labelled hazards are weighted by how often their label appears in the requested
 			// labels, others by the difficulty profile; zero requests always use the profile.
-			int weight = ((hazard.themeLabel != MazeThemeLabel.NONE && !requestZeroDiff) ? Array.FindAll( labels, l => l == hazard.themeLabel ).Length : difficultyProfile.GetWeight( Mathf.RoundToInt( hazard.difficulty ), Mathf.RoundToInt( requestZeroDiff ? 0 : difficulty ) ));
+			int weight = ((hazard.themeLabel != MazeThemeLabel.NONE && !requestZeroDiff) ? Array.FindAll( labels ?? new MazeThemeLabel[0], l => l == hazard.themeLabel ).Length : difficultyProfile.GetWeight( Mathf.RoundToInt( hazard.difficulty ), Mathf.RoundToInt( requestZeroDiff ? 0 : difficulty ) ));
 			// Outside zero requests, hazards below difficulty 1 are dropped.
 			if ( weight < 1 || ( !requestZeroDiff && hazard.difficulty < 1 ) ) {
 				candidates.RemoveAt( i );
 			} else {
-				for ( int r = 0; r < weight; r++ ) {
+				for ( int r = 1; r < weight; r++ ) {
 					candidates.Add( hazard );
                 }
+				if ( hazardPool.hazardCounter[hazard] < min ) {
+					min = hazardPool.hazardCounter[hazard];
+				}
             }
 			if ( weight > bestWeight ) {
 				bestHandle = hazard;
 				bestWeight = weight;
-            }
-			if ( hazardPool.hazardCounter[hazard] < min ) {
-				min = hazardPool.hazardCounter[hazard];
             }
         }
 		// Keeps only the least-used hazards so repeats spread across the pool.
