@@ -322,7 +322,7 @@ namespace MazeRuntime
 
         /// <summary>
         /// Fills every open exit shallower than targetDepth, one segment each, then refreshes
-        /// visibility from the segment just filled.
+        /// visibility from cullFrom down.
         /// </summary>
         void EnforceTreeDepth(Segment segment, Segment cullFrom, int currentDepth, int targetDepth, LevelData levelData)
         {
@@ -342,7 +342,7 @@ namespace MazeRuntime
                     if (pair.Value != null)
                     {
                         BuildMaze(pair.Value, 0, p, segmentToRuntime, segmentPathToAngle, segmentToObstacles, levelData);
-                        CalculateVisibility(segment, cullFrom, 0f);
+                        CalculateVisibility(cullFrom, cullFrom, 0f);
                     }
                 }
             }
