@@ -116,9 +116,8 @@ public class AnimationPlayer : MonoBehaviour
     {
         if (animation != null)
         {
-            animation.CrossFadeQueued(animationName, (properties != null ? properties.GetFadeInTime(animationName) : 0.1f));
-            // The queued state is set to play once after the queue call.
-            animation[animationName].wrapMode = WrapMode.Once;
+            // The queued state that the call returns is set to play once.
+            animation.CrossFadeQueued(animationName, (properties != null ? properties.GetFadeInTime(animationName) : 0.1f)).wrapMode = WrapMode.Once;
         }
         else
         {

@@ -27,8 +27,10 @@ public class SegmentPathContainer : MonoBehaviour
 
     void OnDrawGizmos()
     {
-        // The main path is drawn before any null check, so a missing main path throws here.
-        mainPath.DrawGizmos(Color.yellow);
+        if (mainPath != null)
+        {
+            mainPath.DrawGizmos(Color.yellow);
+        }
         foreach (var child in sidePaths)
         {
             Color prevColor = Gizmos.color;

@@ -233,8 +233,7 @@ public class SerializedSegmentData : ScriptableObject, TreeDrawer<SerializedSegm
     }
 
     /// <summary>
-    /// Both outputs stay infinite when no path matches; toEnd keeps the minimum over paths while
-    /// toStart keeps the last matched path.
+    /// Both outputs stay infinite when no path matches; each keeps the minimum over paths.
     /// </summary>
     public void GetDistances(Vector3 localPosition, out float toStart, out float toEnd) {
         toStart = float.PositiveInfinity;
@@ -247,7 +246,7 @@ public class SerializedSegmentData : ScriptableObject, TreeDrawer<SerializedSegm
             if (p == null) {
                 continue;
             }
-            toStart = Vector3.Distance(localPosition, p.curve.origin);
+            toStart = Mathf.Min(toStart, Vector3.Distance(localPosition, p.curve.origin));
             toEnd = Mathf.Min(toEnd, Vector3.Distance(localPosition, p.curve.destination));
         }
     }
@@ -267,11 +266,13 @@ public class SerializedSegmentData : ScriptableObject, TreeDrawer<SerializedSegm
     }
 
     /// <summary>
-    /// Averages over every connection, each adding its path length plus its subtree's average.
-    /// Example: paths 10 and 20 with a 6 subtree on the second give (10 + 26) / 2 = 18.
+    /// Averages over every connection whose path is found, each adding its path length plus its
+    /// subtree's average; no such connection gives 0. Example: paths 10 and 20 with a 6 subtree
+    /// on the second give (10 + 26) / 2 = 18.
     /// </summary>
     public float GetLengthRecursive() {
         float longest = 0f;
+        int count = 0;
 
         if (prefab == null) {
             return 0f;
@@ -280,16 +281,15 @@ public class SerializedSegmentData : ScriptableObject, TreeDrawer<SerializedSegm
         var segment = prefab.GetComponent<Segment>();
         foreach (var c in connections) {
             var p = segment.GetPathById(c.pathUid);
-            // Skipped paths still count in the divisor below.
             if (p == null) continue;
 
             var thisLength = p.length;
             var childLength = (c.node == null) ? 0f : c.node.GetLengthRecursive();
             longest += (thisLength + childLength);
+            count++;
         }
 
-        // With no connections this is 0 / 0, giving NaN.
-        return longest / connections.Length;
+        return count == 0 ? 0f : longest / count;
     }
 
     public IEnumerable<SerializedSegmentData> EnumerateSegments() {
