@@ -1,5 +1,6 @@
 using System.Linq;
 using MazeRunner;
+using Player;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,8 @@ namespace Game.Tests
 			Assert.Equal(new[] { 0, 1, 2 }, level.GetAllObstacles(typeof(PickupClue)).Select(o => o.obstacleSpecificIdentifier).OrderBy(i => i));
 			Assert.Equal(1, level.GetRuntimeCount(typeof(PickupGem)));
 			Assert.Equal(9, level.GetRuntimeCount(typeof(PickupCoin)));
+			// The level's end has no way out: it adds no length to its hazard.
+			Assert.Equal(0f, Resources.Load<Hazard>("Hazards/narrows_to_glade").AverageHazardLength());
 		}
 
 		[Fact]
@@ -69,6 +72,14 @@ namespace Game.Tests
 			Assert.Equal("narrows_to_glade", hazards.Last());
 			Assert.Equal(hazards, creator.CreateLevel().hazardNodes.Select(n => n.hazardHandle.name));
 			Assert.NotEmpty(level.GetAllSegments());
+
+			// No requests for the easiest and too hard for narrows_a, never used: the two others are both used again and again.
+			creator.Set("zeroLevelFrequency", 100);
+			creator.Difficulty = 5;
+			creator.SetDuration(60);
+			hazards = creator.CreateLevel().hazardNodes.Select(n => n.hazardHandle.name).ToList();
+			Assert.DoesNotContain("narrows_a", hazards);
+			Assert.All(new[] { "narrows_b", "narrows_c" }, name => Assert.True(hazards.Count(h => h == name) > 1));
 		}
 	}
 }

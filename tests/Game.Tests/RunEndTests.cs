@@ -83,7 +83,12 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => chase.Griever != null, 30));
 			var view = chase.Griever.PlayerView;
 			Assert.Equal(1, (int)view.GrieverChaseLives);
+			// The sting's clip has faded in fully by the time it kills.
+			var animation = chase.Griever.GetComponent<Animation>();
+			float sting = 0;
+			chase.Griever.StingKill += lane => { sting = animation.Cast<AnimationState>().Where(s => s.name.StartsWith("Sting_")).Max(s => s.weight); return null; };
 			var died = Await<RunnerDiedEvent>(20);
+			Assert.Equal(1f, sting);
 			Assert.Equal(RunnerDiedEvent.Reason.GRIEVER_HIT, died.reason);
 			Assert.Equal("narrows_griever", died.hazardName);
 			Assert.Equal(0, (int)view.GrieverChaseLives);

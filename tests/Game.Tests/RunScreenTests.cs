@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using MazeRunner;
 using Player;
 using UnityEngine;
@@ -120,6 +121,54 @@ namespace Game.Tests
 			Tap("ReviveButton");
 			Assert.Equal("tutorial", revived.method);
 			Assert.Equal(20, Gems);
+		}
+
+		[Fact]
+		public void ARevivedRunnerIsTheOneTheCamerasFollowItsDistanceCountsFromWhereItRevivesAndTheMazeAddedBehindItIsCulled()
+		{
+			Game.Fresh();
+			Run(AreaLibrary.GetAreas()[1].FirstLevel);
+			// The cameras turned off and on again before the revive's runner spawns.
+			foreach (Behaviour behaviour in new Behaviour[] { Shown<CameraFollowPlayer>(), Shown<GrieverChaseCamera>() })
+			{
+				behaviour.enabled = false;
+				Engine.Step();
+				behaviour.enabled = true;
+			}
+			Assert.True(Until(() => Shown<MazeMovement.MazeView>().transform.position.z > 40, 10));
+			Die();
+			Transform runner = null;
+			Vector3 spawn = Vector3.zero;
+			GlobalEvents.Subscribe<RunnerSpawnedEvent>(e => spawn = (runner = e.runner.transform).position);
+			Tap("ReviveButton");
+			Assert.True(Until(() => Active<RunnerGame.GameState>() && Time.timeScale == 1, 10));
+			Until(() => false, 2);
+			var camera = Shown<CameraController>().camera.transform;
+			Assert.InRange(runner.position.z - camera.position.z, 1, 6);
+			Assert.InRange((float)runner.GetComponent<MazeMovement.CharacterControllerMazePhysics>().movePhysics.distanceTravelled, runner.position.z - spawn.z - 0.5f, runner.position.z - spawn.z + 0.5f);
+			// The chase camera frames the new runner from ahead.
+			Assert.True(Until(() => Shown<GrieverChaseController>().Griever != null, 20));
+			Until(() => false, 1);
+			Assert.True(camera.position.z > runner.position.z);
+			Engine.Shutdown();
+
+			// Revived on a level of four splits, the segments built for it three right turns or more
+			// from the start segment are hidden.
+			Game.Fresh();
+			Run(Level.Create(Level.Type.NORMAL, new[] { "glade_to_narrows", "narrows_a", "narrows_a", "narrows_a", "narrows_a", "narrows_to_glade" }.Select(n => Resources.Load<HazardHandle>("HazardHandles/" + n)).ToList()));
+			Assert.True(Until(() => Shown<MazeMovement.MazeView>().transform.position.z > 95, 20));
+			Die();
+			Tap("ReviveButton");
+			Assert.True(Until(() => Active<RunnerGame.GameState>(), 10));
+			var shown = new List<float>();
+			void Walk(Segment segment, float angle)
+			{
+				if (segment.gameObject.activeSelf) shown.Add(angle);
+				foreach (var path in segment.exits)
+					if (path.connectedSegment != null) Walk(path.connectedSegment, angle + Vector3.Angle(path.beginDirection, path.endDirection));
+			}
+			Walk(Shown<MazeRuntime.MazeCreator>().startSegment, 0);
+			Assert.All(shown, angle => Assert.True(angle < 230));
 		}
 
 		[Fact]

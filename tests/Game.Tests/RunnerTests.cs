@@ -72,6 +72,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATurnIsReportedToItsSideAndASlideCountsItsDistanceFromWhereItBegins()
+		{
+			var runner = Run(AreaLibrary.GetAreas()[0].FirstLevel);
+			var view = runner.GetComponent<MazeView>();
+			var physics = runner.GetComponent<CharacterControllerMazePhysics>();
+			Assert.True(Engine.RunUntil(() => view.currentSegment.name.StartsWith("SplitSegment"), 15));
+			// Put at the end of the split's side path, the runner faces along x: a turn to the right.
+			view.Place(view.currentSegment, view.currentSegment.GetPathById("right"), 1f);
+			Engine.Step();
+			Assert.Equal(CharacterState.corneringRight, physics.state);
+
+			runner = Run(AreaLibrary.GetAreas()[0].FirstLevel);
+			physics = runner.GetComponent<CharacterControllerMazePhysics>();
+			Assert.True(Engine.RunUntil(() => runner.transform.position.z > 20, 5));
+			// A slide surface ahead, 20 m long.
+			var surface = new GameObject("Tube") { layer = LayerMask.NameToLayer("SlideSurface") }.AddComponent<BoxCollider>();
+			surface.center = runner.transform.position + new Vector3(0, -0.5f, 15);
+			surface.size = new Vector3(6, 1, 20);
+			Assert.True(Engine.RunUntil(() => runner.transform.position.z > surface.center.z + 15, 5));
+			Assert.InRange((float)physics.tubePhysics.distanceTravelled, 19, 23);
+		}
+
+		[Fact]
 		public void SwipesMoveTheRunnerAcrossTheSegmentsLanesAndNoFurther()
 		{
 			var runner = Run();
