@@ -12,8 +12,19 @@ public class ReviveAntidoteState : GUIInterfaceScreen
 	{
 		base.Activate();
 		
-		// Handlers are added on every activation.
-		confirmButton.onClick += () => SendEvent("Next");
-		cancelButton.onClick += () => SendEvent("Cancel");
+		// Handlers are added on every activation and removed on deactivation, so a click sends one event.
+		confirmButton.onClick += OnConfirm;
+		cancelButton.onClick += OnCancel;
 	}
+
+	protected override void Deactivate ()
+	{
+		confirmButton.onClick -= OnConfirm;
+		cancelButton.onClick -= OnCancel;
+		base.Deactivate();
+	}
+
+	private void OnConfirm () { SendEvent("Next"); }
+
+	private void OnCancel () { SendEvent("Cancel"); }
 }
