@@ -24,14 +24,14 @@ public class Cinematic_FadeIn : MonoBehaviour
     }
     
     /// <summary>
-    /// fadeOut true raises the tint alpha from 0 to 1. false lowers it from 1 to 0. At 4 s and 60
+    /// fadeIn true raises the tint alpha from 0 to 1. false lowers it from 1 to 0. At 4 s and 60
     /// fps each frame moves alpha by about 0.004.
     /// </summary>
-    IEnumerator Fade(float FadeTime, bool fadeOut)
+    IEnumerator Fade(float FadeTime, bool fadeIn)
     {
         text.SetActive(true);
 
-        if (fadeOut == false)
+        if (fadeIn == false)
         {
             float t = 1.0f;
             while (t > 0)
@@ -51,7 +51,7 @@ public class Cinematic_FadeIn : MonoBehaviour
                 t = Mathf.Clamp01(t + Time.deltaTime / FadeTime);
             }
         }
-        text.renderer.material.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, fadeOut ? 1f : 0f));
+        text.renderer.material.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, fadeIn ? 1f : 0f));
         yield return null;
     }
 }
