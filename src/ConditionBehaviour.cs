@@ -12,7 +12,6 @@ public abstract class ConditionBehaviour : MonoBehaviour
 	public bool IsValid()
 	{
 		bool cond = IsMet();
-		bool not = invert ? !cond : cond;
-		return not;
+		return invert ? !cond : cond;
 	}
 }
