@@ -7,7 +7,7 @@ public class CharacterSpawner : MonoBehaviour {
 	/// Always returns null, so callers that yield on it go on in the next frame.
 	/// </summary>
 	public virtual Coroutine Initialize(Segment startSegment) {
-		GameObject runner = (GameObject)Resources.Load<GameObject>("Runner");
+		GameObject runner = Resources.Load<GameObject>("Runner");
 		GameObject character = SaveState.LoadPlayerData(SaveState.GetCurrentUserID()).CurrentCharacter.Prefab;
 	
 		currentPlayer = (GameObject) Instantiate(runner);
