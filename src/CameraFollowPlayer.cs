@@ -126,8 +126,7 @@ public class CameraFollowPlayer : CameraBehaviour {
 
             // Rebuilds the same local offset on the track's own frame instead of the player's, so
             // the camera centres on the tube.
-            var newLocalPos = (position.x) * mapRight + (position.y) * Vector3.Cross(mapRight, mapRot) + (position.z) * -mapRot;
-            var tubedTargetCameraVector = newLocalPos;
+            var tubedTargetCameraVector = (position.x) * mapRight + (position.y) * Vector3.Cross(mapRight, mapRot) + (position.z) * -mapRot;
 
             var tubedMagnitude = tubedTargetCameraVector.magnitude;
             var tubedTargetDir = tubedTargetCameraVector / tubedMagnitude;
