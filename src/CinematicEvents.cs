@@ -162,7 +162,7 @@ public class CinematicEvents : MonoBehaviour
 	
 	void ScreenFadeIn()
 	{
-		ScreenFadeIn(1f);
+		ScreenFadeIn(FADE_DURATION);
 	}
 	
 	void ScreenFadeIn(string fadeDurationString)
