@@ -102,10 +102,10 @@ public class CinematicEvents : MonoBehaviour
 
 	public void SetText(string localisedKey) 
 	{		
-		string t = new Localization.LocalizedStringItem("runner", localisedKey, StringItem.Effect.NoEffect);
+		string text = new Localization.LocalizedStringItem("runner", localisedKey, StringItem.Effect.NoEffect);
 		// Keys that resolve to empty or exactly "@" are skipped, leaving the previous caption
 		// shown.
-		if (t != string.Empty && t != "@")
+		if (text != string.Empty && text != "@")
 		{
 			Textlabel.text = new Localization.LocalizedStringItem("runner", localisedKey, StringItem.Effect.NoEffect);
 			StartCoroutine(Fade(Textlabel, 0.5f, fadeType.fadeIn, 1.8f));
