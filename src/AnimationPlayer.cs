@@ -134,9 +134,9 @@ public class AnimationPlayer : MonoBehaviour
         return animation[animationName].time >= (animation[animationName].length - properties.GetFadeInTime(animationName));
     }
 
-    public void SetTime(string anim, float w)
+    public void SetTime(string anim, float normalizedTime)
     {
-        animation[anim].normalizedTime = w;
+        animation[anim].normalizedTime = normalizedTime;
     }
 
     public void SetWeight(string anim, float w)
