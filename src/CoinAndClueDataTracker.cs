@@ -54,15 +54,15 @@ public class CoinAndClueDataTracker : Tracker<CoinPickupData>, IDisposable
 	}
 
 	void OnEnd( RunnerEndEvent evt ) {
-		int totalCoins = LevelSelection.currentLevelData.GetNumberOfObjectsPickedup<PickupCoin>();
+		int coinsPickedUp = LevelSelection.currentLevelData.GetNumberOfObjectsPickedup<PickupCoin>();
 		int clues = LevelSelection.currentLevelData.GetNumberOfObjectsPickedup<PickupClue>();
 		// Level totals come from the level's obstacle counts; picked-up totals from the saved
 		// level data.
 		Value = new CoinPickupData( LevelSelection.currentLevelData.level.identifier, 
 								   LevelSelection.currentLevelData.numberOfTries,
 								   LevelSelection.currentLevelData.level.GetNumberOfObstaclesOfType( WalletHelper.CurrencyTypes.Coin ),
-								   totalCoins - startCoins, 
-								   totalCoins,
+								   coinsPickedUp - startCoins, 
+								   coinsPickedUp,
 								   LevelSelection.currentLevelData.level.GetNumberOfObstaclesOfType( WalletHelper.CurrencyTypes.Clue ), 
 								   clues - startClues,
 								   clues);
