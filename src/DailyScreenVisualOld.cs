@@ -406,10 +406,10 @@ public class DailyScreenVisualOld : MonoBehaviour {
 		counter.CoinsCounter.text = new UnlocalizedStringItem(prevCoins.ToString("n0"), StringItem.Effect.NoEffect);
 		counter.GemsCounter.text = new UnlocalizedStringItem(prevGems.ToString("n0"), StringItem.Effect.NoEffect);
 		
-		var vida = new Localization.LocalizedStringItem("runner", "daily_grand_prize_previous_days_label", StringItem.Effect.NoEffect);
-		vida.SetParameter("FIRST", new UnlocalizedStringItem("1", StringItem.Effect.NoEffect));
-		vida.SetParameter("LAST", new UnlocalizedStringItem("6", StringItem.Effect.NoEffect));
-		counter.KeyLabel.text = vida;
+		var previousDaysText = new Localization.LocalizedStringItem("runner", "daily_grand_prize_previous_days_label", StringItem.Effect.NoEffect);
+		previousDaysText.SetParameter("FIRST", new UnlocalizedStringItem("1", StringItem.Effect.NoEffect));
+		previousDaysText.SetParameter("LAST", new UnlocalizedStringItem("6", StringItem.Effect.NoEffect));
+		counter.KeyLabel.text = previousDaysText;
 		AudioPlayer.Blast(counter.SubCountSound);
 		yield return counter.AnimationIn.Play(true);
 
