@@ -296,9 +296,9 @@ public class DailyScreenVisualOld : MonoBehaviour {
 	}
 
 	private void HandlePopup() {
-		var request = new Popups.DailyGiftMissedPopupRequest((ConfirmCancelResult) => {
+		var request = new Popups.DailyGiftMissedPopupRequest((result) => {
 			DailyGiftManager.NeedToShowFailure = false;
-			ConfirmCancelResult.popup.Remove();
+			result.popup.Remove();
 		});
 		GlobalEvents.Invoke<Popups.DailyGiftMissedPopupRequest>(request);
 	}
