@@ -5,8 +5,7 @@ public class FogSettings : MonoBehaviour {
 	void Start () 
 	{
 		// Read once at Start; High quality gets half the density of every other preset.
-		var quality = Quality.setting;
-		switch (quality) {
+		switch (Quality.setting) {
 			case global::Quality.Preset.High:
 				RenderSettings.fogDensity = 0.025f;
 				break;
