@@ -82,13 +82,13 @@ public class GrieverChaseCamera : CameraBehaviour
 
             // The look point moves sideways toward the player's lane and, when a lane is
             // indicated, partway toward the lane about to be attacked.
-            float lookOffset = playerView.currentLane.offset * attackPlayerLookAmount;
+            float sideLookOffset = playerView.currentLane.offset * attackPlayerLookAmount;
 
             if (griever.IndicatorLane != null) {
-                lookOffset = Mathf.Lerp(lookOffset, griever.IndicatorLane.Value.offset, attackLaneLookAmount);
+                sideLookOffset = Mathf.Lerp(sideLookOffset, griever.IndicatorLane.Value.offset, attackLaneLookAmount);
             }
 
-            lookDesired = Vector3.right * lookOffset + attackLookOffset;
+            lookDesired = Vector3.right * sideLookOffset + attackLookOffset;
         }
 
         // First use after enabling jumps straight to the target; OnDisable sets reset again.
