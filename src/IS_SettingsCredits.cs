@@ -20,7 +20,6 @@ public class IS_SettingsCredits : SettingsScreen
 		this.creditsLabel.text = new UnlocalizedStringItem(stringBuilder.ToString(), StringItem.Effect.NoEffect);
 		// The draggable panel is repositioned after the text changes, since the label size has
 		// just changed.
-		UIDraggablePanel componentInChildren = base.GetComponentInChildren<UIDraggablePanel>();
-		componentInChildren.HopefullyForceReposition();
+		base.GetComponentInChildren<UIDraggablePanel>().HopefullyForceReposition();
 	}
 }

@@ -7,7 +7,6 @@ public class IS_SettingsLanguage : SettingsScreen
 	public override void Activate()
 	{
 		base.Activate();
-		UIDraggablePanel componentInChildren = base.GetComponentInChildren<UIDraggablePanel>();
-		componentInChildren.HopefullyForceReposition();
+		base.GetComponentInChildren<UIDraggablePanel>().HopefullyForceReposition();
 	}
 }
