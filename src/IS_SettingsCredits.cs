@@ -12,9 +12,9 @@ public class IS_SettingsCredits : SettingsScreen
 		base.Activate();
 		// Each notice is followed by a blank line; for example, two notices give "A\n\nB\n\n".
 		StringBuilder stringBuilder = new StringBuilder();
-		foreach (SerializedString current in this.copyrightNotices)
+		foreach (SerializedString notice in this.copyrightNotices)
 		{
-			stringBuilder.Append(current.value.Value);
+			stringBuilder.Append(notice.value.Value);
 			stringBuilder.Append("\n\n");
 		}
 		this.creditsLabel.text = new UnlocalizedStringItem(stringBuilder.ToString(), StringItem.Effect.NoEffect);
