@@ -12,9 +12,9 @@ public class IS_SettingsMisc : SettingsScreen
 	public override void Initialize()
 	{
 		this.toggle_Sound.value = Options.Manager.Get<Options.AudioMode>().Value == Options.AudioMode.Mode.On;
-		this.toggle_Sound.onCheckedChanged += delegate(bool b)
+		this.toggle_Sound.onCheckedChanged += delegate(bool isOn)
 		{
-			Options.Manager.Get<Options.AudioMode>().Value = b ? Options.AudioMode.Mode.On : Options.AudioMode.Mode.Off;
+			Options.Manager.Get<Options.AudioMode>().Value = isOn ? Options.AudioMode.Mode.On : Options.AudioMode.Mode.Off;
 		};
 	}
 }

@@ -13,18 +13,18 @@ public class IS_SettingsNotification : SettingsScreen
 	public override void Initialize()
 	{
 		this.toggle_NotifyAvailable.value = Options.Manager.Get<Options.NotifyGiftAvailable>().Value;
-		this.toggle_NotifyAvailable.onCheckedChanged += delegate(bool b)
+		this.toggle_NotifyAvailable.onCheckedChanged += delegate(bool isOn)
 		{
-			this.OnOptionToggled<Options.NotifyGiftAvailable>(b);
-			this.OnOptionToggled<Options.NotifyGiftExpired>(b);
+			this.OnOptionToggled<Options.NotifyGiftAvailable>(isOn);
+			this.OnOptionToggled<Options.NotifyGiftExpired>(isOn);
 		};
 	}
 	/// <summary>
 	/// Writes the value to the shared option instance held by the manager.
 	/// </summary>
-	private void OnOptionToggled<T>(bool b) where T : Options.Notification, new()
+	private void OnOptionToggled<T>(bool isOn) where T : Options.Notification, new()
 	{
 		T t = Options.Manager.Get<T>();
-		t.Value = b;
+		t.Value = isOn;
 	}
 }
