@@ -24,7 +24,6 @@ public class IS_SettingsNotification : SettingsScreen
 	/// </summary>
 	private void OnOptionToggled<T>(bool isOn) where T : Options.Notification, new()
 	{
-		T t = Options.Manager.Get<T>();
-		t.Value = isOn;
+		Options.Manager.Get<T>().Value = isOn;
 	}
 }
