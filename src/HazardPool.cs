@@ -45,8 +45,7 @@ public class HazardPool : ScriptableObject, IEnumerable<HazardHandle>
     public IEnumerator<HazardHandle> GetEnumerator()
     {
         // Enumerates the validated list directly, so changing it while enumerating throws.
-        var e = hazardHandles.GetEnumerator();
-        return e;
+        return hazardHandles.GetEnumerator();
     }
 
     IEnumerator IEnumerable.GetEnumerator()
