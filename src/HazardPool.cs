@@ -53,11 +53,11 @@ public class HazardPool : ScriptableObject, IEnumerable<HazardHandle>
         return GetEnumerator();
     }
 
-    public void Validate(List<HazardHandle> hh)
+    public void Validate(List<HazardHandle> handles)
     {
-        hh.RemoveAll(h => h == null);
+        handles.RemoveAll(h => h == null);
         // Sorting by name keeps the order stable no matter what order the handles were added in.
-        hh.Sort((a, b) => a.name.CompareTo(b.name));
+        handles.Sort((a, b) => a.name.CompareTo(b.name));
 
     }
 }
