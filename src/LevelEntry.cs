@@ -15,10 +15,10 @@ public class LevelEntry : MonoBehaviour
     [SerializeField]
     private UIButton resetButton;
 
-    public void SetLevelData(int levelNumber, string s)
+    public void SetLevelData(int levelNumber, string levelName)
     {
         numberLabel.text = new UnlocalizedStringItem(levelNumber.ToString());
-        nameLabel.text = new UnlocalizedStringItem(s);
+        nameLabel.text = new UnlocalizedStringItem(levelName);
     }
 
     public void SetLevelData(int levelNumber, MazeRunner.Level level)
