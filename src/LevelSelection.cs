@@ -28,7 +28,7 @@ public class LevelSelection : Initializer
 
     public static bool IsTimed {
         get {
-            return currentLevel is MazeRunner.Level && (currentLevel as MazeRunner.Level).type == MazeRunner.Level.Type.TIMED;
+            return currentLevel is MazeRunner.Level && currentLevel.type == MazeRunner.Level.Type.TIMED;
         }
     }
 
@@ -38,7 +38,7 @@ public class LevelSelection : Initializer
     /// </summary>
     public static bool IsTutorial {
         get {
-            return !(currentLevel is MazeRunner.Level) || (currentLevel as MazeRunner.Level).sequenceNumber == 0;
+            return !(currentLevel is MazeRunner.Level) || currentLevel.sequenceNumber == 0;
         }
     }
 
@@ -47,7 +47,7 @@ public class LevelSelection : Initializer
     /// </summary>
     public static bool IsRatingLevel {
         get {
-            return !(currentLevel is MazeRunner.Level) || (currentLevel as MazeRunner.Level).isRatingLevel;
+            return !(currentLevel is MazeRunner.Level) || currentLevel.isRatingLevel;
         }
     }
 
@@ -91,7 +91,7 @@ public class LevelSelection : Initializer
     {
         if (currentLevel is MazeRunner.Level)
         {
-            (currentLevel as MazeRunner.Level).ClearRuntimeData();
+            currentLevel.ClearRuntimeData();
         }
         // Called after clearing runtime data, so assets only it referenced can be unloaded.
         Resources.UnloadUnusedAssets();
