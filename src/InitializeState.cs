@@ -41,7 +41,7 @@ public class InitializeState : MazeInitializationScreen
   {
     GlobalEvents.Invoke<PreMazeCreationEvent>(new PreMazeCreationEvent());
     
-    var objectiveCreator = LevelObjectiveCreator.Create(LevelSelection.currentLevel as MazeRunner.Level);
+    var objectiveCreator = LevelObjectiveCreator.Create(LevelSelection.currentLevel);
     // Can be null, in which case no objective is tracked, popped up or cleared.
     currentObjective = objectiveCreator.Random();
     
