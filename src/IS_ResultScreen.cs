@@ -120,7 +120,7 @@ public class IS_ResultScreen : GUIInterfaceScreen
     else
     {
       labelLevelNumberLabel.text = (StringItem)labelLevelNum;
-      MazeRunner.Level levelData = LevelSelection.currentLevel as MazeRunner.Level;
+      MazeRunner.Level levelData = LevelSelection.currentLevel;
       UnlocalizedStringItem levelNumberLabel = new UnlocalizedStringItem(levelData.LevelName.Value, StringItem.Effect.ForcedUpper);
       labelLevelNumberLabel.SetParameter("LEVEL", levelNumberLabel);
 
@@ -131,7 +131,7 @@ public class IS_ResultScreen : GUIInterfaceScreen
 
       labelLevelNumberLabel.text = areaLabel;
 
-      uiLeaderboards.LoadLeaderboard(LevelSelection.currentLevel as MazeRunner.Level);
+      uiLeaderboards.LoadLeaderboard(LevelSelection.currentLevel);
     }
 
     Music.CrossFadeMusic(resultMusic, 1.0f, 1.0f);
@@ -213,7 +213,7 @@ public class IS_ResultScreen : GUIInterfaceScreen
     }
     else
     {
-      MazeRunner.Level currentLevel = LevelSelection.currentLevel as MazeRunner.Level;
+      MazeRunner.Level currentLevel = LevelSelection.currentLevel;
       var nextIncompleteLevelsInArea = GetNextIncompleteLevelsInSameArea(currentLevel);
       // Takes the first match in the order of the area's level list, which is not sorted by
       // sequence number here.
@@ -289,7 +289,7 @@ public class IS_ResultScreen : GUIInterfaceScreen
       return;
     }
 
-    MazeRunner.Level currentLevel = LevelSelection.currentLevel as MazeRunner.Level;
+    MazeRunner.Level currentLevel = LevelSelection.currentLevel;
     MazeRunner.Area currentArea = GetAreaFromLevel(currentLevel);
     MazeRunner.Area nextArea = MazeRunner.AreaLibrary.Instance.NextArea(currentArea);
     MazeRunner.Area playerCurrentMaxArea = SaveState.LoadPlayerData(SaveState.GetCurrentUserID()).HighestArea;
