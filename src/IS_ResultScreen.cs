@@ -120,8 +120,8 @@ public class IS_ResultScreen : GUIInterfaceScreen
     else
     {
       labelLevelNumberLabel.text = (StringItem)labelLevelNum;
-      MazeRunner.Level levelData = LevelSelection.currentLevel;
-      UnlocalizedStringItem levelNumberLabel = new UnlocalizedStringItem(levelData.LevelName.Value, StringItem.Effect.ForcedUpper);
+      MazeRunner.Level level = LevelSelection.currentLevel;
+      UnlocalizedStringItem levelNumberLabel = new UnlocalizedStringItem(level.LevelName.Value, StringItem.Effect.ForcedUpper);
       labelLevelNumberLabel.SetParameter("LEVEL", levelNumberLabel);
 
       MazeRunner.Area areaTest = LevelSelection.CurrentlySelectedArea;
