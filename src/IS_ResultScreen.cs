@@ -121,8 +121,7 @@ public class IS_ResultScreen : GUIInterfaceScreen
     {
       labelLevelNumberLabel.text = (StringItem)labelLevelNum;
       MazeRunner.Level level = LevelSelection.currentLevel;
-      UnlocalizedStringItem levelNumberLabel = new UnlocalizedStringItem(level.LevelName.Value, StringItem.Effect.ForcedUpper);
-      labelLevelNumberLabel.SetParameter("LEVEL", levelNumberLabel);
+      labelLevelNumberLabel.SetParameter("LEVEL", new UnlocalizedStringItem(level.LevelName.Value, StringItem.Effect.ForcedUpper));
 
       MazeRunner.Area areaTest = LevelSelection.CurrentlySelectedArea;
       // The area name is prefixed to the localized level text, which is coloured with an NGUI
