@@ -123,10 +123,10 @@ public class IS_ResultScreen : GUIInterfaceScreen
       MazeRunner.Level level = LevelSelection.currentLevel;
       labelLevelNumberLabel.SetParameter("LEVEL", new UnlocalizedStringItem(level.LevelName.Value, StringItem.Effect.ForcedUpper));
 
-      MazeRunner.Area areaTest = LevelSelection.CurrentlySelectedArea;
+      MazeRunner.Area area = LevelSelection.CurrentlySelectedArea;
       // The area name is prefixed to the localized level text, which is coloured with an NGUI
       // colour tag and closed by "[-]".
-      UnlocalizedStringItem areaLabel = new UnlocalizedStringItem(areaTest.AreaName.value.Value + ": [D99E00]" + (string)labelLevelNumberLabel.text + "[-]", StringItem.Effect.ForcedUpper);
+      UnlocalizedStringItem areaLabel = new UnlocalizedStringItem(area.AreaName.value.Value + ": [D99E00]" + (string)labelLevelNumberLabel.text + "[-]", StringItem.Effect.ForcedUpper);
 
       labelLevelNumberLabel.text = areaLabel;
 
