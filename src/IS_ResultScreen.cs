@@ -231,15 +231,15 @@ public class IS_ResultScreen : GUIInterfaceScreen
 
   List<MazeRunner.Level> GetNextIncompleteLevelsInSameArea(MazeRunner.Level level)
   {
-	  	MazeRunner.Area _area = GetAreaFromLevel(level);
+	  	MazeRunner.Area area = GetAreaFromLevel(level);
 	  	List<MazeRunner.Level> incompletes = new List<MazeRunner.Level>();
-	  	foreach(MazeRunner.Level _l in _area.Levels)
+	  	foreach(MazeRunner.Level areaLevel in area.Levels)
 		{
 			// Only levels after this one with clues left count; a completed earlier level is never
 			// offered.
-			if(_l.sequenceNumber > level.sequenceNumber && GetCluesRemainingInLevel(_l)>0)
+			if(areaLevel.sequenceNumber > level.sequenceNumber && GetCluesRemainingInLevel(areaLevel)>0)
 			{
-				incompletes.Add(_l);
+				incompletes.Add(areaLevel);
 			}
 		}
 		return incompletes;
@@ -260,19 +260,19 @@ public class IS_ResultScreen : GUIInterfaceScreen
   {
   	// Searches top-level areas, then one level of child areas; deeper nesting is not searched and
   	// null is returned when nothing matches.
-  	foreach(MazeRunner.Area _a in MazeRunner.AreaLibrary.GetAreas())
+  	foreach(MazeRunner.Area area in MazeRunner.AreaLibrary.GetAreas())
   	{
-  		if(_a.Levels.Contains(level))
+  		if(area.Levels.Contains(level))
   		{
-  			return _a;
+  			return area;
   		}
   		else
   		{
-  			foreach(MazeRunner.Area _a2 in _a.ChildAreas)
+  			foreach(MazeRunner.Area childArea in area.ChildAreas)
 	  		{
-	  			if(_a2.Levels.Contains(level))
+	  			if(childArea.Levels.Contains(level))
 		  		{
-		  			return _a2;
+		  			return childArea;
 		  		}
 	  		}
   		}
