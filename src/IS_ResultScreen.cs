@@ -356,11 +356,11 @@ public class IS_ResultScreen : GUIInterfaceScreen
     if(doRate)
     {
       RateThisAppPlugin.RequestRateThisApp(
-        (string)(StringItem)new Localization.LocalizedStringItem("runner", "rate_popup_title", StringItem.Effect.NoEffect),
-        (string)(StringItem)new Localization.LocalizedStringItem("runner", "rate_popup_description", StringItem.Effect.NoEffect), 
-        (string)(StringItem)new Localization.LocalizedStringItem("runner", "rate_popup_never", StringItem.Effect.NoEffect),
-        (string)(StringItem)new Localization.LocalizedStringItem("runner", "rate_popup_yes", StringItem.Effect.NoEffect), 
-        (string)(StringItem)new Localization.LocalizedStringItem("runner", "rate_popup_later", StringItem.Effect.NoEffect),
+        (string)new Localization.LocalizedStringItem("runner", "rate_popup_title", StringItem.Effect.NoEffect),
+        (string)new Localization.LocalizedStringItem("runner", "rate_popup_description", StringItem.Effect.NoEffect), 
+        (string)new Localization.LocalizedStringItem("runner", "rate_popup_never", StringItem.Effect.NoEffect),
+        (string)new Localization.LocalizedStringItem("runner", "rate_popup_yes", StringItem.Effect.NoEffect), 
+        (string)new Localization.LocalizedStringItem("runner", "rate_popup_later", StringItem.Effect.NoEffect),
         "YOUR_APP_STORE_ID",
         (RateThisAppResponse.RatingResponse obj) => { Debug.Log("Rating done!"); });
     }
