@@ -362,7 +362,7 @@ public class IS_ResultScreen : GUIInterfaceScreen
         (string)new Localization.LocalizedStringItem("runner", "rate_popup_yes", StringItem.Effect.NoEffect), 
         (string)new Localization.LocalizedStringItem("runner", "rate_popup_later", StringItem.Effect.NoEffect),
         "YOUR_APP_STORE_ID",
-        (RateThisAppResponse.RatingResponse obj) => { Debug.Log("Rating done!"); });
+        (RateThisAppResponse.RatingResponse response) => { Debug.Log("Rating done!"); });
     }
 
     yield return null;
