@@ -62,8 +62,7 @@ public class LabelOnSoundToggle : MonoBehaviour
       }
     }
 
-    SerializedString labelText = m2s.LabelText;
-    label.text = (StringItem)labelText;
+    label.text = (StringItem)m2s.LabelText;
 
     // Waits a frame after setting the text before making the panel visible.
     yield return null;
