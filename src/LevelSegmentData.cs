@@ -84,10 +84,10 @@ public class LevelSegmentData
             HashSet<int> hashSet = new HashSet<int>();
             // An unresolved type name gives a null key, which Dictionary.Add rejects.
             levelSegmentData.pickedupObstacles.Add(System.Type.GetType((string)kvp.Key), hashSet);
-            foreach (object t in (ArrayList)kvp.Value)
+            foreach (object storedId in (ArrayList)kvp.Value)
             {
                 // Numbers load as float, so each ID is unboxed as float and then truncated.
-                hashSet.Add((int)((float)t));
+                hashSet.Add((int)((float)storedId));
             }
         }
 
