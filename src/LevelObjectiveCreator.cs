@@ -74,10 +74,10 @@ public class LevelObjectiveCreator {
 		// the pool.
 		string unfinished = data.GetUnfinishedObjective();
 
-		foreach( var obj in availableObjectives ) {
-			if( obj.Identifier == unfinished ) {
-				Debug.Log( obj.Identifier + " is unfinished!");
-				return obj;
+		foreach( var objective in availableObjectives ) {
+			if( objective.Identifier == unfinished ) {
+				Debug.Log( objective.Identifier + " is unfinished!");
+				return objective;
 			}
 		}
 
