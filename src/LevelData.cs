@@ -234,8 +234,7 @@ public class LevelData
 
     public static LevelData Create(Level level)
     {
-        LevelData levelData = new LevelData(level);
-        return levelData;
+        return new LevelData(level);
     }
 
     public static LevelData FromHashtable(Hashtable data, Level level)
