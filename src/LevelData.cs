@@ -207,10 +207,10 @@ public class LevelData
             ArrayList objectives = (ArrayList)data[key];
             foreach (Hashtable obj in objectives)
             {
-                float f = 0;
+                float progress = 0;
                 // A progress that fails to parse loads as 0, meaning incomplete.
-                float.TryParse(obj[PROGRESS_ID].ToString(), out f);
-                objectiveData.Add(new ObjectiveData((string)obj[IDENTIFIER_ID], f));
+                float.TryParse(obj[PROGRESS_ID].ToString(), out progress);
+                objectiveData.Add(new ObjectiveData((string)obj[IDENTIFIER_ID], progress));
             }
         }
 
