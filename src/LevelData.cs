@@ -205,12 +205,12 @@ public class LevelData
         if (data.ContainsKey(key))
         {
             ArrayList objectives = (ArrayList)data[key];
-            foreach (Hashtable obj in objectives)
+            foreach (Hashtable objective in objectives)
             {
                 float progress = 0;
                 // A progress that fails to parse loads as 0, meaning incomplete.
-                float.TryParse(obj[PROGRESS_ID].ToString(), out progress);
-                objectiveData.Add(new ObjectiveData((string)obj[IDENTIFIER_ID], progress));
+                float.TryParse(objective[PROGRESS_ID].ToString(), out progress);
+                objectiveData.Add(new ObjectiveData((string)objective[IDENTIFIER_ID], progress));
             }
         }
 
