@@ -183,9 +183,9 @@ public class LevelData
             objectives = new List<ObjectiveData>();
         }
 
-        ArrayList objectivesManager = new ArrayList();
+        ArrayList storedObjectives = new ArrayList();
 
-        data.Add(key, objectivesManager);
+        data.Add(key, storedObjectives);
 
         foreach(ObjectiveData dataitem in objectives)
         {
@@ -194,7 +194,7 @@ public class LevelData
             objective.Add(IDENTIFIER_ID, dataitem.identifier);
             objective.Add(PROGRESS_ID, dataitem.progress);
 
-            objectivesManager.Add(objective);
+            storedObjectives.Add(objective);
         }
     }
 
