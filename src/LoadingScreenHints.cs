@@ -130,9 +130,9 @@ public class LoadingScreenHints : MonoBehaviour
         return returnHint;
     }
 
-    private static bool IsValidHint(SerializedString returnHint)
+    private static bool IsValidHint(SerializedString hint)
     {
-        string hintKey = returnHint.LocalizedKey;
+        string hintKey = hint.LocalizedKey;
 
         // Matching is by localized key, so a generic hint that shares a key with a post-release
         // one is treated as post-release.
