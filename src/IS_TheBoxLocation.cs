@@ -138,8 +138,8 @@ public class IS_TheBoxLocation : IS_GladeLocation
     
     private void UpdateButtonVisual(bool showIndicator){
         if(showIndicator){
-            StringItem av = dgm.hasReward ? giftAvailable : giftUnavailable;
-            DailyGiftIndicator.RequestIndicator(this, av, SwitchToDaily);
+            StringItem indicatorText = dgm.hasReward ? giftAvailable : giftUnavailable;
+            DailyGiftIndicator.RequestIndicator(this, indicatorText, SwitchToDaily);
         }
         else{
             DailyGiftIndicator.ReleaseIndicator(this);
