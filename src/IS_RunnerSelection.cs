@@ -141,15 +141,15 @@ public class IS_RunnerSelection : IS_GladeLocation {
         get { return blockers.Count == 0; }
     }
 
-    private void RequestBlockSwitch (string eventString) {
+    private void RequestBlockSwitch (string blocker) {
         // Duplicates are skipped, so one release always clears a key however many times it was
         // requested.
-        if (!blockers.Contains(eventString))
-            blockers.Add(eventString);
+        if (!blockers.Contains(blocker))
+            blockers.Add(blocker);
     }
 
-    private void ReleaseBlockSwitch (string eventString) {
-        blockers.Remove(eventString);
+    private void ReleaseBlockSwitch (string blocker) {
+        blockers.Remove(blocker);
     }
 
     protected override void Awake()
