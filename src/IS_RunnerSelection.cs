@@ -105,7 +105,7 @@ public class IS_RunnerSelection : IS_GladeLocation {
     
     public Action<bool> OnRenameScreen = delegate{};
     
-    public event Action<MazeRunnerCharacterAsset> onDisplayedCharacterChanged = (obj) => {};
+    public event Action<MazeRunnerCharacterAsset> onDisplayedCharacterChanged = (character) => {};
     
     public MazeRunnerCharacterAsset DisplayedCharacter
     {
