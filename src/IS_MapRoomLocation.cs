@@ -309,12 +309,12 @@ public class IS_MapRoomLocation : IS_GladeLocation {
 		//world d appears before world c.
 		foreach(Area unlockedArea in unlocking) {
 			//turn into end marker from unavailable...
-			AreaMapMarker mapLocation = GetAreaMapMarker(unlockedArea);
-			mapLocation.SetState(AreaMapMarker.State.INCOMPLETE);
-			mapLocation.MapLocation.SetState(AreaMapMarker.State.INCOMPLETE);
+			AreaMapMarker marker = GetAreaMapMarker(unlockedArea);
+			marker.SetState(AreaMapMarker.State.INCOMPLETE);
+			marker.MapLocation.SetState(AreaMapMarker.State.INCOMPLETE);
 			
 			//move camera to it
-			yield return PanToMapMarker(mapLocation);
+			yield return PanToMapMarker(marker);
 			
 			//animate
 			//emit particles, show sliding text, etc
@@ -370,10 +370,10 @@ public class IS_MapRoomLocation : IS_GladeLocation {
 	IEnumerator AnimateUnlock(Area unlockedArea) {
 
 		// Returns null if the area has no marker, which makes the next line throw.
-		AreaMapMarker mapLocation = GetAreaMapMarker(unlockedArea, null);
+		AreaMapMarker marker = GetAreaMapMarker(unlockedArea, null);
 
 		//emit particles
-		foreach(ParticleEmitter pe in mapLocation.gameObject.GetComponentsInChildren<ParticleEmitter>()) {
+		foreach(ParticleEmitter pe in marker.gameObject.GetComponentsInChildren<ParticleEmitter>()) {
 			pe.Emit();
 		}
 
