@@ -217,7 +217,7 @@ public class IS_MapRoomLocation : IS_GladeLocation {
 		PanToPreselectedAreaMarker(); //@hack
 		UpdateMapPositions();
 
-		NGUIFader.FadeAlpha(0f, SCROLL_BOUNDS_V); 
+		NGUIFader.FadeAlpha(0f, 0.8f); 
 		yield return StartCoroutine(InitializeRoom());
 
 		if(!closing) {
