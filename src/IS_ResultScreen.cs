@@ -120,18 +120,17 @@ public class IS_ResultScreen : GUIInterfaceScreen
     else
     {
       labelLevelNumberLabel.text = (StringItem)labelLevelNum;
-      MazeRunner.Level levelData = LevelSelection.currentLevel as MazeRunner.Level;
-      UnlocalizedStringItem levelNumberLabel = new UnlocalizedStringItem(levelData.LevelName.Value, StringItem.Effect.ForcedUpper);
-      labelLevelNumberLabel.SetParameter("LEVEL", levelNumberLabel);
+      MazeRunner.Level level = LevelSelection.currentLevel;
+      labelLevelNumberLabel.SetParameter("LEVEL", new UnlocalizedStringItem(level.LevelName.Value, StringItem.Effect.ForcedUpper));
 
-      MazeRunner.Area areaTest = LevelSelection.CurrentlySelectedArea;
+      MazeRunner.Area area = LevelSelection.CurrentlySelectedArea;
       // The area name is prefixed to the localized level text, which is coloured with an NGUI
       // colour tag and closed by "[-]".
-      UnlocalizedStringItem areaLabel = new UnlocalizedStringItem(areaTest.AreaName.value.Value + ": [D99E00]" + (string)labelLevelNumberLabel.text + "[-]", StringItem.Effect.ForcedUpper);
+      UnlocalizedStringItem areaLabel = new UnlocalizedStringItem(area.AreaName.value.Value + ": [D99E00]" + (string)labelLevelNumberLabel.text + "[-]", StringItem.Effect.ForcedUpper);
 
       labelLevelNumberLabel.text = areaLabel;
 
-      uiLeaderboards.LoadLeaderboard(LevelSelection.currentLevel as MazeRunner.Level);
+      uiLeaderboards.LoadLeaderboard(LevelSelection.currentLevel);
     }
 
     Music.CrossFadeMusic(resultMusic, 1.0f, 1.0f);
@@ -213,7 +212,7 @@ public class IS_ResultScreen : GUIInterfaceScreen
     }
     else
     {
-      MazeRunner.Level currentLevel = LevelSelection.currentLevel as MazeRunner.Level;
+      MazeRunner.Level currentLevel = LevelSelection.currentLevel;
       var nextIncompleteLevelsInArea = GetNextIncompleteLevelsInSameArea(currentLevel);
       // Takes the first match in the order of the area's level list, which is not sorted by
       // sequence number here.
@@ -232,15 +231,15 @@ public class IS_ResultScreen : GUIInterfaceScreen
 
   List<MazeRunner.Level> GetNextIncompleteLevelsInSameArea(MazeRunner.Level level)
   {
-	  	MazeRunner.Area _area = GetAreaFromLevel(level);
+	  	MazeRunner.Area area = GetAreaFromLevel(level);
 	  	List<MazeRunner.Level> incompletes = new List<MazeRunner.Level>();
-	  	foreach(MazeRunner.Level _l in _area.Levels)
+	  	foreach(MazeRunner.Level areaLevel in area.Levels)
 		{
 			// Only levels after this one with clues left count; a completed earlier level is never
 			// offered.
-			if(_l.sequenceNumber > level.sequenceNumber && GetCluesRemainingInLevel(_l)>0)
+			if(areaLevel.sequenceNumber > level.sequenceNumber && GetCluesRemainingInLevel(areaLevel)>0)
 			{
-				incompletes.Add(_l);
+				incompletes.Add(areaLevel);
 			}
 		}
 		return incompletes;
@@ -261,19 +260,19 @@ public class IS_ResultScreen : GUIInterfaceScreen
   {
   	// Searches top-level areas, then one level of child areas; deeper nesting is not searched and
   	// null is returned when nothing matches.
-  	foreach(MazeRunner.Area _a in MazeRunner.AreaLibrary.GetAreas())
+  	foreach(MazeRunner.Area area in MazeRunner.AreaLibrary.GetAreas())
   	{
-  		if(_a.Levels.Contains(level))
+  		if(area.Levels.Contains(level))
   		{
-  			return _a;
+  			return area;
   		}
   		else
   		{
-  			foreach(MazeRunner.Area _a2 in _a.ChildAreas)
+  			foreach(MazeRunner.Area childArea in area.ChildAreas)
 	  		{
-	  			if(_a2.Levels.Contains(level))
+	  			if(childArea.Levels.Contains(level))
 		  		{
-		  			return _a2;
+		  			return childArea;
 		  		}
 	  		}
   		}
@@ -289,7 +288,7 @@ public class IS_ResultScreen : GUIInterfaceScreen
       return;
     }
 
-    MazeRunner.Level currentLevel = LevelSelection.currentLevel as MazeRunner.Level;
+    MazeRunner.Level currentLevel = LevelSelection.currentLevel;
     MazeRunner.Area currentArea = GetAreaFromLevel(currentLevel);
     MazeRunner.Area nextArea = MazeRunner.AreaLibrary.Instance.NextArea(currentArea);
     MazeRunner.Area playerCurrentMaxArea = SaveState.LoadPlayerData(SaveState.GetCurrentUserID()).HighestArea;
@@ -357,13 +356,13 @@ public class IS_ResultScreen : GUIInterfaceScreen
     if(doRate)
     {
       RateThisAppPlugin.RequestRateThisApp(
-        (string)(StringItem)new Localization.LocalizedStringItem("runner", "rate_popup_title", StringItem.Effect.NoEffect),
-        (string)(StringItem)new Localization.LocalizedStringItem("runner", "rate_popup_description", StringItem.Effect.NoEffect), 
-        (string)(StringItem)new Localization.LocalizedStringItem("runner", "rate_popup_never", StringItem.Effect.NoEffect),
-        (string)(StringItem)new Localization.LocalizedStringItem("runner", "rate_popup_yes", StringItem.Effect.NoEffect), 
-        (string)(StringItem)new Localization.LocalizedStringItem("runner", "rate_popup_later", StringItem.Effect.NoEffect),
+        (string)new Localization.LocalizedStringItem("runner", "rate_popup_title", StringItem.Effect.NoEffect),
+        (string)new Localization.LocalizedStringItem("runner", "rate_popup_description", StringItem.Effect.NoEffect), 
+        (string)new Localization.LocalizedStringItem("runner", "rate_popup_never", StringItem.Effect.NoEffect),
+        (string)new Localization.LocalizedStringItem("runner", "rate_popup_yes", StringItem.Effect.NoEffect), 
+        (string)new Localization.LocalizedStringItem("runner", "rate_popup_later", StringItem.Effect.NoEffect),
         "YOUR_APP_STORE_ID",
-        (RateThisAppResponse.RatingResponse obj) => { Debug.Log("Rating done!"); });
+        (RateThisAppResponse.RatingResponse response) => { Debug.Log("Rating done!"); });
     }
 
     yield return null;

@@ -183,9 +183,9 @@ public class LevelData
             objectives = new List<ObjectiveData>();
         }
 
-        ArrayList objectivesManager = new ArrayList();
+        ArrayList storedObjectives = new ArrayList();
 
-        data.Add(key, objectivesManager);
+        data.Add(key, storedObjectives);
 
         foreach(ObjectiveData dataitem in objectives)
         {
@@ -194,7 +194,7 @@ public class LevelData
             objective.Add(IDENTIFIER_ID, dataitem.identifier);
             objective.Add(PROGRESS_ID, dataitem.progress);
 
-            objectivesManager.Add(objective);
+            storedObjectives.Add(objective);
         }
     }
 
@@ -205,12 +205,12 @@ public class LevelData
         if (data.ContainsKey(key))
         {
             ArrayList objectives = (ArrayList)data[key];
-            foreach (Hashtable obj in objectives)
+            foreach (Hashtable objective in objectives)
             {
-                float f = 0;
+                float progress = 0;
                 // A progress that fails to parse loads as 0, meaning incomplete.
-                float.TryParse(obj[PROGRESS_ID].ToString(), out f);
-                objectiveData.Add(new ObjectiveData((string)obj[IDENTIFIER_ID], f));
+                float.TryParse(objective[PROGRESS_ID].ToString(), out progress);
+                objectiveData.Add(new ObjectiveData((string)objective[IDENTIFIER_ID], progress));
             }
         }
 
@@ -234,8 +234,7 @@ public class LevelData
 
     public static LevelData Create(Level level)
     {
-        LevelData levelData = new LevelData(level);
-        return levelData;
+        return new LevelData(level);
     }
 
     public static LevelData FromHashtable(Hashtable data, Level level)
