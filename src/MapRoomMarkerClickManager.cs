@@ -47,12 +47,12 @@ public class MapRoomMarkerClickManager : MonoBehaviour
         maproom.onScreenDeactivated -= OnScreenDeactivated;
     }
 
-    private void OnScreenActivated(InterfaceScreen obj)
+    private void OnScreenActivated(InterfaceScreen screen)
     {        
         swipeManager.onSwipeDetected += OnSwipe;
     }
 
-    private void OnScreenDeactivated(InterfaceScreen obj)
+    private void OnScreenDeactivated(InterfaceScreen screen)
     {
         swipeManager.onSwipeDetected -= OnSwipe;
     }
