@@ -26,7 +26,7 @@ public class MissionSelectionUnlockButtonAlignment : MonoBehaviour
         areaDisplay.onDisplayStarted -= OnDisplayStarted;
     }
     
-    private void OnDisplayStarted(MazeRunner.Area obj)
+    private void OnDisplayStarted(MazeRunner.Area area)
     {
         UpdatePosition();       
     }
