@@ -9,8 +9,7 @@ public static class MessageHookUtils
 	/// </summary>
 	public static bool ContainsDisplayableMessage(this System.Collections.Generic.IList<MessageHook> sequence)
 	{
-		IList<MessageHook> iList = sequence;
-		for (int i = 0; i < iList.Count; i++)
+		for (int i = 0; i < sequence.Count; i++)
 		{
 			if (sequence[i].WillDisplay())
 			{
@@ -29,8 +28,7 @@ public static class MessageHookUtils
 	/// </summary>
 	private static void DisplaySequentially(System.Collections.Generic.IList<MessageHook> sequence, System.Action onDisplayStartedCallback, System.Action onDisplayStoppedCallback, int sequenceIndex, bool hasDisplayed)
 	{
-		IList<MessageHook> iList = sequence;
-		if (sequenceIndex < iList.Count)
+		if (sequenceIndex < sequence.Count)
 		{
 			bool flag = sequence[sequenceIndex].TryDisplay(delegate(bool hasJustDisplayed)
 			{
