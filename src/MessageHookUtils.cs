@@ -30,13 +30,13 @@ public static class MessageHookUtils
 	{
 		if (sequenceIndex < sequence.Count)
 		{
-			bool flag = sequence[sequenceIndex].TryDisplay(delegate(bool hasJustDisplayed)
+			bool isDisplaying = sequence[sequenceIndex].TryDisplay(delegate(bool hasJustDisplayed)
 			{
 				MessageHookUtils.DisplaySequentially(sequence, onDisplayStartedCallback, onDisplayStoppedCallback, sequenceIndex + 1, hasJustDisplayed || hasDisplayed);
 			});
 			// The start callback fires once, for the first hook that actually displays, since
 			// hasDisplayed is false only until one has shown.
-			if (flag && !hasDisplayed && onDisplayStartedCallback != null)
+			if (isDisplaying && !hasDisplayed && onDisplayStartedCallback != null)
 			{
 				onDisplayStartedCallback();
 			}
