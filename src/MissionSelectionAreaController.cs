@@ -123,10 +123,8 @@ public class MissionSelectionAreaController : MonoBehaviour
 
     private void OnSwipeProcessed(Vector3 swipeVector)
     {
-        float x = swipeVector.x;
-
         // Positive x goes to the next area; zero or negative goes to the previous one.
-        if (x > 0)
+        if (swipeVector.x > 0)
         {
             ToNextArea();
         }
