@@ -146,9 +146,8 @@ public class MissionSelectionDisplay : MonoBehaviour
 
     private IEnumerator DoAnimateDisplay(MazeRunner.Area areaToDisplay)
     {
-        var seq = areaToDisplay.sequenceNumber;
         // A higher sequence number comes in from the right.
-        var direction = seq > DisplayedArea.sequenceNumber ? Direction.Right : Direction.Left;
+        var direction = areaToDisplay.sequenceNumber > DisplayedArea.sequenceNumber ? Direction.Right : Direction.Left;
         PositionSwapDisplay(direction);
         // The spare display is filled before it moves, so the incoming area arrives complete.
         yield return SwapDisplay.DisplayArea(areaToDisplay);
