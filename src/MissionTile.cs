@@ -206,7 +206,7 @@ public class MissionTile : MonoBehaviour
 		string personalBest = string.Format("{0}:{1}.{2}", timeSpan.Minutes.ToString ("00"), timeSpan.Seconds.ToString ("00"), Mathf.Floor(timeSpan.Milliseconds / 10f).ToString("00"));
 		
 		// slap it on the label
-		timeLabel.text = (StringItem)new UnlocalizedStringItem(personalBest, StringItem.Effect.NoEffect);
+		timeLabel.text = new UnlocalizedStringItem(personalBest, StringItem.Effect.NoEffect);
 	}
 
 	private void GetClues()
