@@ -14,8 +14,8 @@ public class MissionTile : MonoBehaviour
 	/// Both events start with an empty delegate so they can be raised without a null check even
 	/// when nobody listens.
 	/// </summary>
-	public event Action<bool, Level> onChecked = delegate (bool a, Level b) { };
-	public event Action<Level> onClicked = delegate (Level a) { };
+	public event Action<bool, Level> onChecked = delegate (bool isChecked, Level checkedLevel) { };
+	public event Action<Level> onClicked = delegate (Level clickedLevel) { };
 
 
 	[SerializeField]
