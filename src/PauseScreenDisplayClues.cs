@@ -16,7 +16,7 @@ public class PauseScreenDisplayClues : MonoBehaviour
     {
         // The level is read once at wake, so a label reused for another level would show stale
         // numbers.
-        CurrentLevel = (Level)LevelSelection.currentLevel;
+        CurrentLevel = LevelSelection.currentLevel;
         GlobalEvents.Subscribe<RunnerPickupEvent>(OnPickupEvent, false);
         GetClues();
     }
