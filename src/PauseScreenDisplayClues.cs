@@ -33,8 +33,8 @@ public class PauseScreenDisplayClues : MonoBehaviour
         // Adds the clues picked up during this run to those saved earlier for the level.
         int piledUpClues = currentCount + levelData.GetNumberOfObjectsPickedup<PickupClue>();
 
-        displayLabel.SetParameter("PICKEDUP", (StringItem)new UnlocalizedStringItem(piledUpClues.ToString(), StringItem.Effect.NoEffect));
-        displayLabel.SetParameter("TOTAL", (StringItem)new UnlocalizedStringItem(maxClues.ToString(), StringItem.Effect.NoEffect));
+        displayLabel.SetParameter("PICKEDUP", new UnlocalizedStringItem(piledUpClues.ToString(), StringItem.Effect.NoEffect));
+        displayLabel.SetParameter("TOTAL", new UnlocalizedStringItem(maxClues.ToString(), StringItem.Effect.NoEffect));
     }
 
     private void OnPickupEvent(RunnerPickupEvent evt)
