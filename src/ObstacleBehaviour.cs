@@ -49,9 +49,9 @@ public abstract class ObstacleBehaviour : MonoBehaviour {
 		public Type type;
 		public object defaultValue;
 		
-		public Dependency(Type t, object o) {
-			this.type = t;
-			this.defaultValue = o;
+		public Dependency(Type type, object defaultValue) {
+			this.type = type;
+			this.defaultValue = defaultValue;
 		}
 		
 		public bool hasValue {
