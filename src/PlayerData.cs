@@ -176,8 +176,7 @@ public class PlayerData
     {
         get
         {
-            Area values = AreaLibrary.Instance.HighestUnlockedArea();
-            return values;
+            return AreaLibrary.Instance.HighestUnlockedArea();
         }
     }
 
