@@ -477,7 +477,6 @@ public class PlayerData
 
     public static PlayerData Create(Hashtable data)
     {
-        PlayerData values = new PlayerData(data);
-        return values;
+        return new PlayerData(data);
     }
 }
