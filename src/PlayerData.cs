@@ -176,8 +176,7 @@ public class PlayerData
     {
         get
         {
-            Area values = AreaLibrary.Instance.HighestUnlockedArea();
-            return values;
+            return AreaLibrary.Instance.HighestUnlockedArea();
         }
     }
 
@@ -478,7 +477,6 @@ public class PlayerData
 
     public static PlayerData Create(Hashtable data)
     {
-        PlayerData values = new PlayerData(data);
-        return values;
+        return new PlayerData(data);
     }
 }
