@@ -123,7 +123,7 @@ public class ResultScreenProgress : ResultScreenSlide {
 		glowSprite.alpha = 0f;
 		Timer t = new Timer(0.5f,true);
 		while(t) {
-			glowSprite.alpha = (float)t.progress;
+			glowSprite.alpha = t.progress;
 			yield return null;
 		}
 		glowSprite.alpha = 1f;
@@ -135,7 +135,7 @@ public class ResultScreenProgress : ResultScreenSlide {
 
 		t = new Timer(0.5f,true);
 		while(t) {
-			glowSprite.alpha = 1f - (float)t.progress;
+			glowSprite.alpha = 1f - t.progress;
 			yield return null;
 		}
 		glowSprite.alpha = 0f;
