@@ -72,7 +72,7 @@ public class ResultScreenTotalTime : ResultScreenSlide
 		
 		// The best is read at slide start, before this run can overwrite it, so the comparison
 		// uses the previous best.
-		personalBestAtStart = PersonalBestTime.GetPersonalBestForLevel((MazeRunner.Level)LevelSelection.currentLevel);
+		personalBestAtStart = PersonalBestTime.GetPersonalBestForLevel(LevelSelection.currentLevel);
 	}
 	
 	private void OnPickup(RunnerCoinEvent evt) {
