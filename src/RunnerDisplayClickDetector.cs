@@ -32,11 +32,11 @@ public class RunnerDisplayClickDetector : MonoBehaviour {
 		activeScreen.onScreenDeactivated -= OnScreenDeactivated;
 	}
 
-	private void OnScreenActivated (InterfaceScreen obj) {
+	private void OnScreenActivated (InterfaceScreen screen) {
 		enabled = true;
 	}
 	
-	private void OnScreenDeactivated (InterfaceScreen obj) {
+	private void OnScreenDeactivated (InterfaceScreen screen) {
 		enabled = false;
 	}
 	
