@@ -271,7 +271,7 @@ public class SerializedSegmentData : ScriptableObject, TreeDrawer<SerializedSegm
     /// on the second give (10 + 26) / 2 = 18.
     /// </summary>
     public float GetLengthRecursive() {
-        float longest = 0f;
+        float totalLength = 0f;
         int count = 0;
 
         if (prefab == null) {
@@ -285,11 +285,11 @@ public class SerializedSegmentData : ScriptableObject, TreeDrawer<SerializedSegm
 
             var thisLength = p.length;
             var childLength = (c.node == null) ? 0f : c.node.GetLengthRecursive();
-            longest += (thisLength + childLength);
+            totalLength += (thisLength + childLength);
             count++;
         }
 
-        return count == 0 ? 0f : longest / count;
+        return count == 0 ? 0f : totalLength / count;
     }
 
     public IEnumerable<SerializedSegmentData> EnumerateSegments() {
