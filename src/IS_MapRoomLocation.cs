@@ -594,8 +594,8 @@ public class IS_MapRoomLocation : IS_GladeLocation {
 	}
 
 	IEnumerator FadeImpl(KeyValuePair<float, float> kvp) {
-		// Timescaled, unlike the pan timer, so this fade stalls while the game is paused.
-		animTimer = new Timer(kvp.Value, timescaled: true);
+		// Unscaled, unlike the pan timer, so this fade goes on while the game is paused.
+		animTimer = new Timer(kvp.Value, unscaled: true);
 		float src = uiPanel.alpha;
 		while(animTimer) {
 			uiPanel.alpha = Mathf.Lerp(src, kvp.Key,  animTimer.progress);

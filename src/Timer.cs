@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Counts time from its creation towards a duration; true while it runs. It counts game time,
-/// or with timescaled set real time that goes on when the game's time scale is lowered or frozen.
+/// or with unscaled set real time that goes on when the game's time scale is lowered or frozen.
 /// A timer never set is one of no duration, already run out.
 /// </summary>
 public struct Timer {
@@ -12,10 +12,10 @@ public struct Timer {
 
 	public float duration { get; private set; }
 
-	public Timer(float duration, bool timescaled = false) {
+	public Timer(float duration, bool unscaled = false) {
 		this.duration = duration;
-		unscaled = timescaled;
-		start = timescaled ? Time.unscaledTime : Time.time;
+		this.unscaled = unscaled;
+		start = unscaled ? Time.unscaledTime : Time.time;
 	}
 
 	/// <summary>
