@@ -6,14 +6,14 @@ using System.Collections.Generic;
 /// </summary>
 public abstract class Tracker<T>
 {
-    private T val;
+    private T _value;
     public T Value {
         get {
-            return val;
+            return _value;
         }
         protected set {
-            if(!EqualityComparer<T>.Default.Equals( val, value )) {
-                val = value;
+            if(!EqualityComparer<T>.Default.Equals( _value, value )) {
+                _value = value;
                 TrackerChanged();
             }
         }
