@@ -56,7 +56,7 @@ public static class WalletHelper
     };
 
     public class PerkInfo {
-        public float val;
+        public float value;
         public GambleGame.PerkCombineType combineType;
     }
 
@@ -136,15 +136,15 @@ public static class WalletHelper
 	/// perk 0.5 gives 2.5 or 3.
 	/// </summary>
 	public static float GetUpgradeValue( UpgradeTypes type ) {
-		float val = Wallet.GetAchievement( upgradeStrings[type] );
+		float value = Wallet.GetAchievement( upgradeStrings[type] );
         if (perks.ContainsKey(type))
         {
             if (perks[type].combineType == PerkCombineType.Additive)
-                val += perks[type].val;
+                value += perks[type].value;
             else
-                val *= (1+perks[type].val);
+                value *= (1+perks[type].value);
         }
-		return val;
+		return value;
 	}
 
     /// <summary>
@@ -154,12 +154,12 @@ public static class WalletHelper
         Debug.Log("giving perk: " + type);
         if (!perks.ContainsKey(type))
             perks.Add(type, new PerkInfo() );
-        perks[type].val = value;
+        perks[type].value = value;
         perks[type].combineType = comb;
     }
 
     public static float GetPerkValue(UpgradeTypes type) {
-        return perks.ContainsKey(type) ? perks[type].val : 0;
+        return perks.ContainsKey(type) ? perks[type].value : 0;
     }
 
     public static void ResetPerks()
