@@ -11,20 +11,20 @@ public class WallrunAnimationTrigger : MonoBehaviour
 {
 	void OnTriggerEnter(Collider c) 
 	{
-		LocalEventSystem bob = c.GetComponent<LocalEventSystem>();
-		if (bob != null) 
+		LocalEventSystem eventSystem = c.GetComponent<LocalEventSystem>();
+		if (eventSystem != null) 
 		{
-			bob.events.Invoke(new WallrunAnimationStart());
+			eventSystem.events.Invoke(new WallrunAnimationStart());
 		}
 	}
 
 	void OnTriggerExit(Collider c) 
 	{
-		LocalEventSystem bob = c.GetComponent<LocalEventSystem>();
-		if (bob != null)
+		LocalEventSystem eventSystem = c.GetComponent<LocalEventSystem>();
+		if (eventSystem != null)
 		{
 			enabled = false;
-			bob.events.Invoke(new WallrunAnimationEnd());
+			eventSystem.events.Invoke(new WallrunAnimationEnd());
 		}
 	}
 }
