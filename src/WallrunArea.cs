@@ -52,16 +52,16 @@ public class WallrunArea : MonoBehaviour
 	
 	void OnTriggerEnter (Collider c)
 	{			
-		MazeMovement.MazeView bob = c.gameObject.GetComponent<MazeMovement.MazeView>();
-		if (bob && !bob.activeWallrunAreas.Contains(this))
+		MazeMovement.MazeView view = c.gameObject.GetComponent<MazeMovement.MazeView>();
+		if (view && !view.activeWallrunAreas.Contains(this))
 		{
-			bob.activeWallrunAreas.Add(this);
+			view.activeWallrunAreas.Add(this);
 		}
 
-		LocalEventSystem newBob = c.GetComponent<LocalEventSystem>();
-		if (newBob != null)
+		LocalEventSystem eventSystem = c.GetComponent<LocalEventSystem>();
+		if (eventSystem != null)
 		{
-			newBob.events.Invoke(new WallrunAreaEntered(this));
+			eventSystem.events.Invoke(new WallrunAreaEntered(this));
 		}
 	}
 	
@@ -69,10 +69,10 @@ public class WallrunArea : MonoBehaviour
 	{
 		Detach(c.gameObject.GetComponent<MazeMovement.MazeView>());
 
-		LocalEventSystem newBob = c.GetComponent<LocalEventSystem>();
-		if (newBob != null)
+		LocalEventSystem eventSystem = c.GetComponent<LocalEventSystem>();
+		if (eventSystem != null)
 		{
-			newBob.events.Invoke(new WallrunAreaLeft(this));
+			eventSystem.events.Invoke(new WallrunAreaLeft(this));
 		}
 	}
 	
