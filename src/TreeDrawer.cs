@@ -102,10 +102,10 @@ public class TreeDrawer<T> where T : TreeDrawer<T>.TreeNode {
             return new Rect(0, 0, 0, 0);
         }
 
-        Vector2 publicScreenCenter = new Vector2(drawArea.width*0.5f, nodeSize.height*0.5f); //screencenter
+        Vector2 screenCenter = new Vector2(drawArea.width*0.5f, nodeSize.height*0.5f); //screencenter
         // Spacing is 1.1 node widths across and 1.3 node heights down, leaving gaps between nodes.
         return RectExtensions.SetCenter(nodeSize,
-            new Vector2(publicScreenCenter.x + visualNode.position.x * nodeSize.width * 1.1f, publicScreenCenter.y + visualNode.position.y * nodeSize.height * 1.3f) + drawOffset);
+            new Vector2(screenCenter.x + visualNode.position.x * nodeSize.width * 1.1f, screenCenter.y + visualNode.position.y * nodeSize.height * 1.3f) + drawOffset);
     }
 
     private IEnumerable<T> GetChildren(T node) {
