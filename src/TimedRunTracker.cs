@@ -148,9 +148,9 @@ public class TimedRunTracker : MonoBehaviour
 		// units at speed 10 returns 2 s, and a negative gap adds elapsed time.
 		float diffDistance = playerDistance - playerDistanceInSegment;
 
-		float newDuration = diffDistance / evt.runner.GetComponent<MazeMovement.RunnerConfiguration>().runningSpeed;
+		float diffTime = diffDistance / evt.runner.GetComponent<MazeMovement.RunnerConfiguration>().runningSpeed;
 						
-		SetTimerBack(newDuration);
+		SetTimerBack(diffTime);
 
 		playerDistance = playerDistanceInSegment;
 	}
