@@ -135,7 +135,7 @@ namespace MazeRunner
                 // level, e.g. 5 levels give 35.
                 if(clueCount < 0)
                 {
-                    clueCount = Levels.Length * 7;
+                    clueCount = Levels.Length * AreaLibrary.MAX_CLUES_PER_LEVEL;
                 }
                 return clueCount;
             }
