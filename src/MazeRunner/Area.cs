@@ -61,8 +61,8 @@ namespace MazeRunner
                     
                     if(catalogues.Finished)
                     {
-                        Goods.Catalogue categories = catalogues.GetCatalogue("areas");
-                        _product = categories.Get(name);
+                        Goods.Catalogue areaCatalogue = catalogues.GetCatalogue("areas");
+                        _product = areaCatalogue.Get(name);
                     }
                 }
                 return _product;
