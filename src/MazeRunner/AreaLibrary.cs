@@ -101,8 +101,7 @@ namespace MazeRunner {
                 }
             }
 
-            // The float cast keeps the division from truncating to zero.
-            var cluePercentage = cost.perLevelClueCost/(float)MAX_CLUES_PER_LEVEL;
+            var cluePercentage = cost.perLevelClueCost/MAX_CLUES_PER_LEVEL;
             var clueCost = Mathf.RoundToInt(internalCost * cluePercentage);
             return clueCost;
         }
