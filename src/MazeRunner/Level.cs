@@ -459,19 +459,19 @@ namespace MazeRunner
 					int globalObsNum = remainingObsNum > 0 ? exactObstacleCount / remainingObsNum : 0;
 					int globalCounter = 0;
 					int exactCount = 0;
-					foreach (RuntimeSegmentData level in reversedSegments)
+					foreach (RuntimeSegmentData segment in reversedSegments)
 					{
-						int numObssOnThisLevel = 0;
+						int numObssOnThisSegment = 0;
 						int localObsCount = -1;
 						if (remainingObsNum > 0)
 						{
-							localObsCount = level.CountObstacles(limits.Key);
+							localObsCount = segment.CountObstacles(limits.Key);
 							exactCount += localObsCount;
 							for (int i = 0; i < localObsCount; ++i)
 							{
 								if (globalCounter == 0)
 								{
-									++numObssOnThisLevel;
+									++numObssOnThisSegment;
 									--remainingObsNum;
 									if (remainingObsNum == 0)
 									{
@@ -483,7 +483,7 @@ namespace MazeRunner
 						}
 						// Still called for every segment after the limit is used up, with a count
 						// of 0, so later segments drop all of this type.
-						level.SetLimit(limits.Key, numObssOnThisLevel, random, remainingObsNum);
+						segment.SetLimit(limits.Key, numObssOnThisSegment, random, remainingObsNum);
 					}
 				}
 			}
