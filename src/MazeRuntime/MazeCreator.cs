@@ -418,9 +418,8 @@ namespace MazeRuntime
                 angle = 0;
                 cullFrom = null;
             }
-            var x = Mathf.Abs(angle);
             if (cullFrom == null)
-                segment.gameObject.SetActive(x <= configuration.cullAngle);
+                segment.gameObject.SetActive(Mathf.Abs(angle) <= configuration.cullAngle);
             foreach (SegmentPath p in segment.exits)
             {
                 if (p.connectedSegment != null)
