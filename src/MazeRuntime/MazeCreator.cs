@@ -238,9 +238,9 @@ namespace MazeRuntime
         {
             // Destroys the objects but leaves the list in the map, so the entry still exists
             // afterwards.
-            foreach (var i in segmentToObstacles[s])
+            foreach (var obstacle in segmentToObstacles[s])
             {
-                Destroy(i);
+                Destroy(obstacle);
             }
         }
 
