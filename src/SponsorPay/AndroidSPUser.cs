@@ -30,7 +30,7 @@ namespace SponsorPay
 		protected override string GetJsonMessage(string key)
 		{
 			// Returns the Java wrapper's string for the key.
-			return (string)SPUserObject.Call<string>("get", key);
+			return SPUserObject.Call<string>("get", key);
 		}
 	}
 }
