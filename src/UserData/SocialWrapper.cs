@@ -257,11 +257,11 @@ namespace UserData
                     {
                         SocialUser user = users[i];
                         var socialId = user.socialId;
-                        var hashKey = (Hashtable) returnData[socialId];
+                        var userInfo = (Hashtable) returnData[socialId];
 
-                        var pictureData = (Hashtable) ((Hashtable) hashKey["picture"])["data"];
+                        var pictureData = (Hashtable) ((Hashtable) userInfo["picture"])["data"];
 
-                        user.name = hashKey["first_name"].ToString();
+                        user.name = userInfo["first_name"].ToString();
                         // Facebook's default silhouette picture is stored as an empty URL.
                         user.pictureUrl = bool.Parse(pictureData["is_silhouette"].ToString()) ? 
                             string.Empty : pictureData["url"].ToString();
