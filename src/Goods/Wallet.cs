@@ -135,9 +135,9 @@ namespace Goods {
             return HasCurrency(currencyType) ? float.Parse(Currency[currencyType].ToString()) : 0;
         }
 
-        public void ResetAchievement(string currencyType) {
-            if (Achievements.ContainsKey(currencyType)) {
-                Achievements[currencyType] = 0f;
+        public void ResetAchievement(string achievementType) {
+            if (Achievements.ContainsKey(achievementType)) {
+                Achievements[achievementType] = 0f;
             }
         }
 
