@@ -61,8 +61,8 @@ namespace MazeRunner
                     
                     if(catalogues.Finished)
                     {
-                        Goods.Catalogue categories = catalogues.GetCatalogue("areas");
-                        _product = categories.Get(name);
+                        Goods.Catalogue areaCatalogue = catalogues.GetCatalogue("areas");
+                        _product = areaCatalogue.Get(name);
                     }
                 }
                 return _product;
@@ -135,7 +135,7 @@ namespace MazeRunner
                 // level, e.g. 5 levels give 35.
                 if(clueCount < 0)
                 {
-                    clueCount = Levels.Length * 7;
+                    clueCount = Levels.Length * AreaLibrary.MAX_CLUES_PER_LEVEL;
                 }
                 return clueCount;
             }

@@ -238,9 +238,9 @@ namespace MazeRuntime
         {
             // Destroys the objects but leaves the list in the map, so the entry still exists
             // afterwards.
-            foreach (var i in segmentToObstacles[s])
+            foreach (var obstacle in segmentToObstacles[s])
             {
-                Destroy(i);
+                Destroy(obstacle);
             }
         }
 
@@ -418,9 +418,8 @@ namespace MazeRuntime
                 angle = 0;
                 cullFrom = null;
             }
-            var x = Mathf.Abs(angle);
             if (cullFrom == null)
-                segment.gameObject.SetActive(x <= configuration.cullAngle);
+                segment.gameObject.SetActive(Mathf.Abs(angle) <= configuration.cullAngle);
             foreach (SegmentPath p in segment.exits)
             {
                 if (p.connectedSegment != null)
