@@ -272,8 +272,7 @@ namespace Popups
 		/// </summary>
 		private void OnShoppingPopupRequest(ShoppingPopupRequest evt)
 		{
-			bool flag = this.hasShoppingPopupOfType[evt.productType];
-			if (!flag)
+			if (!this.hasShoppingPopupOfType[evt.productType])
 			{
 				this.hasShoppingPopupOfType[evt.productType] = true;
 				UIPanel uIPanel = this.CreatePopup(this.shoppingPopup, evt);
