@@ -199,10 +199,10 @@ namespace Popups
 		/// </summary>
 		private void OnUnlockNextArea(UnlockNextAreaPopupRequest evt)
 		{
-			UIPanel uIPanel = this.CreatePopup(this.unlockNextAreaPopup, evt);
-			UnlockNextAreaPopup componentInChildren = uIPanel.GetComponentInChildren<UnlockNextAreaPopup>();
-			componentInChildren.AddCallback(evt.callback);
-			componentInChildren.UnlockArea = evt.Area;
+			UIPanel panel = this.CreatePopup(this.unlockNextAreaPopup, evt);
+			UnlockNextAreaPopup popup = panel.GetComponentInChildren<UnlockNextAreaPopup>();
+			popup.AddCallback(evt.callback);
+			popup.UnlockArea = evt.Area;
 		}
 
 		private void OnSettingsPopupRequest(SettingsMenuRequest evt)
@@ -237,17 +237,17 @@ namespace Popups
 
 		private void OnTutorialPopupRequest(TutorialPopupRequest evt)
 		{
-			UIPanel uIPanel = this.CreatePopup(this.tutorialPopup, evt);
-			TutorialPopup componentInChildren = uIPanel.GetComponentInChildren<TutorialPopup>();
-			componentInChildren.Initialize(evt);
+			UIPanel panel = this.CreatePopup(this.tutorialPopup, evt);
+			TutorialPopup popup = panel.GetComponentInChildren<TutorialPopup>();
+			popup.Initialize(evt);
 		}
 
 		private void OnWatchAdsRewardPopupRequest(WatchAdsRewardPopupRequest evt)
 		{
-			UIPanel uIPanel = this.CreatePopup(this.watchAdsRewardPopup, evt);
-			WatchAdsRewardPopup componentInChildren = uIPanel.GetComponentInChildren<WatchAdsRewardPopup>();
-			componentInChildren.AddCallback(evt.callback);
-			componentInChildren.Initialize(evt.Reward);
+			UIPanel panel = this.CreatePopup(this.watchAdsRewardPopup, evt);
+			WatchAdsRewardPopup popup = panel.GetComponentInChildren<WatchAdsRewardPopup>();
+			popup.AddCallback(evt.callback);
+			popup.Initialize(evt.Reward);
 		}
 
 		private void OnRestorePurchasesResultPopupRequest(RestorePurchasesResultPopupRequest evt)
@@ -260,10 +260,10 @@ namespace Popups
 
 		private void OnErrorPopup(ErrorPopupRequest evt)
 		{
-			UIPanel uIPanel = this.CreatePopup(this.errorPopup, evt);
-			ErrorPopup componentInChildren = uIPanel.GetComponentInChildren<ErrorPopup>();
-			componentInChildren.Initialize(evt.message, evt.title);
-			componentInChildren.onClose += evt.callback;
+			UIPanel panel = this.CreatePopup(this.errorPopup, evt);
+			ErrorPopup popup = panel.GetComponentInChildren<ErrorPopup>();
+			popup.Initialize(evt.message, evt.title);
+			popup.onClose += evt.callback;
 		}
 
 		/// <summary>
@@ -275,16 +275,16 @@ namespace Popups
 			if (!this.hasShoppingPopupOfType[evt.productType])
 			{
 				this.hasShoppingPopupOfType[evt.productType] = true;
-				UIPanel uIPanel = this.CreatePopup(this.shoppingPopup, evt);
-				ShoppingPopup componentInChildren = uIPanel.GetComponentInChildren<ShoppingPopup>();
+				UIPanel panel = this.CreatePopup(this.shoppingPopup, evt);
+				ShoppingPopup popup = panel.GetComponentInChildren<ShoppingPopup>();
 				// Appends to any existing removal callback instead of replacing it.
-				componentInChildren.onPopupRemoved = (System.Action)Delegate.Combine(componentInChildren.onPopupRemoved, new System.Action(delegate
+				popup.onPopupRemoved = (System.Action)Delegate.Combine(popup.onPopupRemoved, new System.Action(delegate
 				{
 					this.hasShoppingPopupOfType[evt.productType] = false;
 				}));
-				componentInChildren.Initialize(evt.productType);
+				popup.Initialize(evt.productType);
 				// The requester gets the popup only after Initialize has been called.
-				evt.callback(componentInChildren);
+				evt.callback(popup);
 			}
 		}
 
@@ -294,9 +294,9 @@ namespace Popups
 		/// </summary>
 		private void CreateConfirmCancelPopup(UIPanel prefab, ConfirmCancelPopupRequest evt)
 		{
-			UIPanel uIPanel = this.CreatePopup(prefab, evt);
-			ConfirmCancelPopup componentInChildren = uIPanel.GetComponentInChildren<ConfirmCancelPopup>();
-			componentInChildren.AddCallback(evt.callback);
+			UIPanel panel = this.CreatePopup(prefab, evt);
+			ConfirmCancelPopup popup = panel.GetComponentInChildren<ConfirmCancelPopup>();
+			popup.AddCallback(evt.callback);
 		}
 
 		/// <summary>
@@ -305,14 +305,14 @@ namespace Popups
 		/// </summary>
 		private UIPanel CreatePopup(UIPanel prefab, object evt)
 		{
-			UIPanel uIPanel = UnityEngine.Object.Instantiate(prefab) as UIPanel;
-			uIPanel.alpha = 0f;
-			uIPanel.transform.parent = this.uiRoot.transform;
-			uIPanel.transform.position = Vector3.zero;
-			uIPanel.transform.localScale = Vector3.one;
-			uIPanel.SendMessage("OnShowPopup", evt, SendMessageOptions.DontRequireReceiver);
-			base.StartCoroutine(this.FadePopupIn(uIPanel));
-			return uIPanel;
+			UIPanel panel = UnityEngine.Object.Instantiate(prefab) as UIPanel;
+			panel.alpha = 0f;
+			panel.transform.parent = this.uiRoot.transform;
+			panel.transform.position = Vector3.zero;
+			panel.transform.localScale = Vector3.one;
+			panel.SendMessage("OnShowPopup", evt, SendMessageOptions.DontRequireReceiver);
+			base.StartCoroutine(this.FadePopupIn(panel));
+			return panel;
 		}
 
 		/// <summary>
