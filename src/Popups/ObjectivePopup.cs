@@ -32,13 +32,13 @@ namespace Popups
 		/// Reached through SendMessage from the popup manager. A completed event is also an
 		/// ObjectiveEvent, so it is tested second, inside the outer check.
 		/// </summary>
-		private void OnShowPopup(object obj)
+		private void OnShowPopup(object evt)
 		{
-			if (obj is ObjectiveEvent)
+			if (evt is ObjectiveEvent)
 			{
-				ObjectiveEvent objectiveEvent = (ObjectiveEvent)obj;
+				ObjectiveEvent objectiveEvent = (ObjectiveEvent)evt;
 				float displayTime = ObjectivePopup.BRIEFING_DISPLAY_TIME;
-				if (obj is ObjectiveCompletedEvent)
+				if (evt is ObjectiveCompletedEvent)
 				{
 					this.messageLabel.text = objectiveEvent.Objective.assignment;
 					this.titleLabel.text = new LocalizedStringItem("newobjectives", "newobjective_completed", StringItem.Effect.NoEffect);
