@@ -153,16 +153,16 @@ namespace MazeMovement {
                     // Splits the weight between the centre and one side loop; z is always 0, so
                     // the loop on the other side gets no weight. Example: input 0.5 gives v 0.125,
                     // which normalises to about (0.14, 0.99).
-                    var val = new Vector3(Mathf.Abs(v), 1 - Mathf.Abs(v), 0).normalized;
+                    var weights = new Vector3(Mathf.Abs(v), 1 - Mathf.Abs(v), 0).normalized;
                     if (v >= 0) {
-                        SetWeight("SlideLoop_Left",  val.x * tudeSlideWeightTimer.progress);
-                        SetWeight("SlideLoop",       val.y * tudeSlideWeightTimer.progress);
-                        SetWeight("SlideLoop_Right", val.z * tudeSlideWeightTimer.progress);
+                        SetWeight("SlideLoop_Left",  weights.x * tudeSlideWeightTimer.progress);
+                        SetWeight("SlideLoop",       weights.y * tudeSlideWeightTimer.progress);
+                        SetWeight("SlideLoop_Right", weights.z * tudeSlideWeightTimer.progress);
                     }
                     else {
-                        SetWeight("SlideLoop_Left",  val.z * tudeSlideWeightTimer.progress);
-                        SetWeight("SlideLoop",       val.y * tudeSlideWeightTimer.progress);
-                        SetWeight("SlideLoop_Right", val.x * tudeSlideWeightTimer.progress);
+                        SetWeight("SlideLoop_Left",  weights.z * tudeSlideWeightTimer.progress);
+                        SetWeight("SlideLoop",       weights.y * tudeSlideWeightTimer.progress);
+                        SetWeight("SlideLoop_Right", weights.x * tudeSlideWeightTimer.progress);
                     }
                 }
 
