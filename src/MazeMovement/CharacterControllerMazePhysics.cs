@@ -108,8 +108,8 @@ namespace MazeMovement
             float modRadius = configuration.physicsRadius * 1.025f;
             // Time the lane change takes; for example a lane size of 2 at a lerp speed of 10 gives
             // 0.2, and at a speed of 20 the look-ahead distance is 4.
-            var frameDistance = configuration.laneSize / configuration.laneLerpSpeed;
-            var distance = configuration.runningAndSprintSpeed * frameDistance;
+            var laneChangeTime = configuration.laneSize / configuration.laneLerpSpeed;
+            var distance = configuration.runningAndSprintSpeed * laneChangeTime;
 
             var normPerp = Vector3.Cross(surfaceNormal, surfaceForward);
             var dirPerp = directionInput == HorizontalInput.Direction.right ? normPerp : -normPerp;
