@@ -62,13 +62,11 @@ namespace RunnerGame
 			}
 			pauseButton.onClick += OnContinue;
 			
-			MazeCountDown countDownObject;
 			// Any countdown still running from a previous resume is destroyed, so pausing
 			// mid-countdown does not leave it ticking under the pause screen.
 			foreach (MazeCountDown item in Hierarchy.GetComponentsWithTag<MazeCountDown>("CountDown"))
 			{
-					countDownObject = item as MazeCountDown;
-					GameObject.Destroy(countDownObject.gameObject);
+					GameObject.Destroy(item.gameObject);
 			}			
 			
 			// A time scale of zero stops gameplay while paused; the modifier is keyed by this
