@@ -101,7 +101,8 @@ namespace MazeRunner {
                 }
             }
 
-            var cluePercentage = cost.perLevelClueCost/MAX_CLUES_PER_LEVEL;
+            // The float cast keeps the division from truncating to zero.
+            var cluePercentage = cost.perLevelClueCost/(float)MAX_CLUES_PER_LEVEL;
             var clueCost = Mathf.RoundToInt(internalCost * cluePercentage);
             return clueCost;
         }
