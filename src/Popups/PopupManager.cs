@@ -252,10 +252,10 @@ namespace Popups
 
 		private void OnRestorePurchasesResultPopupRequest(RestorePurchasesResultPopupRequest evt)
 		{
-			UIPanel uIPanel = this.CreatePopup(this.restorePurchasesResultPopup, evt);
-			RestorePurchasesResultPopup componentInChildren = uIPanel.GetComponentInChildren<RestorePurchasesResultPopup>();
-			componentInChildren.Initialize(evt.Success);
-			componentInChildren.onClose += evt.callback;
+			UIPanel panel = this.CreatePopup(this.restorePurchasesResultPopup, evt);
+			RestorePurchasesResultPopup popup = panel.GetComponentInChildren<RestorePurchasesResultPopup>();
+			popup.Initialize(evt.Success);
+			popup.onClose += evt.callback;
 		}
 
 		private void OnErrorPopup(ErrorPopupRequest evt)
