@@ -145,7 +145,7 @@ public class ResultScreenTotalTime : ResultScreenSlide
 		
 		if (resultState == PersonalBestTime.ResultState.Improved)
 		{
-			var level = (Level)LevelSelection.currentLevel;
+			var level = LevelSelection.currentLevel;
 			var timesBeat = PersonalBestTime.GetTimesPersonalBestWasBeatenForLevel(level);
 			
 			// A beat count of 1 means this is the first time the best was beaten, which pays the
